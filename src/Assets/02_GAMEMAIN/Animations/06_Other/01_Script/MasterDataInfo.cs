@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// マスターデータ情報
+public class MasterDataInfo
+{
+	public int version;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using System.Collections;
+
+public class IngamePositionSwitcher : MonoBehaviourBase
+{
+    IEnumerator Start()
+    {
+        yield break;
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MachineLevelupCost
+{
+    public int needCoin;
+    public float needTime;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// AIマネージャ.
+/// </summary>
+public class AIManager : SingletonBehaviourBase<AIManager>
+{
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+
+public class SoundEvent : MonoBehaviour {
+		// ------------------------------------------------------------------------
+		// Script Functions
+
+		void Awake() {
+		}
+
+		void Start() {
+		}
+
+		void Update() {
+		}
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections;
+
+// 精霊限界突破演出
+public class GenieLimitBreakOverlay : UIBase {
+
+	// 「限界突破の文字オブジェ」
+	[SerializeField]
+	GameObject limitBreakObject;
+
+	// 「限界突破の飛び出るテキストのエフェクト」
+	[SerializeField]
+	GameObject limitBreakEffect;
+		
+	// 背景
+	[SerializeField]
+	GameObject limitBreakBG;
+
+	// 初期化
+	public override IEnumerator OnOpenUI() {
+		
+		base.OnOpenUI();
+		Initialized = true;
+		
+		// 最初のエフェクトが終わるまで2秒待つ
+		limitBreakEffect.SetActive(true);
+		yield return new WaitForSeconds(2.0f);
+		
+		// 背景を出して、テキストを動かす
+		limitBreakBG.SetActive(true);
+		
+		limitBreakObject.SetActive(true);
+
+		yield break;
+	}
+	
+	// クローズ時に呼ばれる
+	public override IEnumerator OnCloseUI() {
+		
+		base.OnCloseUI();
+		Initialized = false;
+		
+		yield break;
+	}
+}
