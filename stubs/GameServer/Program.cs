@@ -1,0 +1,1 @@
+class ServerMain { static void Main(){} }
