@@ -2198,7 +2198,7 @@ public partial class CloakMenu : UIBase
 
     public void OnClickSellConfirm(PopUpSelectMenu.EPopUpEnum yesno)
     {
-        if (yesno == PopUpSelectMenu.EPopUpEnum.EPopUpEnum_YES)
+        if (yesno == PopUpSelectMenu.EPopUpEnum.POSITIVE)
         {
             UIManager.ConnectingMask();
 
@@ -2217,7 +2217,7 @@ public partial class CloakMenu : UIBase
     /* 売却モード戻るときの確認 */
     public void OnClickSellModeConfirm(PopUpSelectMenu.EPopUpEnum yesno)
     {
-        if (yesno == PopUpSelectMenu.EPopUpEnum.EPopUpEnum_YES)
+        if (yesno == PopUpSelectMenu.EPopUpEnum.POSITIVE)
         {
             OnClickResetBefore(true);
             OpenSellMode();
@@ -2241,7 +2241,7 @@ public partial class CloakMenu : UIBase
     /* ホーム画面戻るときの確認 */
     public void OnClickExitConfirm(PopUpSelectMenu.EPopUpEnum yesno)
     {
-        if (yesno == PopUpSelectMenu.EPopUpEnum.EPopUpEnum_YES)
+        if (yesno == PopUpSelectMenu.EPopUpEnum.POSITIVE)
         {//YES押されたら
             UIManager.Footer.ClearButtonCallbackAll();
             UIManager.Footer.SendMessage("OnClickButton", clickFotterButton);

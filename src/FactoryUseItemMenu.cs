@@ -119,7 +119,7 @@ public class FactoryUseItemMenu : UIBase {
 			UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", (obj) => {	//ポップアップメニューを設置
 				obj.GetComponent<PopUpSelectMenu>().setPopMenu_useStone(
 					(PopUpSelectMenu.EPopUpEnum num)  => {	//答え方に対して場合わけ
-						if (num == PopUpSelectMenu.EPopUpEnum.POPUP_CLICK_YES) StartCoroutine(buyItem());	//shop購入
+						if (num == PopUpSelectMenu.EPopUpEnum.POSITIVE) StartCoroutine(buyItem());	//shop購入
 						else {}
 					},
 					"魔光石を使って\n" + iParam.name + "を1つ購入しますか？",	//本文

@@ -387,7 +387,7 @@ public class RecipeListObject : MonoBehaviour
                 actorName = ActorName.LILY;
             }
         }
-        mannequinObj.GetComponent<ZALNETOR_PartsChange>().CreateBody(actorName, avatarIDs);
+        mannequinObj.GetComponent<ZALNETOR_PartsChange>().CreateBody(actorName, avatarIDs, true);
         AvatarPartsManager.AvatarBaseSetting setting = AvatarPartsManager.GetAvatarDefaultSetting(actorName);
         mannequinObj.transform.localScale = new Vector3(setting.bodyScale, setting.bodyScale, setting.bodyScale);
         mannequinHeadObj.transform.localScale = new Vector3(setting.headScale, setting.headScale, setting.headScale);

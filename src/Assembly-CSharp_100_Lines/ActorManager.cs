@@ -305,11 +305,11 @@ public class ActorManager : SingletonBehaviourBase<ActorManager> {
         if (type == ActorType.ENEMY)
         {
             //EnemyActorのBorn演出追加
-            ZALNETOR.EffectManager.Create(EffectNo.ef_ene_born1, parent, pos.HasValue ? pos.Value : Vector3.zero);
+            EffectManager.Create(EffectNo.ef_ene_born1, parent, pos.HasValue ? pos.Value : Vector3.zero);
             if (enterCounter != updateCounter)
             {
                 enterCounter = updateCounter;
-                ZALNETOR.SE.SoundManager.PlaySEWithSeNo(SeNo.AdvEnemy);
+                SoundManager.PlaySEWithSeNo(SeNo.AdvEnemy);
             }
         }
         if (actor.MyRigidbody != null)

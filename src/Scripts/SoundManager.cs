@@ -1479,23 +1479,25 @@ public partial class SoundManager : MonoBehaviour {
 	{
 		string seFilename = Path.GetFileNameWithoutExtension(_name);
 
-		foreach (UnityEngine.AudioClip ao in loadSEDataList)
+		foreach (UnityEngine.Object o in loadSEDataList)
 		{
+			UnityEngine.AudioClip ao = o as UnityEngine.AudioClip;	// クリップ以外は飛ばす
 			if( null != ao &&  seFilename == ao.name)
 			{
 				return ao;
 			}
 		}
 
-		return null;	// どれでもなかった
+		return Resources.Load<UnityEngine.AudioClip>(Path.ChangeExtension(_name, null));	// バンドルに無ければ Resources から
 	}
 
 	private static UnityEngine.AudioClip GetVoiceData(string _name)
 	{
 		string seFilename = Path.GetFileNameWithoutExtension(_name);
 
-		foreach (UnityEngine.AudioClip ao in loadVoiceDataList)
+		foreach (UnityEngine.Object o in loadVoiceDataList)
 		{
+			UnityEngine.AudioClip ao = o as UnityEngine.AudioClip;	// クリップ以外は飛ばす
 			if( ao != null)
 			{
 				if(seFilename == ao.name)
@@ -1505,22 +1507,23 @@ public partial class SoundManager : MonoBehaviour {
 			}
 		}
 
-		return null;	// どれでもなかった
+		return Resources.Load<UnityEngine.AudioClip>(Path.ChangeExtension(_name, null));	// バンドルに無ければ Resources から
 	}
 
 	private static UnityEngine.AudioClip GetBGMData(int count)
 	{
 		string bgmFilename = Path.GetFileNameWithoutExtension(bgmDataTables[count].fileName);
 
-		foreach (UnityEngine.AudioClip ao in loadBGMDataList)
+		foreach (UnityEngine.Object o in loadBGMDataList)
 		{
+			UnityEngine.AudioClip ao = o as UnityEngine.AudioClip;	// クリップ以外は飛ばす
 			if( null != ao &&  bgmFilename == ao.name)
 			{
 				return ao;
 			}
 		}
 
-		return null;	// どれでもなかった
+		return Resources.Load<UnityEngine.AudioClip>(Path.ChangeExtension(bgmDataTables[count].fileName, null));	// バンドルに無ければ Resources から
 	}
 
 	private void ClearSePlayed()
@@ -1529,6 +1532,134 @@ public partial class SoundManager : MonoBehaviour {
 		{
 			seDataTables[index].isPlayed = false;
 		}
+	}
+
+	/// <summary> BGMを再生（Primary チャンネル） </summary>
+	public static void PlayBGM(BgmNo _no, int _priority = 0, float _delay = 0.0f, float _volume = 1.0f, float _pitch = 1.0f, float _pan = 0.0f, float _panLevel = 1.0f, float _spread = 0.0f)
+	{
+		if (!isBGMOn)
+		{
+			return;
+		}
+		BgmData data = bgmDataTables[(int)_no];
+		if (data.audioClip == null)
+		{
+			data.audioClip = GetBGMData((int)_no);
+		}
+		_instance._BGMChannelPrimary.Play(data.audioClip, data.Volume * _volume * Config.bgmVolume, data.isLoop, _delay, _pitch, _pan);
+	}
+
+	public static void PlayBGM(string _name)
+	{
+		PlayBGM((BgmNo)Enum.Parse(typeof(BgmNo), _name));
+	}
+
+	/// <summary> 今のBGMをフェードアウトで止め、もう一方のチャンネルで次のBGMを鳴らす </summary>
+	public static void FadeStopPlayBGM(BgmNo _no, float _fadeTime, int _priority = 0, float _volume = 1.0f, float _pitch = 1.0f, float _pan = 0.0f, float _panLevel = 1.0f, float _spread = 0.0f)
+	{
+		BGMChannel fadeChannel = _instance._BGMChannelPrimary;
+		_instance._BGMChannelPrimary = _instance._BGMChannelSecondary;
+		_instance._BGMChannelSecondary = fadeChannel;
+		fadeChannel.FadeStop(_fadeTime);
+		PlayBGM(_no, _priority, 0.0f, _volume, _pitch, _pan, _panLevel, _spread);
+	}
+
+	public static void StopBGM()
+	{
+		_instance._BGMChannelPrimary.Stop();
+		_instance._BGMChannelSecondary.Stop();
+	}
+
+	public static void PauseBGM()
+	{
+		_instance._BGMChannelPrimary.Pause();
+	}
+
+	public static void UnPauseBGM()
+	{
+		_instance._BGMChannelPrimary.UnPause();
+	}
+
+	/// <summary> SEを再生（同じSEは1フレームに1回） </summary>
+	public static AudioSource PlaySEWithSeNo(SeNo _no, float _delay = 0.0f, float _volume = 1.0f, bool _isLoop = false)
+	{
+		SeData data = seDataTables[(int)_no];
+		if (!isSEOn || data.isPlayed)
+		{
+			return null;
+		}
+		if (data.audioClip == null)
+		{
+			data.audioClip = GetSEData(data.fileName);
+		}
+		data.isPlayed = true;
+		return _instance._SEChannel.Play(data.audioClip, data.Volume * _volume * Config.seVolume, _isLoop, _delay);
+	}
+
+	public static void PlaySEWithNo(int _no)
+	{
+		PlaySEWithSeNo((SeNo)_no);
+	}
+
+	public static void SeStop(SeNo _no)
+	{
+		_instance._SEChannel.Stop(seDataTables[(int)_no].audioClip);
+	}
+
+	public static void SEStopAll()
+	{
+		_instance._SEChannel.StopAll();
+	}
+
+	/// <summary> ジングルを再生 </summary>
+	public static void PlayJingle(SeNo _no, bool _isLoop, bool _isBGMStop)
+	{
+		if (_isBGMStop)
+		{
+			StopBGM();
+		}
+		PlaySEWithSeNo(_no, 0.0f, 1.0f, _isLoop);
+	}
+
+	/// <summary> ジングルを再生、鳴っている間はBGMを半分の音量に </summary>
+	public static void PlayJingle_BgmHarfVol(SeNo _no)
+	{
+		AudioSource source = PlaySEWithSeNo(_no);
+		if (source != null)
+		{
+			_instance.StartCoroutine(_instance.BgmHarfVol(source));
+		}
+	}
+
+	private IEnumerator BgmHarfVol(AudioSource _source)
+	{
+		_BGMChannelPrimary.SetVolumeRate(0.5f);
+		while (_source.isPlaying)
+		{
+			yield return null;
+		}
+		_BGMChannelPrimary.SetVolumeRate(1.0f);
+	}
+
+	/// <summary> キャラごとのボイス音量（Config のボイス音量に掛ける） </summary>
+	public static float GetCharaVoiceVolume(int _actorID)
+	{
+		Dictionary<int, VoiceData> table;
+		if (charaVoiceTables.TryGetValue(_actorID, out table))
+		{
+			return table[0].Volume;
+		}
+		return 1.0f;
+	}
+
+	public static Coroutine SetCoroutine(IEnumerator _routine)
+	{
+		return _instance.StartCoroutine(_routine);
+	}
+
+	private void LateUpdate()
+	{
+		ClearSePlayed();
 	}
 	#endregion method
 }

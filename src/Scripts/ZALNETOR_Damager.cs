@@ -686,8 +686,8 @@ public class ZALNETOR_Damager : ZALNETOR_DamagerBase
 							VOICEChannel.VoiceCategory imote = VOICEChannel.VoiceCategory.NORMAL_ENEMY_KILL;
 							if (Actor.Status.BossType >= 2) {
 								imote = ModelManager.GameDataModel.ActorPrefabModel.GetIsHumanType(Actor.MyActorName)
-									? VOICEChannel.VoiceCategory.BOSS_HUMAN_KILL
-									: VOICEChannel.VoiceCategory.BOSS_NOTHUMAN_KILL;
+									? VOICEChannel.VoiceCategory.BOSS_KILL_HUMAN
+									: VOICEChannel.VoiceCategory.BOSS_KILL;
 							}
 							SoundManager.PlayVoiceCategory(-1, (int)pActor, -1, imote, false);
 						}
@@ -702,7 +702,7 @@ public class ZALNETOR_Damager : ZALNETOR_DamagerBase
 					
 					// 被ダメージボイス
 					Debug.Log("ダメージボイス再生");
-					SoundManager.PlayVoiceCategory(-1, (int)Actor.MyActorName, -1, blowDamaged ? VOICEChannel.VoiceCategory.BLOW_DAMAGE : VOICEChannel.VoiceCategory.NORMAL_DAMAGE, false);
+					SoundManager.PlayVoiceCategory(-1, (int)Actor.MyActorName, -1, blowDamaged ? VOICEChannel.VoiceCategory.DAMAGE_BACK : VOICEChannel.VoiceCategory.DAMAGE, false);
 				} else {
 					Actor.Damager.RivalActorName = bullet.ParentActorName;
 				}
@@ -838,7 +838,7 @@ public class ZALNETOR_Damager : ZALNETOR_DamagerBase
 		ZALNETOR_HitBase hit = _bullet.Hit;
 
 		Vector3 newDirection;
-		if (hit.CurrentHitData.TypeOfBullet == default(TYPE_OF_BULLET)) {
+		if (hit.CurrentHitData.TypeOfBullet == default(BulletType)) {
 			newDirection = Actor.MyTransform.localPosition - hit.AttackerActor.MyTransform.localPosition;
 		} else {
 			newDirection = _bullet.MyRigidbody.velocity;

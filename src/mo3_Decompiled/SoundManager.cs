@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 public partial class SoundManager : MonoBehaviour
@@ -497,5 +498,57 @@ public partial class SoundManager : MonoBehaviour
 			break;
 		}
 		SoundManager._instance.StartCoroutine(SoundManager._instance.Loading());
+	}
+
+	/// <summary> NPCメニューのボイスを読み込む（20:ポポタ 70:リザルト それ以外:NPCメニュー） </summary>
+	public static void setStart(int num)
+	{
+		switch (num)
+		{
+		case 20:
+			SoundManager.voiseMode = 4;
+			SoundManager.voiceCharDataTables[0] = SoundManager.voiceNpcMenuPopoDataTables;
+			SoundManager.voiceDataSet = "npcMenuPopo";
+			break;
+		case 70:
+			SoundManager.voiseMode = 6;
+			SoundManager.voiceCharDataTables[0] = SoundManager.voiceResultDataTables;
+			SoundManager.voiceDataSet = "result";
+			break;
+		default:
+			SoundManager.voiseMode = 3;
+			SoundManager.voiceCharDataTables[0] = SoundManager.voiceNpcMenuDataTables;
+			SoundManager.voiceDataSet = "npcMenu";
+			break;
+		}
+		SoundManager._instance.StartCoroutine(SoundManager._instance.Loading());
+	}
+
+	/// <summary> ホームに並ぶキャラ（charSet）のボイスを読み込む </summary>
+	public static void setStartHome()
+	{
+		SoundManager.voiseMode = 0;
+		for (int i = 0; i < SoundManager.charSet.Length; i++)
+		{
+			SoundManager.voiceDataSetSystem(i);
+		}
+		SoundManager.homeDataTablesSet();
+		SoundManager._instance.StartCoroutine(SoundManager._instance.Loading());
+	}
+
+	/// <summary> BGM・SE と voiceDataSet のボイスを読み込む </summary>
+	public IEnumerator Loading()
+	{
+		SoundManager.CopyNowLoading = true;
+		AddSound();
+		while (NowLoading)
+		{
+			yield return null;
+		}
+		BGMLoaded = true;
+		SELoaded = true;
+		SoundManager.freePath = true;
+		SetFlag();
+		SoundManager.CopyNowLoading = false;
 	}
 }

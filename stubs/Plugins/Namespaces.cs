@@ -1,3 +1,28 @@
 // Stand-in: namespaces of outside libraries (SRDebugger, M4u, uPromise, Photon's ExitGames libs, ...)
 // that some files import with a using directive and take nothing from. Empty on purpose.
 namespace Master {}
+namespace if_root {}
+namespace if_root.user_data {}
+namespace GenieRestarter {}
+namespace Galvitia {}
+namespace sybelix.net {}
+namespace SRDebugger.UI.Controls {}
+namespace Certify.Runtime {}
+namespace uPromise {}
+namespace XmlSetting {}
+namespace UI {}
+namespace SpreadSheet.EnumTypes {}
+namespace PokerUtil {}
+namespace Partner {}
+namespace PN {}
+namespace Models {}
+namespace MobileLoginSDK {}
+namespace Mix {}
+namespace MenuUtility {}
+namespace MajinAttackType {}
+namespace M4uHelper {}
+namespace M4u {}
+namespace FittingData {}
+namespace ExitGamesLibs {}
+namespace CommonProject {}
+namespace Boomlagoon.JSON {}

@@ -1,4 +1,4 @@
-using System; using Extensions;
+using System;
 using UnityEngine;
 using System.Collections;
 using SRDebugger.UI.Controls;

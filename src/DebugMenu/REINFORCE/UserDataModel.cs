@@ -53,7 +53,7 @@ public class UserDataModel : APIBase {
 		}
 	}
 
-	public void setNewStaminaParam(int staminaNum , int stamina_time_second,int max_Stamina = -1)
+	public void setNewStaminaParam(int staminaNum , int stamina_time_second = 0,int max_Stamina = -1)
 	{
 		if (max_Stamina != -1)
 		{

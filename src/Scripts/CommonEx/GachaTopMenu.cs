@@ -322,7 +322,7 @@ public class GachaTopMenu : UIBase
                     {
                         switch (selectNum)
                         {
-                            case PopUpSelectMenu.EPopUpEnum.YES:
+                            case PopUpSelectMenu.EPopUpEnum.POSITIVE:
                                 StartCoroutine(openGachaResult(cnt));
                                 break;
                         }
@@ -391,7 +391,7 @@ public class GachaTopMenu : UIBase
         UIManager.NextScene("GachaAnimationMenu", true, false, (uiBase) =>
         {
             uiBase.GetComponent<GachaAnimationMenu>().setMajinData(majinParams[index], majinParams);
-            uiBase.GetComponent<GachaAnimationMenu>().gachaMode = (cnt > 1) ? GachaCheckMenu.LayoutMode.OneHund : GachaCheckMenu.LayoutMode.Single;
+            uiBase.GetComponent<GachaAnimationMenu>().gachaMode = (cnt > 1) ? GachaCheckMenu.LayoutMode.MULTIPLE_GACHA : GachaCheckMenu.LayoutMode.SINGLE_GACHA;
             uiBase.GetComponent<GachaAnimationMenu>().IsOverflow = overflow;
         });
         MenuDataModel.Instance.IsAutoDeleteConnetingMask = true;

@@ -189,7 +189,7 @@ public class FriendStatusMenu : UIBase {
 
 				if (actorArray[i] != null)
 				{
-					actorArray[i].PartsChange.CreateBody((ActorName)UserDataModel.Instance.uParam.characters[i].character_id);
+					actorArray[i].PartsChange.CreateBody((ActorName)UserDataModel.Instance.uParam.characters[i].character_id, true);
 				}
 			}
 		} else {
@@ -219,7 +219,7 @@ public class FriendStatusMenu : UIBase {
 
 				if (actorArray[i] != null)
 				{
-					actorArray[i].PartsChange.CreateBody(_dispFriendParam.characters[i]);
+					actorArray[i].PartsChange.CreateBody(_dispFriendParam.characters[i], true);
 				}
 			}
 		}

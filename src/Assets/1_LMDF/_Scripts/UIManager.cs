@@ -73,6 +73,12 @@ public class UIManager : MonoBehaviour
 		return g_CurrentSceneName;
 	}
 
+	// 一覧にある画面の置き先（Menu/Overlay/Scene...）。一覧に無い名前は例外
+	public static string GetLayerFolder(string scene_name)
+	{
+		return g_dUIList[scene_name].layerFolder;
+	}
+
 	private static Coroutine LoadAssetStart(string scene_name, System.Action<Object> callback)
 	{
 		return Instance.StartCoroutine(LoadAsset(scene_name, callback));
@@ -1096,7 +1102,7 @@ public class UIManager : MonoBehaviour
 	/// ボタンをブロック(非アクティブ化）する
 	/// </summary>
 	/// <param name="_flag"></param>
-	public static void ConnectingMask(bool _flag)
+	public static void ConnectingMask(bool _flag = true)
 	{
 		if(g_cUISystemConnectingMask != null)
 		{

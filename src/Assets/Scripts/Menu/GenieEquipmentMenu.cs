@@ -764,7 +764,7 @@ public class GenieEquipmentMenu : UIBase
     {
         Debug.Log("Before ******** " + characterParam.Length);
 
-        if (yesno == PopUpSelectMenu.EPopUpEnum.yes)
+        if (yesno == PopUpSelectMenu.EPopUpEnum.POSITIVE)
         {
             content.EquipCharaID = nowCheckID;
 

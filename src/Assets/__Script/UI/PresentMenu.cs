@@ -347,21 +347,21 @@ public class PresentMenu : UIBase {
                 case PresentType.MAJIN:
                     if (canExtend_majinBox)
                     {
-                        UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", delegate (GameObject res) { res.GetComponent<PopUpSelectMenu>().setPopMenu_simple((param) => { if (param == PopUpSelectMenu.EPopUpEnum.Positive) { UIManager.DestroyOverlay("Overlay"); UIManager.NextScene("ShopMenu", true, false, delegate (UIBase obj) { obj.GetComponent<ShopMenu>().openExtendShop(); }); } else { } }, "魔神所持枠がいっぱいで受け取れませんでした\n枠拡張をしますか？", "はい", "いいえ"); }, false);
+                        UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", delegate (GameObject res) { res.GetComponent<PopUpSelectMenu>().setPopMenu_simple((param) => { if (param == PopUpSelectMenu.EPopUpEnum.POSITIVE) { UIManager.DestroyOverlay("Overlay"); UIManager.NextScene("ShopMenu", true, false, delegate (UIBase obj) { obj.GetComponent<ShopMenu>().openExtendShop(); }); } else { } }, "魔神所持枠がいっぱいで受け取れませんでした\n枠拡張をしますか？", "はい", "いいえ"); }, false);
                     }
                     else
                     {
-                        UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", delegate (GameObject res) { res.GetComponent<PopUpSelectMenu>().setPopMenu_simple((param) => { if (param == PopUpSelectMenu.EPopUpEnum.Positive) { UIManager.DestroyOverlay("Overlay"); UIManager.NextScene("ReinforcementMenu", true, false, null); } else { } }, "これ以上魔神を所持できません\n魔神を売却しますか？", "はい", "いいえ"); }, false);
+                        UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", delegate (GameObject res) { res.GetComponent<PopUpSelectMenu>().setPopMenu_simple((param) => { if (param == PopUpSelectMenu.EPopUpEnum.POSITIVE) { UIManager.DestroyOverlay("Overlay"); UIManager.NextScene("ReinforcementMenu", true, false, null); } else { } }, "これ以上魔神を所持できません\n魔神を売却しますか？", "はい", "いいえ"); }, false);
                     }
                     break;
                 case PresentType.EQUIP:
                     if (canExtend_cloakBox)
                     {
-                        UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", delegate (GameObject res) { res.GetComponent<PopUpSelectMenu>().setPopMenu_simple((param) => { if (param == PopUpSelectMenu.EPopUpEnum.Positive) { UIManager.DestroyOverlay("Overlay"); UIManager.NextScene("ShopMenu", true, false, delegate (UIBase obj) { obj.GetComponent<ShopMenu>().openExtendShop(); }); } else { } }, "衣装所持枠がいっぱいで受け取れませんでした\n枠拡張をしますか？", "はい", "いいえ"); }, false);
+                        UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", delegate (GameObject res) { res.GetComponent<PopUpSelectMenu>().setPopMenu_simple((param) => { if (param == PopUpSelectMenu.EPopUpEnum.POSITIVE) { UIManager.DestroyOverlay("Overlay"); UIManager.NextScene("ShopMenu", true, false, delegate (UIBase obj) { obj.GetComponent<ShopMenu>().openExtendShop(); }); } else { } }, "衣装所持枠がいっぱいで受け取れませんでした\n枠拡張をしますか？", "はい", "いいえ"); }, false);
                     }
                     else
                     {
-                        UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", delegate (GameObject res) { res.GetComponent<PopUpSelectMenu>().setPopMenu_simple((param) => { if (param == PopUpSelectMenu.EPopUpEnum.Positive) { UIManager.DestroyOverlay("Overlay"); UIManager.NextScene("CloakMenu",true,false,null); } else { } }, "これ以上衣装を所持できません\n衣装を売却しますか？", "はい", "いいえ"); }, false);
+                        UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", delegate (GameObject res) { res.GetComponent<PopUpSelectMenu>().setPopMenu_simple((param) => { if (param == PopUpSelectMenu.EPopUpEnum.POSITIVE) { UIManager.DestroyOverlay("Overlay"); UIManager.NextScene("CloakMenu",true,false,null); } else { } }, "これ以上衣装を所持できません\n衣装を売却しますか？", "はい", "いいえ"); }, false);
                     }
                     break;
                 default:

@@ -94,6 +94,9 @@ using UnityEngine;
         public bool is_boss;
 		public int dresscode_type;
 		public int dresscode_parameter;
+
+		// イベントクエストの種類（1～6 は曜日）
+		public enum EventType { guerrilla = 7, limitTime = 8 }
     }
 
     public class MstEquip
@@ -132,6 +135,9 @@ using UnityEngine;
         public string title;
         public string content;
         public int version;
+
+        // ヘルプの種類
+        public enum HelpID { Help = 1, GetUserInformation = 2 }
     }
 
 	public class MstItem {

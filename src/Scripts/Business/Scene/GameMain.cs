@@ -40,7 +40,7 @@ public class GameMain : UIBase
 
     protected override void Update()
     {
-        if (!Initialized && GameManager.GameStatus >= GameStatus.Start)
+        if (!Initialized && GameManager.GameStatus >= GameManager.EnumGameStatus.START)
             Initialized = true;
     }
 

@@ -587,7 +587,7 @@ public class BootMenu : UIBase {
           obj.GetComponent<PopUpSelectMenu>().setPopMenu_simple(
             (PopUpSelectMenu.EPopUpEnum num) =>
             {
-              if(num == PopUpSelectMenu.EPopUpEnum.OK_BUTTON)
+              if(num == PopUpSelectMenu.EPopUpEnum.POSITIVE)
               {
                 string a = string.Empty;
                 if (string.IsNullOrEmpty(Config.inviteCode_For_ContactUs))

@@ -106,17 +106,17 @@ public class ZALNETOR_Attack : ZALNETOR_AttackBase
                     switch( Data.TypeOfBullet )
                     {
                         case BulletType.MELEE:
-                            attackActor = ActorManager.CreateActor( Data.ActorName, (Actor.Status.Team == Team.PLAYER) ? ActorType.PLAYER_BULLET : ActorType.ENEMY_BULLET, Actor.MyTransform, Data.Position );
+                            attackActor = ActorManager.CreateActor( Data.ActorName, (Actor.Status.Team == ZALNETOR_Status.TeamDef.Player) ? ActorType.PLAYER_BULLET : ActorType.ENEMY_BULLET, Actor.MyTransform, Data.Position );
                             break;
                         case BulletType.RANGED:
-                            attackActor = ActorManager.CreateActor( Data.ActorName, (Actor.Status.Team == Team.PLAYER) ? ActorType.PLAYER_BULLET : ActorType.ENEMY_BULLET, GameManager.worldTrans, Actor.MyTransform.position + Actor.MyTransform.rotation * Data.Position, Actor.MyTransform.rotation * Data.Rotation );
+                            attackActor = ActorManager.CreateActor( Data.ActorName, (Actor.Status.Team == ZALNETOR_Status.TeamDef.Player) ? ActorType.PLAYER_BULLET : ActorType.ENEMY_BULLET, GameManager.worldTrans, Actor.MyTransform.position + Actor.MyTransform.rotation * Data.Position, Actor.MyTransform.rotation * Data.Rotation );
                             break;
                     }
 
                     if( attackActor != null )
                     {
                         attackActor.ParentActorName = Actor.MyActorName;
-                        attackActor.tag = (Actor.Status.Team == Team.PLAYER) ? "PlayerAttack" : "EnemyAttack";
+                        attackActor.tag = (Actor.Status.Team == ZALNETOR_Status.TeamDef.Player) ? "PlayerAttack" : "EnemyAttack";
                         attackActor.Status.Attack = Actor.Status.Attack;
                         attackActor.Hit.Do(Actor, AtkData, Data);
 
@@ -440,7 +440,7 @@ public class ZALNETOR_Attack : ZALNETOR_AttackBase
         if (Actor.tag == "Player")
         {
             // サーチ時の攻撃なら追尾性能が高くなる
-            if (Data.TargetFollowType == TargetFollowDatum.SEARCH
+            if (Data.TargetFollowType == FollowType.SEARCH
              && Actor.LockOn.IsLockOn)
             {
                 Actor.LockOn.LookAtTarget();

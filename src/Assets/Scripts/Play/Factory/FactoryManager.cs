@@ -445,7 +445,7 @@ public abstract class FactoryMachineBase
 		UIManager.LoadOverlay ("PopUpSelectMenu", "Overlay", delegate(GameObject obj) {
 			FactoryObjectBase.objectTapEnable = false;
 			obj.GetComponent<PopUpSelectMenu> ().setPopMenu_useStone (delegate(PopUpSelectMenu.EPopUpEnum num) {
-				if (num == PopUpSelectMenu.EPopUpEnum.TapYes) {
+				if (num == PopUpSelectMenu.EPopUpEnum.POSITIVE) {
 					
 					if (ModelManager.UserDataModel.uParam.magic_stone < useCnt) {
 						stoneError ();
@@ -783,7 +783,7 @@ public class AvatarMachineData : FactoryMachineBase
 	{
 			UIManager.LoadOverlay ("PopUpSelectMenu", "Overlay", delegate(GameObject obj) {
 				obj.GetComponent<PopUpSelectMenu>().setPopMenu_simple(delegate(PopUpSelectMenu.EPopUpEnum num) {
-					if(num == PopUpSelectMenu.EPopUpEnum.TapYes){
+					if(num == PopUpSelectMenu.EPopUpEnum.POSITIVE){
 						
 						UIManager.ConnectingMask (true);
 						FactoryObjectBase.objectTapEnable = false;
@@ -813,7 +813,7 @@ public class AvatarMachineData : FactoryMachineBase
 		UIManager.LoadOverlay ("PopUpSelectMenu", "Overlay", delegate(GameObject obj) {
 			FactoryObjectBase.objectTapEnable = false;
 			obj.GetComponent<PopUpSelectMenu> ().setPopMenu_useStone (delegate(PopUpSelectMenu.EPopUpEnum num) {
-				if (num == PopUpSelectMenu.EPopUpEnum.TapYes) {
+				if (num == PopUpSelectMenu.EPopUpEnum.POSITIVE) {
 					if (ModelManager.UserDataModel.uParam.magic_stone < useCnt) {
 						stoneError ();
 					} else {
@@ -834,7 +834,7 @@ public class AvatarMachineData : FactoryMachineBase
 	{
 			UIManager.LoadOverlay ("PopUpSelectMenu", "Overlay", delegate(GameObject obj2) {
 				obj2.GetComponent<PopUpSelectMenu> ().setPopMenu_simple (delegate(PopUpSelectMenu.EPopUpEnum num) {
-					if (num == PopUpSelectMenu.EPopUpEnum.TapYes) {
+					if (num == PopUpSelectMenu.EPopUpEnum.POSITIVE) {
 							UIManager.NextScene ("ShopMenu", true, false, delegate(UIBase obj) {
 								obj.GetComponent<ShopMenu> ().openStoneShop ();
 							});

@@ -28,6 +28,7 @@ public class GeneratorManager : SingletonBehaviourBase<GeneratorManager>
 	public IEnumerator LoadData(int _questID)
 	{
 		GeneratorDataList.Clear();
+		GenerateActorList.Clear();
 
 		string path = "GeneratorData_" + _questID;
 

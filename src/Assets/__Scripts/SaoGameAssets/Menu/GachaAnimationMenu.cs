@@ -184,7 +184,7 @@ public class GachaAnimationMenu : UIBase {
 					SoundManager.UnPauseBGM();
 					touchLabel.SetActive(false);
 					SoundManager.PlaySEWithSeNo(SeNo.Decide);
-					if (gachaMode == GachaCheckMenu.LayoutMode.Single)
+					if (gachaMode == GachaCheckMenu.LayoutMode.SINGLE_GACHA)
 					{
 						nowMode = Mode.Result;
 						UIManager.LoadOverlay("GenieDetailsMenu", "Overlay", SetGenieDetailData);
@@ -254,7 +254,7 @@ public class GachaAnimationMenu : UIBase {
 		rarity = mData.rarity;
 		if (rarity < 0) rarity = 0;
 		if (rarity > 5) rarity = StarMax - 1;
-		if (gachaMode == GachaCheckMenu.LayoutMode.Single)
+		if (gachaMode == GachaCheckMenu.LayoutMode.SINGLE_GACHA)
 		{
 			float lowProbability = 0;
 			float roll = UnityEngine.Random.value;

@@ -232,7 +232,7 @@ public class RecipeItemSelectMenu : UIBase
 					 (PopUpSelectMenu.EPopUpEnum num)
 					 =>
 					 {
-						 if (num == PopUpSelectMenu.EPopUpEnum.YES)
+						 if (num == PopUpSelectMenu.EPopUpEnum.POSITIVE)
 						 {
 							 if (missingMaterialNum <= myStone)
 							 {

@@ -166,7 +166,7 @@ public class ZALNETOR_PartsChange : ZALNETOR_PartsChangeBase
 	{
 		Transform findObject = null;
 		if (_type == AvatarPartsType.BODY || _type == AvatarPartsType.BODY_AND_LEG) {
-			if (DefaultSex == AvatarSex.MALE) {
+			if (DefaultSex == Sex.MALE) {
 				findObject = parent.FindChild(BodyObjectNameMale);
 			}
 			if (findObject == null && DefaultBustSize == BustSize.L) {
@@ -177,7 +177,7 @@ public class ZALNETOR_PartsChange : ZALNETOR_PartsChangeBase
 				findObject = parent.FindChild(BodyObjectNameFemale);
 			}
 		} else if (_type == AvatarPartsType.LEG) {
-			if (DefaultSex == AvatarSex.MALE) {
+			if (DefaultSex == Sex.MALE) {
 				findObject = parent.FindChild(LegObjectNameMale);
 			}
 			if (findObject == null) {

@@ -135,7 +135,7 @@ public class ShopStaminaHealMenu :  UIBase
                         (num) =>
                         {
                             // はいを押されて
-                            if (num == PopUpSelectMenu.EPopUpEnum.YES)
+                            if (num == PopUpSelectMenu.EPopUpEnum.POSITIVE)
                             {
                                 // 通信
                                 StartCoroutine(healConnect());

@@ -1,0 +1,424 @@
+// The Unity player's part (DESIGN.md "The player"): builds what the Boot scene holds, as the game's
+// code finds it, and runs the player loop on typed commands.
+//   Player.Boot()            the Boot scene: HUDRoot (UIRoot, UIManager) / HUDCamera / {System, Menu,
+//                            Overlay, Game}, the system panels UIManager.Start looks up under System,
+//                            and the managers the code reaches through Instance.
+//   Player.Execute(line)     runs one command; its output (and the exceptions the frames print) goes
+//                            to standard output and is returned.
+//   Player.Dump(path)        the active hierarchy under path (all roots when null) as text.
+//   Player.Reset()           for tests: PlayerLoop.Reset() and the game's static fields as at start.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Player
+{
+	static readonly Assembly game = typeof(UIManager).Assembly;
+
+	// the panels UIManager.Start finds under HUDRoot/HUDCamera/System
+	static readonly string[] systemPanels = { "UISystemMask", "UISystemDialog", "UISystemNowLoading", "UISystemOverlayMask", "UISystemChangeMask", "UISystemConnectingMask" };
+
+	// the managers on their own objects (Awake sets the instance), with the children their Awake finds
+	static readonly string[][] managers =
+	{
+		new string[] { "ModelManager" },
+		new string[] { "AssetBundleManager" },
+		new string[] { "SoundManager", "BGMChannelPrimary:BGMChannel", "BGMChannelSecondary:BGMChannel", "SEChannel:SEChannel", "VOICEChannel:VOICEChannel" },
+		new string[] { "NetWorkManager" },
+		new string[] { "EffectManager" },
+		new string[] { "FactoryAssetManager" },
+		new string[] { "MaterialManager" },
+		new string[] { "RecipeManager" },
+		new string[] { "AvatarPartsManager" },
+		new string[] { "ActorManager" },
+		new string[] { "GenieMasterManager" },
+		new string[] { "EnemyParamManager" },
+		new string[] { "TipsManager" },
+		new string[] { "AttackDataManager" },
+		new string[] { "GenieTextureManager" },
+		new string[] { "TutorialManager" },
+		new string[] { "Factory3DModelAssetManager" },
+	};
+
+	static readonly List<GameObject> bootRoots = new List<GameObject>();
+
+	public static bool Quitted { get; private set; }
+
+	// ---- the Boot scene ----
+	public static void Boot()
+	{
+		bootRoots.Clear();
+		Quitted = false;
+
+		GameObject hudRoot = new GameObject("HUDRoot");
+		bootRoots.Add(hudRoot);
+		hudRoot.AddComponent<UIRoot>();
+		GameObject hudCamera = Child(hudRoot, "HUDCamera");
+		Camera cam = hudCamera.AddComponent<Camera>();
+		hudCamera.AddComponent<UICamera>();
+		GameObject center = Child(hudCamera, "Center");
+		GameObject system = Child(hudCamera, "System");
+		Child(hudCamera, "Menu");
+		Child(hudCamera, "Overlay");
+		Child(hudCamera, "Game");
+		GameObject cam2d = Child(hudRoot, "Game2DCamera");
+		Camera game2d = cam2d.AddComponent<Camera>();
+
+		UIManager ui = hudRoot.AddComponent<UIManager>();
+		ui.HUDCamera = cam;
+		ui.game2DCamera = game2d;
+
+		foreach (string name in systemPanels)
+		{
+			GameObject panel = Child(system, name);
+			Object.MarkPlaceholder(panel);
+			if (game.GetType(name) != null) Add(panel, name);
+		}
+		WireDialogButtons(system.transform.Find("UISystemDialog"));
+
+		foreach (string[] m in managers)
+		{
+			GameObject go = new GameObject(m[0]);
+			bootRoots.Add(go);
+			Object.MarkPlaceholder(go);
+			for (int i = 1; i < m.Length; i++)
+			{
+				string[] p = m[i].Split(':');
+				GameObject ch = Child(go, p[0]);
+				Object.MarkPlaceholder(ch);
+				Add(ch, p[1]);
+			}
+			if (m[0] == "NetWorkManager")
+			{
+				go.AddComponent<PhotonView>().viewID = 1;
+				Add(go, "PhotonViewManager");
+			}
+			Component c = Add(go, m[0]);
+			// EffectManager.Create2D falls back to HUDCamera/Center: the scene's reference
+			if (m[0] == "EffectManager" && c != null) SetField(c, "center", center.transform);
+		}
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static Component Add(GameObject go, string className)
+	{
+		Type t = game.GetType(className);
+		if (t == null)
+		{
+			Console.WriteLine("Boot: class " + className + " is not in the build");
+			return null;
+		}
+		return go.AddComponent(t);
+	}
+
+	static void SetField(object target, string name, object value)
+	{
+		FieldInfo f = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		if (f != null) f.SetValue(target, value);
+	}
+
+	// The dialog's buttons call its OnClickButtonXXX (UIButton.onClick as the scene wires it).
+	static void WireDialogButtons(Transform dialog)
+	{
+		if (dialog == null) return;
+		MonoBehaviour target = dialog.gameObject.GetComponent("UISystemDialog") as MonoBehaviour;
+		if (target == null) return;
+		foreach (string b in new string[] { "ButtonOK", "ButtonYes", "ButtonNo", "ButtonLink" })
+		{
+			UIButton button = dialog.Find(b).gameObject.AddComponent<UIButton>();
+			EventDelegate d = new EventDelegate();
+			d.target = target;
+			d.methodName = "OnClick" + b;
+			button.onClick.Add(d);
+		}
+	}
+
+	// ---- reset (tests) ----
+	public static void Reset()
+	{
+		PlayerLoop.Reset();
+		bootRoots.Clear();
+		Quitted = false;
+		Type[] types;
+		try { types = game.GetTypes(); }
+		catch (ReflectionTypeLoadException e) { types = e.Types; }
+		HashSet<Type> done = new HashSet<Type>();
+		foreach (Type t in types)
+		{
+			if (t == null) continue;
+			for (Type b = t; b != null && b.Assembly == game; b = b.BaseType)
+				if (!b.ContainsGenericParameters && done.Add(b)) ResetStatics(b);
+		}
+	}
+
+	static void ResetStatics(Type t)
+	{
+		foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		{
+			if (f.IsLiteral || f.IsInitOnly) continue;
+			try { f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null); }
+			catch (Exception) { }
+		}
+		if (t.TypeInitializer == null) return;
+		try { t.TypeInitializer.Invoke(null, null); }
+		catch (Exception e) { PlayerLoop.Print(e); }
+	}
+
+	// ---- commands ----
+	public static string Execute(string line)
+	{
+		StringWriter buf = new StringWriter();
+		TextWriter old = Console.Out;
+		Console.SetOut(new Tee(old, buf));
+		try { Run(line); }
+		catch (Exception e) { PlayerLoop.Print(e); }
+		finally
+		{
+			Console.Out.Flush();
+			Console.SetOut(old);
+		}
+		return buf.ToString();
+	}
+
+	static void Run(string line)
+	{
+		List<string> a = Split(line);
+		if (a.Count == 0 || a[0].StartsWith("#")) return;
+		switch (a[0])
+		{
+			case "wait":
+				PlayerLoop.Run(a.Count > 1 ? int.Parse(a[1]) : 1);
+				break;
+			case "open":
+				if (Need(a, 2, "open NAME")) Open(a[1]);
+				break;
+			case "click":
+				if (Need(a, 2, "click PATH")) Click(a[1]);
+				break;
+			case "call":
+				if (Need(a, 3, "call PATH METHOD [ARG...]")) Call(a[1], a[2], a.GetRange(3, a.Count - 3));
+				break;
+			case "touch":
+				if (!Need(a, 3, "touch X Y [N]")) break;
+				int tn = a.Count > 3 ? int.Parse(a[3]) : 1;
+				Input.Touch(new Vector2(F(a[1]), F(a[2])), tn);
+				PlayerLoop.Run(tn + 1);
+				break;
+			case "drag":
+				if (!Need(a, 6, "drag X1 Y1 X2 Y2 N")) break;
+				int dn = int.Parse(a[5]);
+				Input.Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4])), dn);
+				PlayerLoop.Run(dn + 1);
+				break;
+			case "key":
+				if (!Need(a, 2, "key NAME [N]")) break;
+				int kn = a.Count > 2 ? int.Parse(a[2]) : 1;
+				Input.PressKey(a[1], kn);
+				PlayerLoop.Run(kn + 1);
+				break;
+			case "dump":
+				Console.Write(Dump(a.Count > 1 ? a[1] : null));
+				break;
+			case "quit":
+				Quitted = true;
+				break;
+			default:
+				Console.WriteLine("unknown command: " + a[0]);
+				break;
+		}
+	}
+
+	static bool Need(List<string> a, int count, string usage)
+	{
+		if (a.Count >= count) return true;
+		Console.WriteLine("usage: " + usage);
+		return false;
+	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	// words split on blanks; "double quotes" keep blanks in one word
+	static List<string> Split(string line)
+	{
+		List<string> res = new List<string>();
+		StringBuilder w = null;
+		bool quoted = false;
+		foreach (char ch in line.Trim())
+		{
+			if (ch == '"') { quoted = !quoted; if (w == null) w = new StringBuilder(); continue; }
+			if (!quoted && char.IsWhiteSpace(ch))
+			{
+				if (w != null) res.Add(w.ToString());
+				w = null;
+				continue;
+			}
+			if (w == null) w = new StringBuilder();
+			w.Append(ch);
+		}
+		if (w != null) res.Add(w.ToString());
+		return res;
+	}
+
+	// as the game's debug menu opens a screen: an overlay with LoadOverlay, the others with NextScene
+	static void Open(string name)
+	{
+		string folder = UIManager.GetLayerFolder(name);
+		Console.WriteLine("open " + name + " (" + folder + ")");
+		if (folder == "Overlay") UIManager.LoadOverlay(name);
+		else UIManager.NextScene(name);
+	}
+
+	static void Click(string path)
+	{
+		GameObject go = Resolve(path);
+		if (go == null) { Console.WriteLine("no object at " + path); return; }
+		if (!UICamera.SimulateClick(go)) Console.WriteLine("the tap does not reach " + path);
+	}
+
+	static void Call(string path, string method, List<string> args)
+	{
+		GameObject go = Resolve(path);
+		if (go == null) { Console.WriteLine("no object at " + path); return; }
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			if (c is Transform) continue;
+			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
+			{
+				object[] values;
+				if (m.Name != method || m.IsGenericMethodDefinition || !Convert(m.GetParameters(), args, out values)) continue;
+				object r;
+				try { r = m.Invoke(m.IsStatic ? null : c, values); }
+				catch (TargetInvocationException e) { PlayerLoop.Print(e.InnerException ?? e); return; }
+				if (r is IEnumerator && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine((IEnumerator)r);
+				else if (m.ReturnType != typeof(void)) Console.WriteLine(c.GetType().Name + "." + method + " -> " + (r == null ? "null" : r.ToString()));
+				return;
+			}
+		}
+		Console.WriteLine("no public method " + method + " taking " + args.Count + " argument(s) on " + path);
+	}
+
+	static bool Convert(ParameterInfo[] ps, List<string> args, out object[] values)
+	{
+		values = new object[ps.Length];
+		if (args.Count > ps.Length) return false;
+		for (int i = 0; i < ps.Length; i++)
+		{
+			if (i >= args.Count)
+			{
+				if (!ps[i].IsOptional) return false;
+				values[i] = ps[i].DefaultValue;
+				continue;
+			}
+			Type t = ps[i].ParameterType;
+			try
+			{
+				if (t == typeof(string)) values[i] = args[i];
+				else if (t.IsEnum) values[i] = Enum.Parse(t, args[i], true);
+				else values[i] = System.Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
+			}
+			catch (Exception) { return false; }
+		}
+		return true;
+	}
+
+	// ---- objects by path (inactive ones too) ----
+	static List<GameObject> Roots()
+	{
+		List<GameObject> roots = new List<GameObject>();
+		foreach (GameObject go in bootRoots)
+			if (go != null && go.transform.parent == null) roots.Add(go);
+		foreach (Object o in Object.FindObjectsOfType(typeof(Transform)))
+		{
+			GameObject root = ((Transform)o).root.gameObject;
+			if (!roots.Contains(root)) roots.Add(root);
+		}
+		return roots;
+	}
+
+	public static GameObject Resolve(string path)
+	{
+		string[] parts = path.Trim('/').Split('/');
+		foreach (GameObject root in Roots())
+		{
+			if (root.name != parts[0]) continue;
+			Transform t = root.transform;
+			for (int i = 1; i < parts.Length && t != null; i++) t = ChildNamed(t, parts[i]);
+			if (t != null) return t.gameObject;
+		}
+		return null;
+	}
+
+	// a child that is there (Transform.Find would invent one on a placeholder)
+	static Transform ChildNamed(Transform t, string name)
+	{
+		for (int i = 0; i < t.childCount; i++)
+			if (t.GetChild(i).name == name) return t.GetChild(i);
+		return null;
+	}
+
+	// ---- dump ----
+	public static string Dump(string path)
+	{
+		StringBuilder sb = new StringBuilder();
+		if (string.IsNullOrEmpty(path))
+		{
+			foreach (GameObject root in Roots())
+				if (root.activeSelf) DumpTree(root, 0, sb);
+		}
+		else
+		{
+			GameObject go = Resolve(path);
+			if (go == null) sb.Append("no object at " + path + "\n");
+			else DumpTree(go, 0, sb);
+		}
+		return sb.ToString();
+	}
+
+	static void DumpTree(GameObject go, int depth, StringBuilder sb)
+	{
+		sb.Append(' ', depth * 2).Append(go.name).Append(" [");
+		string labels = "";
+		bool first = true;
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			if (c is Transform) continue;
+			if (!first) sb.Append(", ");
+			first = false;
+			sb.Append(c.GetType().Name);
+			UILabel label = c as UILabel;
+			if (label != null) labels += " \"" + (label.text ?? "").Replace("\n", "\\n") + "\"";
+		}
+		sb.Append(']').Append(labels);
+		if (!go.activeInHierarchy) { sb.Append(" (inactive)\n"); return; }
+		sb.Append('\n');
+		for (int i = 0; i < go.transform.childCount; i++)
+		{
+			GameObject ch = go.transform.GetChild(i).gameObject;
+			if (ch.activeSelf) DumpTree(ch, depth + 1, sb);
+		}
+	}
+
+	// writes to two writers: the console and the command's output
+	class Tee : TextWriter
+	{
+		readonly TextWriter a, b;
+		public Tee(TextWriter a, TextWriter b) { this.a = a; this.b = b; }
+		public override Encoding Encoding { get { return Encoding.UTF8; } }
+		public override void Write(char value) { a.Write(value); b.Write(value); }
+		public override void Write(string value) { a.Write(value); b.Write(value); }
+		public override void Write(char[] buffer, int index, int count) { a.Write(buffer, index, count); b.Write(buffer, index, count); }
+		public override void Flush() { a.Flush(); b.Flush(); }
+	}
+}

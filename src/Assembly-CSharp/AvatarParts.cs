@@ -1,0 +1,52 @@
+/// <summary>
+/// アバターパーツID（サーバーの equip_id / AvatarData.AvatarID と同じ値）
+/// 髪は 1000000 未満、顔は 2000000 未満（AvatarPartsManager.GetData）、装備はその上
+/// xxxx_yy は 番号*100+色違い
+/// </summary>
+public enum AvatarParts
+{
+	NONE = -1,		// 装備なし（サーバーの 0 は -1 に置き換えて入る）
+
+	// 髪
+	HAIR_START = 0,
+	HAIR_0001,
+	HAIR_0002,
+	HAIR_0003,
+	HAIR_0004,
+	HAIR_0005,
+
+	// 顔
+	FACE_START = 1000000,
+	FACE_0001,
+	FACE_0002,
+	FACE_0003,
+	FACE_0004,
+	FACE_0005,
+
+	// 頭飾り
+	HEAD_AC_0001_00 = 2000100,
+
+	// 上着
+	TOPS_START = 3000000,
+	TOPS_0001_00 = 3000100,
+	TOPS_0002_00 = 3000200,
+	TOPS_0003_00 = 3000300,
+	TOPS_0004_00 = 3000400,
+	TOPS_0005_00 = 3000500,
+
+	// 下衣
+	BOTTOMS_START = 4000000,
+	BOTTOMS_0001_00 = 4000100,
+	BOTTOMS_0002_00 = 4000200,
+	BOTTOMS_0003_00 = 4000300,
+	BOTTOMS_0004_00 = 4000400,
+	BOTTOMS_0005_00 = 4000500,
+
+	// 背中飾り
+	TOPS_AC_START = 5000000,
+	TOPS_AC_0001_00 = 5000100,
+	TOPS_AC_0002_00 = 5000200,
+	TOPS_AC_0003_00 = 5000300,
+	TOPS_AC_0004_00 = 5000400,
+	TOPS_AC_0005_00 = 5000500,
+}

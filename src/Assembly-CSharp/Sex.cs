@@ -1,0 +1,8 @@
+/// <summary>
+/// アバターの性別
+/// </summary>
+public enum Sex
+{
+	MALE,
+	FEMALE,
+}

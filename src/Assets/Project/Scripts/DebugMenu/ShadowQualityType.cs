@@ -1,0 +1,8 @@
+/// <summary>
+/// 影の品質設定
+/// </summary>
+public enum ShadowQualityType
+{
+	HIGH,
+	LOW,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// ボス種別（EnemyParam.BossType の値）
+/// </summary>
+public enum EnemyBossType
+{
+	NORMAL,
+}

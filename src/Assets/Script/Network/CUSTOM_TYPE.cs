@@ -1,0 +1,9 @@
+/// <summary>
+/// Photon に登録するカスタム型のコード
+/// </summary>
+public enum CUSTOM_TYPE
+{
+	ENEMY_STATUS,
+	PLAYER_STATUS,
+	PHOTON_TEST,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// ヘルプボタンが開くページ
+/// </summary>
+public enum HELP_PAGE
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// 性別（マスター・ユーザーの gender）
+/// </summary>
+public enum GenderType
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// クエストのジャンル（マスターの quest_genre）
+/// </summary>
+public enum QuestGenre
+{
+}

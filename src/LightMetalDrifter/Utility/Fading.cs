@@ -1,0 +1,8 @@
+namespace NORVIRIX{
+	/// <summary>
+	/// Fade の向き
+	/// </summary>
+	public enum Fading{
+		FadeOut,
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// ストーリーのボイス有無
+/// </summary>
+public enum VoiceStatus
+{
+	NONE,
+	FULLVOICE,
+	PARTVOICE
+}

@@ -1,0 +1,9 @@
+// Stand-in for the NGUI asset's UISlider: a bar with a value from 0 to 1.
+using UnityEngine;
+
+public class UISlider : MonoBehaviour
+{
+	[SerializeField] float mValue = 1f;
+
+	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
+}

@@ -1,0 +1,282 @@
+// Stand-in for Unity's assets: Resources, AssetBundle, AsyncOperation and the asset types
+// (Texture, AudioClip, Material, Shader, Mesh, ScriptableObject, ...). Every asset is a blank
+// placeholder named after the asset's file name:
+//  - a prefab (a GameObject, or a Component asked for) is a GameObject carrying the MonoBehaviour
+//    whose class has that name, if one exists in the loaded assemblies; its serialized fields are
+//    filled as Unity's deserializer leaves them (strings "", [Serializable] classes new, arrays and
+//    lists empty, each GameObject/Component field a blank child object named after the field
+//    carrying that component, to a depth of 3);
+//  - a ScriptableObject when a ScriptableObject class has the asset's name: a blank one of that
+//    class, filled the same way (asked for as another ScriptableObject type: null);
+//  - textures, clips, materials and the like: blank objects named after the asset (a serialized
+//    field of such a type: a blank one named after the field).
+// A placeholder object answers GetComponent<T>() for a concrete Component it lacks by adding a blank
+// one, and transform.Find(name) for a missing child by adding a blank child (Object.IsPlaceholder).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class Placeholders
+	{
+		const int MaxDepth = 3;
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+		// the class named so (global namespace first) among the loaded assemblies
+		internal static Type FindType(string name)
+		{
+			Assembly[] asms = AppDomain.CurrentDomain.GetAssemblies();
+			if (asms.Length != asmCount) { types.Clear(); asmCount = asms.Length; }
+			Type found;
+			if (types.TryGetValue(name, out found)) return found;
+			foreach (Assembly a in asms)
+			{
+				if (a.IsDynamic) continue;
+				Type[] ts;
+				try { ts = a.GetTypes(); }
+				catch (ReflectionTypeLoadException e) { ts = e.Types; }
+				foreach (Type t in ts)
+				{
+					if (t == null || t.Name != name || t.IsAbstract || t.IsGenericType) continue;
+					if (!typeof(MonoBehaviour).IsAssignableFrom(t) && !typeof(ScriptableObject).IsAssignableFrom(t)) continue;
+					if (found == null || t.Namespace == null) found = t;
+				}
+			}
+			types[name] = found;
+			return found;
+		}
+		static int asmCount;
+
+		internal static string FileName(string path)
+		{
+			if (string.IsNullOrEmpty(path)) return "";
+			int q = path.IndexOf('?');
+			if (q >= 0) path = path.Substring(0, q);
+			path = path.TrimEnd('/');
+			int s = path.LastIndexOfAny(new char[] { '/', '\\' });
+			if (s >= 0) path = path.Substring(s + 1);
+			int dot = path.LastIndexOf('.');
+			return dot > 0 ? path.Substring(0, dot) : path;
+		}
+
+		internal static GameObject Prefab(string assetName)
+		{
+			string name = FileName(assetName);
+			GameObject go = new GameObject(name, true);
+			go.isAsset = true;
+			go.placeholder = true;
+			Type t = FindType(name);
+			if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t)) go.AddComponent(t);
+			return go;
+		}
+
+		internal static GameObject Scene(string sceneName)
+		{
+			PlayerLoop.HoldAwake();
+			try
+			{
+				GameObject go = new GameObject(FileName(sceneName), true);
+				go.placeholder = true;
+				Type t = FindType(go.name);
+				if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t)) go.AddComponent(t);
+				return go;
+			}
+			finally { PlayerLoop.ReleaseAwake(); }
+		}
+
+		internal static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name, true);
+			go.placeholder = true;
+			go.placeholderDepth = parent.placeholderDepth + 1;
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		// The asset named so, as the type asked for.
+		internal static Object Asset(string path, Type type)
+		{
+			string name = FileName(path);
+			if (type == null) type = typeof(Object);
+			Type named = FindType(name);
+			if (named != null && typeof(ScriptableObject).IsAssignableFrom(named) && type.IsAssignableFrom(named)) type = named;
+			if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(name);
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject go = Prefab(name);
+				return type.IsAbstract || type.IsInterface ? go.FindComponent(type) : go.GetComponent(type);
+			}
+			// a ScriptableObject only when a class of the type asked for has the asset's name
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && type != named) return null;
+			if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
+			Object o = (Object)Object.CreateBlank(type);
+			if (o == null) return null;
+			o.objName = name;
+			if (o is ScriptableObject) FillFields(o, null, 0);
+			return o;
+		}
+
+		internal static void Fill(Component c, GameObject owner, int unused)
+		{
+			if (c is Transform) return;
+			FillFields(c, owner, 0);
+		}
+
+		static void FillFields(object target, GameObject owner, int depth)
+		{
+			Type stop = target is MonoBehaviour ? typeof(MonoBehaviour) : (target is ScriptableObject ? typeof(ScriptableObject) : typeof(Object));
+			foreach (FieldInfo f in Object.AllFields(target.GetType(), stop))
+			{
+				if (!Object.IsSerialized(f)) continue;
+				object v = f.GetValue(target);
+				if (v != null && !(v is Object)) { if (f.FieldType.IsValueType || v is string || depth > 5) continue; }
+				if (v is Object && (Object)v) continue;
+				object n = Blank(f.FieldType, f.Name, owner, depth);
+				if (n != null || v != null) f.SetValue(target, n);
+			}
+		}
+
+		static object Blank(Type t, string fieldName, GameObject owner, int depth)
+		{
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+			if (typeof(Object).IsAssignableFrom(t))
+			{
+				bool deep = owner == null || owner.placeholderDepth >= MaxDepth;
+				if (t == typeof(GameObject)) return deep ? null : Child(owner, fieldName);
+				if (typeof(Component).IsAssignableFrom(t))
+				{
+					if (deep || t.IsAbstract) return null;
+					GameObject ch = Child(owner, fieldName);
+					return t == typeof(Transform) ? ch.transform : ch.AddComponent(t);
+				}
+				// textures, materials, clips and the like: a blank asset named after the field
+				if (t.IsAbstract || t == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(t)) return null;
+				Object asset = (Object)Object.CreateBlank(t);
+				if (asset != null) asset.objName = fieldName;
+				return asset;
+			}
+			if (t.IsValueType || t.IsAbstract || t.IsInterface || depth > 5) return null;
+			object o = Object.CreateBlank(t);
+			if (o != null) FillFields(o, owner, depth + 1);
+			return o;
+		}
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
+			o.objName = "";
+			return o;
+		}
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		internal bool done = true;
+		public bool isDone { get { return done; } }
+		public float progress { get { return done ? 1f : 0f; } }
+	}
+	public class AssetBundleRequest : AsyncOperation { internal Object obj; public Object asset { get { return obj; } } }
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type type)
+		{
+			string key = path + "|" + type.FullName;
+			Object o;
+			if (loaded.TryGetValue(key, out o) && o) return o;
+			o = Placeholders.Asset(path, type);
+			loaded[key] = o;
+			return o;
+		}
+		public static void UnloadAsset(Object asset) { }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+		internal static void Reset() { loaded.Clear(); }
+	}
+
+	public class AssetBundle : Object
+	{
+		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		Object main;
+		public Object mainAsset { get { if (main == null) main = Placeholders.Asset(name, typeof(Object)); return main; } }
+		public static AssetBundle LoadFromFile(string path) { AssetBundle b = new AssetBundle(); b.objName = Placeholders.FileName(path); return b; }
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+		public Object Load(string name, Type type)
+		{
+			string key = name + "|" + type.FullName;
+			Object o;
+			if (loaded.TryGetValue(key, out o) && o) return o;
+			o = Placeholders.Asset(name, type);
+			loaded[key] = o;
+			return o;
+		}
+		public Object LoadAsset(string name) { return Load(name); }
+		public Object LoadAsset(string name, Type type) { return Load(name, type); }
+		public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
+		public AssetBundleRequest LoadAsync(string name, Type type) { AssetBundleRequest r = new AssetBundleRequest(); r.obj = Load(name, type); return r; }
+		// the bundle's content is unknown: LoadAll gives its main asset when it fits the type
+		public Object[] LoadAll(Type type) { Object m = mainAsset; return m != null && type.IsInstanceOfType(m) ? new Object[] { m } : new Object[0]; }
+		public bool Contains(string name) { return true; }
+		public void Unload(bool unloadAllLoadedObjects) { if (unloadAllLoadedObjects) foreach (Object o in loaded.Values) if (o) o.destroyed = true; loaded.Clear(); }
+	}
+
+	public static class Caching
+	{
+		public static bool ready { get { return true; } }
+		public static bool CleanCache() { return true; }
+	}
+
+	// blank asset types
+	public class Texture : Object
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+	}
+	public sealed class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	}
+	public sealed class AudioClip : Object
+	{
+		public float length { get; set; }
+	}
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { Shader s = new Shader(); s.objName = name; return s; }
+	}
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { if (source != null) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; objName = source.name; foreach (KeyValuePair<string, object> kv in source.props) props[kv.Key] = kv.Value; } }
+		public Material() { }
+		public Shader shader { get; set; }
+		public Texture mainTexture { get; set; }
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public bool HasProperty(string name) { return props.ContainsKey(name); }
+		public void SetColor(string name, Color c) { props[name] = c; }
+		public Color GetColor(string name) { object v; return props.TryGetValue(name, out v) ? (Color)v : Color.white; }
+		public void SetFloat(string name, float f) { props[name] = f; }
+		public float GetFloat(string name) { object v; return props.TryGetValue(name, out v) ? (float)v : 0f; }
+		public void SetTexture(string name, Texture t) { props[name] = t; }
+		public Texture GetTexture(string name) { object v; return props.TryGetValue(name, out v) ? (Texture)v : null; }
+	}
+	public class RuntimeAnimatorController : Object { }
+	public sealed class Mesh : Object { }
+	public sealed class AnimationClip : Object
+	{
+		public float length { get; set; }
+	}
+}
