@@ -48,11 +48,11 @@ public class DownLoadMenu : UIBase
             {
                 if (this.nextLoginBonusMenuFlg == true)
                 {
-                    UIManager.NextScene("LoginBonusMenu", isSave: true);
+                    UIManager.NextScene("LoginBonusMenu");
                 }
                 else
                 {
-                    UIManager.NextScene("MyMenu", isSave: true);
+                    UIManager.NextScene("MyMenu");
                 }
             }
         }

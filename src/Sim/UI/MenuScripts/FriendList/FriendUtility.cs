@@ -100,11 +100,11 @@ public static class FriendUtility
 		return data;
 	}
 
-	public static void GetFriendsAPI(MonoBehaviour owner, params FriendStatus[] status)
+	public static Coroutine GetFriendsAPI(MonoBehaviour owner, params FriendStatus[] status)
 	{
 		getFriendsResult = new GetFriendsResponseParam();
 		getFriendsResult.friends = new OtherUserParam[0];
-		owner.StartCoroutine(MenuDataModel.Instance.GetFriends(status, (GetFriendsResponseParam res) => {
+		return owner.StartCoroutine(MenuDataModel.Instance.GetFriends(status, (GetFriendsResponseParam res) => {
 			getFriendsResult = res;
 		}));
 	}
@@ -112,44 +112,44 @@ public static class FriendUtility
 	/// <summary>
 	/// 名前か招待IDでユーザーを探す（使わない方は null）
 	/// </summary>
-	public static void SearchUserAPI(MonoBehaviour owner, string name, string inviteCode)
+	public static Coroutine SearchUserAPI(MonoBehaviour owner, string name, string inviteCode)
 	{
 		searchUserResult = new SearchUserResponseParam();
 		searchUserResult.user = new OtherUserParam[0];
 		Dictionary<string, object> data = CreateParam();
 		data["name"] = name ?? string.Empty;
 		data["invite_code"] = inviteCode ?? string.Empty;
-		owner.StartCoroutine(MenuDataModel.Instance.Query<SearchUserResponseParam>("friend", "search_user", data, (SearchUserResponseParam res) => {
+		return owner.StartCoroutine(MenuDataModel.Instance.Query<SearchUserResponseParam>("friend", "search_user", data, (SearchUserResponseParam res) => {
 			searchUserResult = res;
 		}));
 	}
 
-	public static void RequestFriendAPI(MonoBehaviour owner, params string[] friendUserIds)
+	public static Coroutine RequestFriendAPI(MonoBehaviour owner, params string[] friendUserIds)
 	{
 		Dictionary<string, object> data = CreateParam();
 		data["friend_user_ids"] = friendUserIds;
-		owner.StartCoroutine(MenuDataModel.Instance.Query<RequestFriendResponseParam>("friend", "request_friend", data));
+		return owner.StartCoroutine(MenuDataModel.Instance.Query<RequestFriendResponseParam>("friend", "request_friend", data));
 	}
 
-	public static void ApproveFriendAPI(MonoBehaviour owner, string friendUserId)
+	public static Coroutine ApproveFriendAPI(MonoBehaviour owner, string friendUserId)
 	{
 		Dictionary<string, object> data = CreateParam();
 		data["friend_user_id"] = friendUserId;
-		owner.StartCoroutine(MenuDataModel.Instance.Query<ResponseApproveFriendRequestParam>("friend", "approve_friend", data));
+		return owner.StartCoroutine(MenuDataModel.Instance.Query<ResponseApproveFriendRequestParam>("friend", "approve_friend", data));
 	}
 
-	public static void RejectFriendAPI(MonoBehaviour owner, string[] friendUserIds)
+	public static Coroutine RejectFriendAPI(MonoBehaviour owner, string[] friendUserIds)
 	{
 		Dictionary<string, object> data = CreateParam();
 		data["friend_user_ids"] = friendUserIds;
-		owner.StartCoroutine(MenuDataModel.Instance.Query<ResponseRejectFriendRequestParam>("friend", "reject_friend", data));
+		return owner.StartCoroutine(MenuDataModel.Instance.Query<ResponseRejectFriendRequestParam>("friend", "reject_friend", data));
 	}
 
-	public static void CancelFriendAPI(MonoBehaviour owner, string friendUserId)
+	public static Coroutine CancelFriendAPI(MonoBehaviour owner, string friendUserId)
 	{
 		Dictionary<string, object> data = CreateParam();
 		data["friend_user_id"] = friendUserId;
-		owner.StartCoroutine(MenuDataModel.Instance.Query<CancelFriendResponseParam>("friend", "cancel_friend", data));
+		return owner.StartCoroutine(MenuDataModel.Instance.Query<CancelFriendResponseParam>("friend", "cancel_friend", data));
 	}
 
 	/// <summary>
