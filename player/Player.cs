@@ -146,34 +146,75 @@ public static class Player
 	}
 
 	// ---- reset (tests) ----
+	// The game keeps its state in static fields; a test starts from them as they were before the first
+	// test ran: the first Reset runs every static constructor and keeps the values (collections and
+	// arrays copied), the later ones put copies of them back.
+	static List<KeyValuePair<FieldInfo, object>> statics;
+
 	public static void Reset()
 	{
 		PlayerLoop.Reset();
 		bootRoots.Clear();
 		Quitted = false;
+		if (statics == null) statics = SnapshotStatics();
+		else foreach (KeyValuePair<FieldInfo, object> kv in statics) Restore(kv.Key, kv.Value);
+	}
+
+	static List<KeyValuePair<FieldInfo, object>> SnapshotStatics()
+	{
+		List<KeyValuePair<FieldInfo, object>> res = new List<KeyValuePair<FieldInfo, object>>();
 		Type[] types;
 		try { types = game.GetTypes(); }
 		catch (ReflectionTypeLoadException e) { types = e.Types; }
 		HashSet<Type> done = new HashSet<Type>();
 		foreach (Type t in types)
 		{
-			if (t == null) continue;
 			for (Type b = t; b != null && b.Assembly == game; b = b.BaseType)
-				if (!b.ContainsGenericParameters && done.Add(b)) ResetStatics(b);
+			{
+				if (b.ContainsGenericParameters || !done.Add(b)) continue;
+				try { System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(b.TypeHandle); }
+				catch (Exception) { continue; }
+				foreach (FieldInfo f in b.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral) res.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+			}
 		}
+		return res;
 	}
 
-	static void ResetStatics(Type t)
+	static bool IsCollection(object v)
 	{
-		foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		Type t = v.GetType();
+		return t.IsGenericType && t.Namespace == "System.Collections.Generic" && v is IEnumerable && t.GetConstructor(new Type[] { typeof(IEnumerable<>).MakeGenericType(t.GetGenericArguments()[0]) }) != null
+			|| v is IDictionary && t.IsGenericType;
+	}
+
+	static object Copy(object v)
+	{
+		if (v is Array) return ((Array)v).Clone();
+		if (v != null && IsCollection(v)) return Activator.CreateInstance(v.GetType(), v);
+		return v;
+	}
+
+	static void Restore(FieldInfo f, object saved)
+	{
+		try
 		{
-			if (f.IsLiteral || f.IsInitOnly) continue;
-			try { f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null); }
-			catch (Exception) { }
+			if (!f.IsInitOnly) { f.SetValue(null, Copy(saved)); return; }
+			object cur = f.GetValue(null);
+			if (cur is Array && saved is Array && ((Array)cur).Length == ((Array)saved).Length) Array.Copy((Array)saved, (Array)cur, ((Array)cur).Length);
+			else if (cur is IDictionary && saved is IDictionary)
+			{
+				((IDictionary)cur).Clear();
+				foreach (DictionaryEntry e in (IDictionary)saved) ((IDictionary)cur).Add(e.Key, e.Value);
+			}
+			else if (cur != null && saved != null && IsCollection(cur))
+			{
+				cur.GetType().GetMethod("Clear").Invoke(cur, null);
+				MethodInfo add = cur.GetType().GetMethod("Add") ?? cur.GetType().GetMethod("Enqueue");
+				foreach (object o in (IEnumerable)saved) add.Invoke(cur, new object[] { o });
+			}
 		}
-		if (t.TypeInitializer == null) return;
-		try { t.TypeInitializer.Invoke(null, null); }
-		catch (Exception e) { PlayerLoop.Print(e); }
+		catch (Exception) { }
 	}
 
 	// ---- commands ----
