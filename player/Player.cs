@@ -25,11 +25,12 @@ public static class Player
 	static readonly string[] systemPanels = { "UISystemMask", "UISystemDialog", "UISystemNowLoading", "UISystemOverlayMask", "UISystemChangeMask", "UISystemConnectingMask" };
 
 	// the managers on their own objects (Awake sets the instance), with the children their Awake finds
+	// (name:class:number of AudioSources the child's Awake takes)
 	static readonly string[][] managers =
 	{
 		new string[] { "ModelManager" },
 		new string[] { "AssetBundleManager" },
-		new string[] { "SoundManager", "BGMChannelPrimary:BGMChannel", "BGMChannelSecondary:BGMChannel", "SEChannel:SEChannel", "VOICEChannel:VOICEChannel" },
+		new string[] { "SoundManager", "BGMChannelPrimary:BGMChannel:1", "BGMChannelSecondary:BGMChannel:1", "SEChannel:SEChannel:1", "VOICEChannel:VOICEChannel:6" },
 		new string[] { "NetWorkManager" },
 		new string[] { "EffectManager" },
 		new string[] { "FactoryAssetManager" },
@@ -44,7 +45,17 @@ public static class Player
 		new string[] { "GenieTextureManager" },
 		new string[] { "TutorialManager" },
 		new string[] { "Factory3DModelAssetManager" },
+		new string[] { "InputManager" },
+		new string[] { "GameManager" },
+		new string[] { "QuestManager" },
+		new string[] { "GeneratorManager" },
+		new string[] { "WeaponManager" },
+		new string[] { "StageManager" },
+		new string[] { "AIManager" },
 	};
+	// their content is known: EffectManager's center is HUDCamera/Center; InputManager's cameras and
+	// actor are set at run time (GameMain, the debug menu)
+	static readonly List<string> plain = new List<string> { "EffectManager", "InputManager", "GameManager", "QuestManager", "GeneratorManager", "WeaponManager", "StageManager", "AIManager" };
 
 	static readonly List<GameObject> bootRoots = new List<GameObject>();
 
@@ -86,12 +97,13 @@ public static class Player
 		{
 			GameObject go = new GameObject(m[0]);
 			bootRoots.Add(go);
-			Object.MarkPlaceholder(go);
+			if (!plain.Contains(m[0])) Object.MarkPlaceholder(go);
 			for (int i = 1; i < m.Length; i++)
 			{
 				string[] p = m[i].Split(':');
 				GameObject ch = Child(go, p[0]);
 				Object.MarkPlaceholder(ch);
+				for (int n = int.Parse(p[2]); n > 0; n--) ch.AddComponent<AudioSource>();
 				Add(ch, p[1]);
 			}
 			if (m[0] == "NetWorkManager")
@@ -100,9 +112,14 @@ public static class Player
 				Add(go, "PhotonViewManager");
 			}
 			Component c = Add(go, m[0]);
-			// EffectManager.Create2D falls back to HUDCamera/Center: the scene's reference
 			if (m[0] == "EffectManager" && c != null) SetField(c, "center", center.transform);
 		}
+
+		// the battle's camera (GameMain finds "GameCamera"; CameraManager moves its own object)
+		GameObject gameCamera = new GameObject("GameCamera");
+		bootRoots.Add(gameCamera);
+		gameCamera.AddComponent<Camera>();
+		Add(gameCamera, "CameraManager");
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -335,19 +352,21 @@ public static class Player
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			if (c is Transform) continue;
-			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
+			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
 			{
+				// a non-public one stands for the frames' own call that a date check stops (BootMenu's GaugeCheck)
+				if (!m.IsPublic && m.DeclaringType.Assembly != game) continue;
 				object[] values;
 				if (m.Name != method || m.IsGenericMethodDefinition || !Convert(m.GetParameters(), args, out values)) continue;
 				object r;
 				try { r = m.Invoke(m.IsStatic ? null : c, values); }
 				catch (TargetInvocationException e) { PlayerLoop.Print(e.InnerException ?? e); return; }
 				if (r is IEnumerator && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine((IEnumerator)r);
-				else if (m.ReturnType != typeof(void)) Console.WriteLine(c.GetType().Name + "." + method + " -> " + (r == null ? "null" : r.ToString()));
+				else if (m.ReturnType != typeof(void) && !(r is YieldInstruction)) Console.WriteLine(c.GetType().Name + "." + method + " -> " + (r == null ? "null" : r.ToString()));
 				return;
 			}
 		}
-		Console.WriteLine("no public method " + method + " taking " + args.Count + " argument(s) on " + path);
+		Console.WriteLine("no method " + method + " taking " + args.Count + " argument(s) on " + path);
 	}
 
 	static bool Convert(ParameterInfo[] ps, List<string> args, out object[] values)

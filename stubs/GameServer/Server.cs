@@ -33,7 +33,7 @@ namespace GameServer
 		HttpListener listener;
 		Thread thread;
 
-		public string DataDir { get; private set; }
+		public string DataDir { get; set; }	// settable: a test may answer from its own copy
 		public int Port { get; private set; }
 
 		public Server(string dataDir)
@@ -59,6 +59,8 @@ namespace GameServer
 			thread.Start();
 			return port;
 		}
+
+		public bool Running { get { return listener != null; } }
 
 		public void Stop()
 		{

@@ -3,11 +3,14 @@
 // placeholder named after the asset's file name:
 //  - a prefab (a GameObject, or a Component asked for) is a GameObject carrying the MonoBehaviour
 //    whose class has that name, if one exists in the loaded assemblies; its serialized fields are
-//    filled as Unity's deserializer leaves them (strings "", [Serializable] classes new, arrays and
-//    lists empty, each GameObject/Component field a blank child object named after the field
-//    carrying that component, to a depth of 3);
-//  - a ScriptableObject when a ScriptableObject class has the asset's name: a blank one of that
-//    class, filled the same way (asked for as another ScriptableObject type: null);
+//    filled as Unity's deserializer leaves them (strings "", [Serializable] classes new, lists and
+//    arrays empty, each GameObject/Component field a blank child object named after the field
+//    carrying that component, to a depth of 3; near the prefab's root an array of GameObjects or
+//    Components holds 16 such blank elements, the slots the screens index);
+//  - a ScriptableObject when a ScriptableObject class has the asset's name (or the project's
+//    naming: "..._SO_X" holds an SO_X, "Name12" and "Name" an SO_Name, "...List" the bundle's name
+//    list SOStringList): a blank one of that class, filled the same way (asked for as another
+//    ScriptableObject type: null);
 //  - textures, clips, materials and the like: blank objects named after the asset (a serialized
 //    field of such a type: a blank one named after the field).
 // A placeholder object answers GetComponent<T>() for a concrete Component it lacks by adding a blank
@@ -101,7 +104,7 @@ namespace UnityEngine
 		{
 			string name = FileName(path);
 			if (type == null) type = typeof(Object);
-			Type named = FindType(name);
+			Type named = FindType(name) ?? NamedScriptableObject(name);
 			if (named != null && typeof(ScriptableObject).IsAssignableFrom(named) && type.IsAssignableFrom(named)) type = named;
 			if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(name);
 			if (typeof(Component).IsAssignableFrom(type))
@@ -117,6 +120,18 @@ namespace UnityEngine
 			o.objName = name;
 			if (o is ScriptableObject) FillFields(o, null, 0);
 			return o;
+		}
+
+		// the project names some ScriptableObject assets after their class: "..._SO_Avatar" holds an
+		// SO_Avatar, "QuestData12" and "EnemyParam" an SO_QuestData, SO_EnemyParam ("SO_" + the name
+		// less its number), "SkillDataList" a name list (SOStringList)
+		static Type NamedScriptableObject(string name)
+		{
+			int so = name.LastIndexOf("SO_");
+			string bare = name.TrimEnd("0123456789".ToCharArray());
+			Type t = so > 0 ? FindType(name.Substring(so)) : FindType("SO_" + bare);
+			if (t == null && name.EndsWith("List")) t = FindType("SOStringList");
+			return t != null && typeof(ScriptableObject).IsAssignableFrom(t) ? t : null;
 		}
 
 		internal static void Fill(Component c, GameObject owner, int unused)
@@ -139,10 +154,23 @@ namespace UnityEngine
 			}
 		}
 
+		// The prefab's arrays of objects (slots the screens index by their own counts) are unknown: on a
+		// placeholder near the prefab's root such an array holds ArrayLength blank elements, named after
+		// the field and the index; other arrays are empty.
+		const int ArrayLength = 16;
+		static Array BlankArray(Type e, string fieldName, GameObject owner)
+		{
+			bool objects = e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e) && !e.IsAbstract;
+			if (!objects || owner == null || owner.placeholderDepth > 1) return Array.CreateInstance(e, 0);
+			Array a = Array.CreateInstance(e, ArrayLength);
+			for (int i = 0; i < ArrayLength; i++) a.SetValue(Blank(e, fieldName + i, owner, 0), i);
+			return a;
+		}
+
 		static object Blank(Type t, string fieldName, GameObject owner, int depth)
 		{
 			if (t == typeof(string)) return "";
-			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsArray) return BlankArray(t.GetElementType(), fieldName, owner);
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
 			if (typeof(Object).IsAssignableFrom(t))
 			{

@@ -1,12 +1,13 @@
 // Stand-in for Unity's Debug (one line each to standard output) and UnityException.
-// The game's own global Debug class hides this one for the game, as meant.
+// The game's own global Debug class hides this one for the game, as meant. isDebugBuild: a
+// release player, or a development build when the environment variable DEVELOPMENT_BUILD is 1.
 using System;
 
 namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
+		public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("DEVELOPMENT_BUILD") == "1"; } }
 		public static void Log(object message) { Console.WriteLine(Line(message)); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + Line(message)); }

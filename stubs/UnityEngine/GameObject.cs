@@ -271,10 +271,12 @@ namespace UnityEngine
 					if (go.name == name && go.activeInHierarchy) return go;
 				return null;
 			}
+			// "/A/B" starts at a root; "A/B" starts at any object named A, as Unity does
+			bool fromRoot = name[0] == '/';
 			string path = name.TrimStart('/');
 			int slash = path.IndexOf('/');
 			string first = slash < 0 ? path : path.Substring(0, slash);
-			foreach (GameObject root in Roots())
+			foreach (GameObject root in fromRoot ? Roots() : SceneObjects())
 			{
 				if (root.name != first) continue;
 				Transform t = slash < 0 ? root.tr : root.tr.FindExisting(path.Substring(slash + 1));

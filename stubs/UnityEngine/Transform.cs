@@ -1,6 +1,6 @@
 // Stand-in for Unity's Transform: the hierarchy (parent, children, Find, GetChild, childCount,
 // SetParent) and local/world position, rotation and scale with real math.
-// A placeholder object's Find invents a missing child (a blank placeholder child).
+// A placeholder object's Find and GetChild(i) invent a missing child (a blank placeholder child).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -90,8 +90,10 @@ namespace UnityEngine
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount { get { return children.Count; } }
+		// a placeholder invents blank children up to index, as for Find
 		public Transform GetChild(int index)
 		{
+			if (go.placeholder && !destroyed) while (index >= children.Count && index >= 0) Placeholders.Child(go, "Child" + children.Count);
 			if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
 			return children[index];
 		}

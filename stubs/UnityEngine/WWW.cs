@@ -1,6 +1,8 @@
 // Stand-in for Unity's WWW and WWWForm: a real HTTP request (HttpClient; POST when a form is given)
 // to a loopback address (any other host fails at once: no network), run on a Task; isDone turns
-// true when it completes, so coroutines that yield the WWW wait for it.
+// true when it completes, so coroutines that yield the WWW wait for it. Frames are game time, not
+// wall time: the first look at isDone waits (up to 30 s of wall time) for the answer, so that a run
+// does not depend on how fast the machine steps frames.
 // text, bytes, error (also set for a status other than 2xx, as Unity does), responseHeaders (with the
 // key "STATUS" holding the status line, e.g. "HTTP/1.1 200 OK"), progress.
 // WWW.LoadFromCacheOrDownload: the cache always holds the bundle, no network; assetBundle is a
@@ -44,6 +46,7 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient();
 		readonly string requestUrl;
 		volatile bool done;
+		Task fetch;
 		byte[] body = new byte[0];
 		string err;
 		Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -55,7 +58,7 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			requestUrl = url;
-			Task.Run(() => Fetch(url, postData, headers));
+			fetch = Task.Run(() => Fetch(url, postData, headers));
 		}
 		WWW(string url, AssetBundle b) { requestUrl = url; bundle = b; done = true; }
 
@@ -98,7 +101,7 @@ namespace UnityEngine
 		}
 
 		public string url { get { return requestUrl; } }
-		public bool isDone { get { return done; } }
+		public bool isDone { get { if (!done && fetch != null) fetch.Wait(30000); return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done ? body : new byte[0]; } }

@@ -16,6 +16,7 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerUrl);	// the server runs before the first Reset reads it
 		TempDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(TempDir);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", TempDir);
@@ -30,9 +31,31 @@ public abstract class GameTest : IDisposable
 		return url;
 	}
 
+	// The server answers this test from a copy of its data folder (returned; the test changes files in
+	// it), or is stopped; both are undone after the test.
+	protected string CopyServerData()
+	{
+		string dir = Path.Combine(TempDir, "server-data");
+		foreach (string f in Directory.GetFiles(GameServer.Server.DefaultDataDir(), "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(dir, Path.GetRelativePath(GameServer.Server.DefaultDataDir(), f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		server.DataDir = dir;
+		return dir;
+	}
+
+	protected static void StopServer()
+	{
+		server.Stop();
+	}
+
 	public virtual void Dispose()
 	{
 		Player.Reset();
+		server.DataDir = GameServer.Server.DefaultDataDir();
+		if (!server.Running) server.Start(server.Port);
 		try { Directory.Delete(TempDir, true); }
 		catch (Exception) { }
 	}
@@ -49,5 +72,32 @@ public abstract class PlayerTest : GameTest
 	protected string Run(string command)
 	{
 		return Player.Execute(command);
+	}
+
+	const string Boot = "HUDRoot/HUDCamera/Menu/BootMenu";
+	const string Registration = "HUDRoot/HUDCamera/Overlay/UserRegistrationMenu";
+
+	// The first launch to the home screen, as the player runs it behind the title's end-of-service check:
+	// the title's home button (BootMenu.OnClickedHomeButton), "agree" in AgreementMenu, the name typed into
+	// UserRegistrationMenu's input and its Enter button (the server gets user/login, then item/get_items and
+	// master/get_master), then, while the managers load, BootMenu's GaugeCheck each frame (the title's Update
+	// would call it, but the end-of-service date stops Update) until BootMenu.LoadingData places HomeMenu and
+	// its header under HUDRoot/HUDCamera/Menu. About 1500 frames. Asserts nothing; returns the commands' output.
+	protected string FirstLaunchToHome(string name = "テスト")
+	{
+		string output = Run("wait 900");
+		output += Run("call " + Boot + " OnClickedHomeButton");
+		output += Run("wait 60");
+		output += Run("call HUDRoot/HUDCamera/Overlay/AgreementMenu OnClickedAgreeButton");
+		output += Run("wait 60");
+		output += Run("call " + Registration + "/inputText set_value \"" + name + "\"");
+		output += Run("call " + Registration + " OnClickedEnterButton");
+		output += Run("wait 120");
+		for (int i = 0; i < 60 && Player.Resolve(Boot) != null; i++)
+		{
+			output += Run("call " + Boot + " GaugeCheck");
+			output += Run("wait 1");
+		}
+		return output + Run("wait 300");
 	}
 }
