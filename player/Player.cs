@@ -52,6 +52,7 @@ public static class Player
 		new string[] { "WeaponManager" },
 		new string[] { "StageManager" },
 		new string[] { "AIManager" },
+		new string[] { "PurchaseManager" },
 	};
 	// their content is known: EffectManager's center is HUDCamera/Center; InputManager's cameras and
 	// actor are set at run time (GameMain, the debug menu)
@@ -354,7 +355,8 @@ public static class Player
 			if (c is Transform) continue;
 			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
 			{
-				// a non-public one stands for the frames' own call that a date check stops (BootMenu's GaugeCheck)
+				// a non-public one of the game stands for the frames' or a touch's own call that the run can't
+				// reach (BootMenu's GaugeCheck, stopped by the end-of-service date; HomeMenu's PlayHomeVoice)
 				if (!m.IsPublic && m.DeclaringType.Assembly != game) continue;
 				object[] values;
 				if (m.Name != method || m.IsGenericMethodDefinition || !Convert(m.GetParameters(), args, out values)) continue;

@@ -3,8 +3,9 @@ using System.Collections;
 
 /// <summary>
 /// 魔神強化の実行画面
-/// 強化する魔神と、次のLvに要る魔神ポイント・所持魔神ポイントを表示する。
-/// 強化演出（GeniePowerUpAnimationMenu）の後は強化前と強化後を並べて表示し、Lvが上がっていればレベルアップ演出を出す。
+/// 強化する魔神と、次のLv・それに要る魔神ポイント・所持魔神ポイントを表示する。
+/// 強化ボタンで upgrade_majin を送り、強化演出（GenieAnimationMenu の GeniePowerUpAnimationMenu）へ進む。
+/// 演出の後は強化前と強化後を並べて表示し、限界突破していれば限界突破演出、Lvが上がっていればレベルアップ演出を出す。
 /// </summary>
 public class GeniePowerUpExecuteMenu : UIBase
 {
@@ -21,6 +22,8 @@ public class GeniePowerUpExecuteMenu : UIBase
 	private UILabel levelLabel;				//!< Lv
 	[SerializeField]
 	private UILabel attackLabel;			//!< 攻撃力
+	[SerializeField]
+	private UILabel nextLevelLabel;			//!< 強化で上がるLv
 	[SerializeField]
 	private UILabel needPointLabel;			//!< 次のLvに要る魔神ポイント
 	[SerializeField]
@@ -87,11 +90,46 @@ public class GeniePowerUpExecuteMenu : UIBase
 		nowGenie.limitBreak = _afterData.limit_break;
 		SetNeedPoint();
 
-		if (_isPowerUp && _afterData.level > beforeLevel && !isPlayAnimationFlg)
+		if (_isPowerUp && _afterData.limit_break > _beforeData.LimitBreakNum)
+		{
+			UIManager.LoadOverlay("GenieLimitBreakMenu", "Overlay");
+		}
+		else if (_isPowerUp && _afterData.level > beforeLevel && !isPlayAnimationFlg)
 		{
 			isPlayAnimationFlg = true;
 			UIManager.LoadOverlay("GenieLevelUpMenu", "Overlay");
 		}
+	}
+
+	/// 強化ボタン：upgrade_majin を送る
+	public void OnClickPowerUpButton()
+	{
+		if (nowGenie == null)
+		{
+			return;
+		}
+		SoundManager.PlaySEWithSeNo(SeNo.Decide);
+		StartCoroutine(ModelManager.MenuDataModel.UpgradeMajin(nowGenie.id.ToString(), UpgradeCallback));
+	}
+
+	// 強化の結果：払った魔神ポイントと残りのカケラを反映して強化演出へ
+	void UpgradeCallback(UpgradeMajinResponseParam param)
+	{
+		if (param == null)
+		{
+			return;
+		}
+		UserParam uParam = ModelManager.UserDataModel.uParam;
+		if (param.majin.level > nowGenie.level)
+		{
+			uParam.majin_point -= ModelManager.MasterDataModel.GetMstMajinGrowth(param.majin.level).need_majin_point;
+		}
+		uParam.majin_piece = param.now_pieces;
+
+		GenieListContent before = genieIcon;
+		UIManager.NextScene("GenieAnimationMenu", false, false, delegate(UIBase uiBase) {
+			uiBase.GetComponent<GeniePowerUpAnimationMenu>().setMajinData(before, param.majin, prevPage, true);
+		});
 	}
 
 	/// 魔神アイコン長押し：詳細を開く
@@ -132,10 +170,11 @@ public class GeniePowerUpExecuteMenu : UIBase
 		SetNeedPoint();
 	}
 
-	// 次のLvに要る魔神ポイントと所持魔神ポイント
+	// 次のLv、それに要る魔神ポイントと所持魔神ポイント
 	void SetNeedPoint()
 	{
 		MstMajinGrowth growth = ModelManager.MasterDataModel.GetMstMajinGrowth(nowGenie.level + 1);
+		nextLevelLabel.text = (growth != null) ? growth.level.ToString() : "-";
 		needPointLabel.text = (growth != null) ? growth.need_majin_point.ToString() : "-";
 		nowPointLabel.text = ModelManager.UserDataModel.uParam.majin_point.ToString();
 	}

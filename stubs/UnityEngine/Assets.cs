@@ -73,6 +73,7 @@ namespace UnityEngine
 			go.placeholder = true;
 			Type t = FindType(name);
 			if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t)) go.AddComponent(t);
+			if (Object.PrefabMade != null) Object.PrefabMade(go);
 			return go;
 		}
 
@@ -134,6 +135,23 @@ namespace UnityEngine
 			return t != null && typeof(ScriptableObject).IsAssignableFrom(t) ? t : null;
 		}
 
+		// A template inside a placed screen (a list item the screen clones) refers to the screen: its
+		// clones keep that reference. A field of a screen's class is the screen above it in the prefab,
+		// else the screen placed from a prefab that carries the class of its name.
+		static Component PlacedScreen(Type t, GameObject owner)
+		{
+			if (!typeof(MonoBehaviour).IsAssignableFrom(t)) return null;
+			for (Transform a = owner.transform; a != null; a = a.parent)
+				foreach (Component c in a.gameObject.components)
+					if (c.GetType() == t) return c;
+			foreach (Object o in Object.FindObjectsOfType(t))
+			{
+				Component c = (Component)o;
+				if (c.GetType() == t && c.gameObject.placeholder && c.gameObject.placeholderDepth == 0 && c.gameObject.name == t.Name) return c;
+			}
+			return null;
+		}
+
 		internal static void Fill(Component c, GameObject owner, int unused)
 		{
 			if (c is Transform) return;
@@ -179,6 +197,8 @@ namespace UnityEngine
 				if (typeof(Component).IsAssignableFrom(t))
 				{
 					if (deep || t.IsAbstract) return null;
+					Component screen = PlacedScreen(t, owner);
+					if (screen != null) return screen;
 					GameObject ch = Child(owner, fieldName);
 					return t == typeof(Transform) ? ch.transform : ch.AddComponent(t);
 				}

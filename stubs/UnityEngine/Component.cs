@@ -46,7 +46,7 @@ namespace UnityEngine
 
 		// the Unity 4 shortcut properties the code reads
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Collider collider { get { return gameObject.collider; } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }

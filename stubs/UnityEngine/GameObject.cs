@@ -1,7 +1,7 @@
 // Stand-in for Unity's GameObject: components, activation (Awake/OnEnable/OnDisable as the
 // hierarchy's active state changes), GetComponent(s)(InChildren/InParent) also by interface
 // (a placeholder answers GetComponent and GetComponentInChildren for a concrete Component it lacks
-// with a blank one on itself),
+// with a blank one on itself; its `collider` is a BoxCollider),
 // Find by path from the scene's roots, tags, SendMessage/BroadcastMessage by reflection.
 using System;
 using System.Collections.Generic;
@@ -42,7 +42,8 @@ namespace UnityEngine
 		public Transform transform { get { return tr; } }
 		// the Unity 4 shortcut properties the code reads
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
+		// a placeholder's collider is a BoxCollider, the one NGUI gives its widgets
+		public Collider collider { get { Collider c = (Collider)FindComponent(typeof(Collider)); return c != null || !placeholder || destroyed ? c : (Collider)AddComponent(typeof(BoxCollider)); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }

@@ -10,6 +10,8 @@
 //   Object.MarkPlaceholder(go)        makes an object a placeholder: from then on AddComponent fills
 //                                     the new component's serialized fields, GetComponent/Find invent.
 //   Object.FillSerializedFields(obj)  fills a component's serialized fields as a placed prefab has them.
+//   Object.PrefabMade                 called with each placeholder prefab asset the stand-in makes, so
+//                                     that a test can add the content it knows the prefab holds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -239,6 +241,7 @@ namespace UnityEngine
 		public static bool IsPlaceholder(GameObject go) { return Alive(go) && go.placeholder; }
 		public static GameObject MakePlaceholder(string assetName) { return Placeholders.Prefab(assetName); }
 		public static void MarkPlaceholder(GameObject go) { go.placeholder = true; }
+		public static Action<GameObject> PrefabMade;
 		public static void FillSerializedFields(Component c) { Placeholders.Fill(c, c.gameObject, 0); }
 	}
 }

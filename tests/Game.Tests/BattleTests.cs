@@ -12,65 +12,158 @@ public abstract class BattleTest : PlayerTest
 
 	// The actor prefabs' content (the asset bundles are blank here): the components the battle code
 	// asks the actor for, as the prefab would hold them.
-	protected static readonly Type[] PlayerParts = { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Attack), typeof(ZALNETOR_Damager), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_SpecialSkill), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView) };
-	protected static readonly Type[] EnemyParts = { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Attack), typeof(ZALNETOR_Damager), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_AI), typeof(ZALNETOR_NavMove), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView) };
+	protected static readonly Type[] PlayerParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_ChargeSkill), typeof(ZALNETOR_SpecialSkill), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_PhotonPlayer), typeof(ZALNETOR_PartsChange) };
+	protected static readonly Type[] EnemyParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Attack), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_NavMove), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_AI), typeof(ZALNETOR_ComboAI), typeof(ZALNETOR_PhotonEnemy) };
 
-	// logged in as the title's login does (user/login, the master, the managers' loading)
+	// logged in: the first launch to the home screen
 	protected void LogIn()
 	{
-		Run("wait 900");
-		bool done = false;
-		ModelManager.SetCoroutine(LogInRoutine(() => done = true));
-		log = "";
-		for (int i = 0; i < 3000 && !done; i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
-		Assert.True(done, "login: " + step + " " + (ModelManager.UserDataModel.uParam != null) + " " + MainSystem.SERVER_API_URL + " " + ModelManager.MenuDataModel.ErrorMsg + " " + log);
+		log = FirstLaunchToHome();
+		Assert.True(Player.Resolve(Menu + "HomeMenu") != null, log);
 	}
 
-	int step;
-	IEnumerator LogInRoutine(Action end)
-	{
-		step = 1;
-		yield return ModelManager.SetCoroutine(ModelManager.MenuDataModel.Login("tester", (UserParam res) => ModelManager.UserDataModel.uParam = res));
-		step = 2;
-		yield return BootMenu.getMaster(null);
-		step = 3;
-		UIManager.Instance.StartLoading();
-		EffectManager.Instance.StartLoading();
-		SoundManager.Instance.StartLoading();
-		ActorManager.Instance.StartLoading();
-		EnemyParamManager.Instance.StartLoading();
-		FactoryAssetManager.Instance.StartLoading();
-		MaterialManager.Instance.StartLoading();
-		RecipeManager.Instance.StartLoading();
-		AvatarPartsManager.Instance.StartLoading();
-		GenieMasterManager.Instance.StartLoading();
-		TipsManager.Instance.StartLoading();
-		while (!ActorManager.Instance.FinishLoading || !EffectManager.Instance.FinishLoading) yield return null;
-		step = 4;
-		ModelManager.Instance.gameDataModel.LoadGameDataModel();
-		end();
-	}
-
+	// an inactive object stands for the prefab asset: its components' Actor is the root's actor
 	protected static void AddActorPrefab(ActorName name, Type[] parts)
 	{
-		GameObject prefab = UnityEngine.Object.MakePlaceholder(name.ToString());
+		GameObject prefab = new GameObject(name.ToString());
+		prefab.SetActive(false);
 		foreach (Type t in parts) prefab.AddComponent(t);
+		ZALNETOR_Actor actor = prefab.GetComponent<ZALNETOR_Actor>();
+		foreach (string bone in new string[] { "Head", "RightHand", "LeftHand", "RightFoot", "LeftFoot" })
+		{
+			Transform t = new GameObject(bone).transform;
+			t.SetParent(prefab.transform, false);
+			typeof(ZALNETOR_Actor).GetField(bone, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(actor, t);
+		}
+		// the stage's ground holds the actor up; the physics stand-in has no contact solver
+		prefab.GetComponent<Rigidbody>().useGravity = false;
+		prefab.tag = parts == PlayerParts ? "Player" : "Enemy";
+		ZALNETOR_ActorMotionBase motion = prefab.GetComponent<ZALNETOR_ActorMotionBase>();
+		if (motion != null) motion.MyAnimator = new Animator[] { prefab.GetComponent<Animator>() };
+		// each component's references to the actor's parts point at the root's components (the
+		// prefab's wiring); the AI setting is a blank asset with one blank combo
+		foreach (Component c in prefab.GetComponents<Component>())
+			for (Type t = c.GetType(); t != null && t.Assembly == typeof(ZALNETOR_Actor).Assembly; t = t.BaseType)
+				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(Transform) && f.GetValue(c) == null)
+						f.SetValue(c, prefab.GetComponent(f.FieldType));
+					if (f.FieldType == typeof(AISettingData))
+					{
+						AISettingData ai = Resources.Load<AISettingData>("AISettingData");
+						ai.ActionSetting.ComboSettings = new AIComboSetting[] { new AIComboSetting() };
+						f.SetValue(c, ai);
+					}
+				}
+		ZALNETOR_Status status = prefab.GetComponent<ZALNETOR_Status>();
+		status.useEnemyParamName = name.ToString();
 		ActorPrefabData data = new ActorPrefabData(name.ToString(), true, false);
 		data.prefabObject = prefab;
 		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)name] = data;
 	}
 
+	// the effect bundle's prefabs, named as EffectManager lists them (EffectNo)
+	protected static void AddEffectPrefabs()
+	{
+		GameObject[] prefabs = EffectManager.Instance.effectPrefabs;
+		for (int i = 0; i < prefabs.Length; i++)
+			if (prefabs[i] == null) prefabs[i] = UnityEngine.Object.MakePlaceholder(((EffectNo)i).ToString());
+	}
+
+	// an enemy's parameters (the EnemyParam asset's content)
+	protected static EnemyParam AddEnemyParam(ActorName name)
+	{
+		EnemyParam param = new EnemyParam();
+		System.Collections.Generic.Dictionary<int, EnemyParam> lv = new System.Collections.Generic.Dictionary<int, EnemyParam>();
+		lv[1] = param;
+		((System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<int, EnemyParam>>)GetField(EnemyParamManager.Instance, "enemyParamDic"))[name.ToString()] = lv;
+		return param;
+	}
+
+	// a skill asset (the skill bundles are blank here): its name, life, the time the next combo step may
+	// start, and its hits
+	protected static AttackData AddAttackData(string name, float lifeTime, float fadeStartTime, params HitData[] hits)
+	{
+		AttackData data = ScriptableObject.CreateInstance<AttackData>();
+		data.AttackName = name;
+		data.LifeTime = lifeTime;
+		data.FadeStartTime = fadeStartTime;
+		SetField(data, "Motion", new MotionData[] { new MotionData() });
+		SetField(data, "Hit", hits);
+		SetField(data, "Move", new MoveData[0]);
+		SetField(data, "Effect", new EffectData[0]);
+		SetField(data, "SoundEffect", new SoundEffectData[0]);
+		SetField(data, "Voice", new VoiceData[0]);
+		data.GetMotionData(0).Name = name;
+		((System.Collections.Generic.Dictionary<string, AttackData>)GetField(AttackDataManager.Instance, "AttackDataDic"))[name] = data;
+		return data;
+	}
+
+	protected static void SetField(object target, string name, object value)
+	{
+		target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+	}
+
+	protected static object GetField(object target, string name)
+	{
+		return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+	}
+
+	// The stage scene's content (the stage scenes are blank here): the last Generator with its trigger
+	// (a 4 m box at area), spawn point 1 and a wall; its GeneratorData (the quest's asset) handed to it
+	// as GameManager does, before the trigger is reached.
+	protected Generator PlaceStage(Vector3 area, Vector3 spawn, params ActorName[] enemies)
+	{
+		GameObject stage = new GameObject("Stage");
+		Generator gen = new GameObject("Generator").AddComponent<Generator>();
+		gen.transform.SetParent(stage.transform, false);
+		SetField(gen, "IsLastGenerator", true);
+		GameObject trigger = new GameObject("GenerateTrigger");
+		trigger.SetActive(false);
+		trigger.transform.SetParent(gen.transform, false);
+		trigger.transform.position = area;
+		BoxCollider box = trigger.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(4f, 4f, 4f);
+		trigger.AddComponent<GenerateTrigger>();
+		GameObject point = new GameObject("SpawnPoint1");
+		point.transform.SetParent(gen.transform, false);
+		point.transform.position = spawn;
+		point.AddComponent<GeneratorSpawnPoint>();
+		GameObject wall = new GameObject("GeneratorWall");
+		wall.transform.SetParent(gen.transform, false);
+		wall.AddComponent<GeneratorWall>();
+		Run("wait 2");
+
+		SO_Generator data = ScriptableObject.CreateInstance<SO_Generator>();
+		data.GeneratData = new GenerateData[enemies.Length];
+		for (int i = 0; i < enemies.Length; i++)
+		{
+			AddActorPrefab(enemies[i], EnemyParts);
+			AddEnemyParam(enemies[i]);
+			data.GeneratData[i] = new GenerateData();
+			data.GeneratData[i].name = enemies[i];
+			data.GeneratData[i].type = ActorType.ENEMY;
+			data.GeneratData[i].lv = 1;
+			data.GeneratData[i].position = 1;
+		}
+		gen.SetData(data);
+		trigger.SetActive(true);
+		return gen;
+	}
+
 	// GameMain opened and the quest started as DungeonChallengeMenu.StartQuest does
 	protected string log;
+	protected const string GameMainPath = "HUDRoot/HUDCamera/Game/GameMain";
 
 	protected void StartBattle(int questID)
 	{
 		LogIn();
 		AddActorPrefab(ActorName.LILY, PlayerParts);
-		Run("open GameMain");
+		AddEffectPrefabs();
+		log = Run("open GameMain");
 		GameManager.Initialize(questID, ActorName.LILY, false, "");
-		log = "";
-		for (int i = 0; i < 3000 && GameManager.GameStatus != GameManager.EnumGameStatus.GAME; i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
+		for (int i = 0; i < 3000 && (GameManager.GameStatus != GameManager.EnumGameStatus.GAME || Player.Resolve(GameMainPath) == null); i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
 	}
 }
 
@@ -85,6 +178,81 @@ public class BattleTests : BattleTest
 		Assert.NotNull(GameManager.CurrentGameData);
 		Assert.NotNull(GameManager.PlayerActor);
 		Assert.Same(GameManager.worldTrans, GameManager.PlayerActor.MyTransform.parent);
-		Assert.StartsWith("GameMain [", Player.Dump("HUDRoot/HUDCamera/Game/GameMain"));
+		Assert.StartsWith("GameMain [", Player.Dump(GameMainPath));
+	}
+
+	[Fact]
+	public void KeysMoveThePlayerAndStartItsAttackAndTheCameraFollows()
+	{
+		StartBattle(1);
+		AddAttackData("HammerAttackA", 0.5f, 0.3f);
+		ZALNETOR_Actor player = GameManager.PlayerActor;
+		Vector3 start = player.MyTransform.position;
+
+		Run("key Horizontal+ 30");
+		Vector3 moved = player.MyTransform.position;
+		Assert.True(Vector3.Distance(start, moved) > 1f, "moved " + start + " -> " + moved);
+		float distance = Vector3.Distance(CameraManager.GameCamera.transform.position, moved);
+		Assert.InRange(distance, Config.CameraLength - 2f, Config.CameraLength + 2f);
+
+		Run("key Fire1");
+		Assert.True(player.Attack.NowAttacking);
+		Assert.Equal(1, player.Status.SkillIndex);
+	}
+
+	[Fact]
+	public void ThePauseButtonStopsTheBattleAndPauseMenuResumesIt()
+	{
+		StartBattle(1);
+		ZALNETOR_Actor player = GameManager.PlayerActor;
+
+		Run("call " + GameMainPath + " OnClickedPauseButton");
+		Run("wait 30");
+		Assert.True(Pauser.IsPause);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.StartsWith("PauseMenu [", Player.Dump(Overlay + "PauseMenu"));
+		Vector3 before = player.MyTransform.position;
+		Run("key Horizontal+ 30");
+		Assert.Equal(before, player.MyTransform.position);
+
+		Run("call " + Overlay + "PauseMenu OnClickResumeButton");
+		Run("wait 30");
+		Assert.False(Pauser.IsPause);
+		Assert.StartsWith("no object", Player.Dump(Overlay + "PauseMenu"));
+		Run("key Horizontal+ 30");
+		Assert.NotEqual(before, player.MyTransform.position);
+	}
+
+	[Fact]
+	public void RetireFromPauseMenuEndsTheQuestAndReturnsToTheQuestList()
+	{
+		StartBattle(1);
+
+		Run("call " + GameMainPath + " OnClickedPauseButton");
+		Run("wait 30");
+		Run("call " + Overlay + "PauseMenu OnClickRetireButton");
+		log = "";
+		for (int i = 0; i < 1500 && Player.Resolve(Menu + "DungeonListMenu") == null; i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
+
+		Assert.Contains("POST quest/end_quest", log);
+		Assert.False(GameManager.IsCleared);
+		Assert.True(Player.Resolve(Menu + "DungeonListMenu") != null, log);
+		Assert.Null(Player.Resolve("World/LILY(Clone)"));
+	}
+
+	[Fact]
+	public void ClearingTheStageEndsTheQuestAndResultMenuShowsItsPages()
+	{
+		StartBattle(1);
+		Generator gen = PlaceStage(Vector3.zero, new Vector3(0f, 0f, 3f), ActorName.PYOKOPYOKO);
+		log = Run("wait 5");
+		Assert.True(gen.Mode == Generator.GeneratorMode.CHECK, log);
+		Assert.True(1 == ActorManager.GetActorCount(ActorType.ENEMY), log + Player.Dump("World"));
+
+		ActorManager.GetActorList(ActorType.ENEMY)[0].Status.HP = 0f;
+		for (int i = 0; i < 1500 && Player.Resolve(Menu + "ResultMenu") == null; i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
+		Assert.True(GameManager.IsCleared, log);
+		Assert.Contains("POST quest/end_quest", log);
+		Assert.True(false, log + Player.Dump(Menu + "ResultMenu"));
 	}
 }

@@ -1,20 +1,69 @@
-// Issue "factory": machines, ether and recipes, behind the title, on the server stand-in's data.
+// Issue "factory": the factory screen (machines, ether), machine and atelier level-ups, crafting
+// from recipes, the turbo item and the material list, behind the title, on the server stand-in's data.
+// The game times its machines with the wall clock (DateTime.Now), so the tests wait real seconds
+// where a rate or an end time is shown; the server's data keep those times at a second or two.
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class FactoryTests : PlayerTest
 {
 	const string Menu = "HUDRoot/HUDCamera/Menu/";
 	const string Overlay = "HUDRoot/HUDCamera/Overlay/";
-	readonly ITestOutputHelper log;
+	const string Factory = Menu + "FactoryMenu/";
+	const string Machines = Factory + "patentTrans/Factory_FactoryStage1/machinesParent/";
+	const string TapMenu = Factory + "tapMenu";
 
-	public FactoryTests(ITestOutputHelper log) { this.log = log; }
+	public FactoryTests()
+	{
+		Object.PrefabMade = PrefabContent;
+	}
 
-	// logged in as BootMenu does it: login, the master data, the items
+	public override void Dispose()
+	{
+		Object.PrefabMade = null;
+		base.Dispose();
+	}
+
+	// What the prefabs hold and a placeholder cannot know: the class on each machine model (the
+	// loader asks for their base class FactoryObjectBase first), the screen's icon templates
+	// (FactoryIconManager, a child of the FactoryMenu prefab that no field names) and the places
+	// where the mascot may stand.
+	static readonly Dictionary<string, System.Type> modelClasses = new Dictionary<string, System.Type>
+	{
+		{ "Factory_Fty_Wheel_LVAnchor", typeof(EtherMachineObject) },
+		{ "Factory_Fty_Wheel_Dark_LVAnchor", typeof(DarkEtherMachineObject) },
+		{ "Factory_Fty_Bobbin_LVAnchor", typeof(EtherTankObject) },
+		{ "Factory_Fty_Bobbin_Dark_LVAnchor", typeof(DarkEtherTankObject) },
+		{ "Factory_Fty_MachineAnchor", typeof(AvatarMachineObject) },
+	};
+
+	static void PrefabContent(GameObject prefab)
+	{
+		System.Type t;
+		if (modelClasses.TryGetValue(prefab.name, out t)) prefab.AddComponent(t);
+		else if (prefab.name.StartsWith("Factory_FactoryStage")) prefab.AddComponent<FactoryObjectManager>();
+		else if (prefab.name == "RecipeItemSelectMenu") prefab.GetComponent<RecipeItemSelectMenu>().selectbutton = null;	// set at run time, not in the prefab
+		else if (prefab.name == "FactoryMenu")
+		{
+			GameObject icons = new GameObject("FactoryIconManager");
+			icons.transform.SetParent(prefab.transform, false);
+			Object.MarkPlaceholder(icons);
+			icons.AddComponent<FactoryIconManager>();
+
+			FactoryPopota popota = prefab.GetComponentInChildren<FactoryPopota>(true);
+			System.Reflection.FieldInfo f = typeof(FactoryPopota).GetField("popoPos", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			System.Array places = System.Array.CreateInstance(f.FieldType.GetElementType(), 1);
+			object place = System.Activator.CreateInstance(f.FieldType.GetElementType(), true);
+			place.GetType().GetField("pos").SetValue(place, popota.transform);
+			places.SetValue(place, 0);
+			f.SetValue(popota, places);
+		}
+	}
+
+	// ---- the way in: the title, logged in as BootMenu does it, the factory screen ----
+
 	static IEnumerator LogIn()
 	{
 		yield return ModelManager.SetCoroutine(ModelManager.MenuDataModel.Login("テスト", (UserParam res) => { ModelManager.UserDataModel.uParam = res; }));
@@ -22,8 +71,8 @@ public class FactoryTests : PlayerTest
 		yield return ModelManager.SetCoroutine(ModelManager.MenuDataModel.GetItems((GetItemsResponseParam res) => { ModelManager.UserDataModel.setItemList(res.items); }));
 	}
 
-	// frames until the condition holds (the server's answers take wall time)
-	string WaitFor(System.Func<bool> done, int frames = 3000)
+	// frames until the condition holds (the server's answers and the machines' clocks run in wall time)
+	string Until(System.Func<bool> done, int frames = 1500)
 	{
 		string output = "";
 		for (int i = 0; i < frames && !done(); i++)
@@ -31,50 +80,272 @@ public class FactoryTests : PlayerTest
 			output += Run("wait 1");
 			System.Threading.Thread.Sleep(1);
 		}
+		Assert.True(done(), "not reached in " + frames + " frames:\n" + output);
 		return output;
 	}
 
-	static void Set(object target, string field, object value)
+	// frames for at least ms milliseconds of wall time
+	void WaitReal(int ms)
 	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
-	static Transform[] Points(GameObject owner, string name, int n)
-	{
-		Transform[] res = new Transform[n];
-		for (int i = 0; i < n; i++)
+		System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
+		while (sw.ElapsedMilliseconds < ms)
 		{
-			GameObject go = new GameObject(name + i);
-			go.transform.SetParent(owner.transform, false);
-			go.transform.localPosition = new Vector3(i * 10, 0, 0);
-			res[i] = go.transform;
+			Run("wait 1");
+			System.Threading.Thread.Sleep(5);
 		}
-		return res;
 	}
 
-	// What the prefabs hold and a placeholder lacks: the factory screen's icon templates
-	// (FactoryIconManager, whose Awake registers it) and the stage model's machine places.
+	// waits until the screen under path shows each text
+	void Shows(string path, params string[] texts)
+	{
+		System.Func<bool> all = () => { string d = Player.Dump(path); foreach (string t in texts) if (!d.Contains(t)) return false; return true; };
+		for (int i = 0; i < 600 && !all(); i++) Run("wait 1");
+		Assert.True(all(), Player.Dump(path));
+	}
+
+	static bool Shown(string path) { return GameObject.Find(path) != null; }
+	static string Screen(string path) { string d = Player.Dump(path); System.IO.File.AppendAllText("/tmp/factory/screens.txt", "==== " + path + "\n" + d); return d; }
+
+	static System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
+	static void T(string what) { System.IO.File.AppendAllText("/tmp/factory/times.txt", what + " " + sw.ElapsedMilliseconds + " f" + Time.frameCount + "\n"); }
 	void OpenFactory()
 	{
+		T("start");
 		Run("wait 900");
+		T("title");
 		ModelManager.SetCoroutine(LogIn());
-		WaitFor(() => ModelManager.UserDataModel.itemDic.Count > 0);
-		log.WriteLine(Run("open FactoryMenu"));
-		string o = WaitFor(() => GameObject.Find(Menu + "FactoryMenu") != null);
-		GameObject icons = new GameObject("FactoryIconManager");
-		icons.transform.SetParent(GameObject.Find(Menu + "FactoryMenu").transform, false);
-		Object.MarkPlaceholder(icons);
-		Object.FillSerializedFields(icons.AddComponent<FactoryIconManager>());
+		Until(() => ModelManager.UserDataModel.itemDic.Count > 0);
+		Run("open FactoryMenu");
+		T("login");
+		Until(() => FactoryMenu.instance != null && FactoryMenu.instance.Initialized);
+		T("factory");
+		// the first visit asks about the tutorial: no
+		Until(() => Shown(Overlay + "PopUpSelectMenu"));
+		Run("call " + Overlay + "PopUpSelectMenu OnClickedNegativeButton");
+		Until(() => UIManager.overLayCnt == 0);
+		T("tutorial");
+	}
 
-		o += WaitFor(() => FactoryMenu.instance != null && FactoryMenu.instance.Initialized);
-		log.WriteLine(o);
+	static EtherButton Icon(string sprite)
+	{
+		foreach (EtherButton b in Object.FindObjectsOfType<EtherButton>())
+			if (b.GetComponentInChildren<UISprite>().spriteName == sprite) return b;
+		return null;
+	}
+
+	// ---- jobs ----
+
+	[Fact]
+	public void TheFactoryPlacesTheAteliersMachinesTheirEtherGrowsAndTappingTheIconCollectsIt()
+	{
+		OpenFactory();
+		string screen = Screen(Factory + "patentTrans");
+		Assert.Contains("Factory_Fty_Wheel_LVAnchor [EtherMachineObject]", screen);
+		Assert.Contains("Factory_Fty_Wheel_Dark_LVAnchor [DarkEtherMachineObject]", screen);
+		Assert.Contains("Factory_Fty_Bobbin_LVAnchor [EtherTankObject]", screen);
+		Assert.Contains("Factory_Fty_Bobbin_Dark_LVAnchor [DarkEtherTankObject]", screen);
+		Assert.Contains("Factory_Fty_MachineAnchor [AvatarMachineObject]", screen);
+		Assert.Contains("etherNum [UILabel] \"120\"", screen);		// the tanks' gauges: the user's ether
+		Assert.Contains("etherNum [UILabel] \"30\"", screen);
+
+		// the dark generator (1.8 a second) grows; the ether generator is full (100) and stays so
+		FactoryManager fm = FactoryManager.getSingleton();
+		int dark = fm.dMachineList[0].lookEtherNum(), full = fm.eMachineList[0].lookEtherNum();
+		WaitReal(1200);
+		Assert.InRange(fm.dMachineList[0].lookEtherNum() - dark, 2, 4);
+		Assert.Equal(100, full);
+		Assert.Equal(100, fm.eMachineList[0].lookEtherNum());
+
+		// its icon collects: CollectAether, the tank's gauge shows the server's 220, the generator starts again
+		EtherButton icon = Icon("work_icon_rin");
+		Assert.True(icon.gameObject.activeInHierarchy);
+		icon.OnTapIcon();
+		Until(() => ModelManager.UserDataModel.uParam.aether == 220);
+		Run("wait 2");
+		Assert.Contains("etherNum [UILabel] \"220\"", Screen(Factory + "patentTrans"));
+		Assert.InRange(fm.eMachineList[0].lookEtherNum(), 0, 4);
+		Assert.False(icon.gameObject.activeInHierarchy);
+		T("end");
 	}
 
 	[Fact]
-	public void Explore()
+	public void AMachinesDetailShowsItsValuesAndItsLevelUpCostsStartsAndEnds()
 	{
 		OpenFactory();
-		log.WriteLine(Run("wait 60"));
-		log.WriteLine(Player.Dump(null));
+		string tank = Machines + "Factory_Fty_Bobbin_LVAnchor";
+
+		// the tap menu, then its info: the tank's values
+		Run("call " + tank + " OnClickObjectBase");
+		Run("wait 2");
+		string tap = Screen(TapMenu);
+		Assert.Contains("nameLabel [UILabel] \"リーンストッカー\"", tap);
+		Assert.Contains("levelLabel [UILabel] \"1\"", tap);
+		Run("call " + TapMenu + " OnClickedLeftButton");
+		Until(() => Shown(Overlay + "FactoryMachineDetailMenu"));
+		Shows(Overlay + "FactoryMachineDetailMenu", "nameLabel [UILabel] \"リーンストッカー\"", "argmentLabel [UILabel] \"120 / 500\"", "infoTag [UILabel] \"収容量\"", "levelLabel [UILabel] \"1\"");
+		Run("call " + Overlay + "FactoryMachineDetailMenu OnClickedCloseButton");
+		Until(() => UIManager.overLayCnt == 0);
+
+		// the level-up: cost (MachineLevelupCost of the master: 500 gold, 60 s), start, the time passes, the end
+		Run("call " + tank + " OnClickObjectBase");
+		Run("call " + TapMenu + " OnClickedRightButton");
+		Until(() => Shown(Overlay + "FactoryMachineLevelUpMenu"));
+		MachineLevelupCost cost = FactoryManager.getSingleton().etherTankData.getLevelupCost();
+		Assert.Equal(500, cost.needCoin);
+		Assert.Equal(60f, cost.needTime);
+		Shows(Overlay + "FactoryMachineLevelUpMenu", "needCoinLabel [UILabel] \"500\"", "subCoinLabel [UILabel] \"4500\"",
+			"needTimeLabel [UILabel] \"00:01:00\"", "nowValueLabel [UILabel] \"1000(+500)\"", "nextLevelLabel [UILabel] \"2\"");
+
+		Run("call " + Overlay + "FactoryMachineLevelUpMenu OnClickedLevelUpButton");
+		Shows(Overlay + "PopUpMenu", "設備の強化を開始しました");
+		Assert.Contains("coinLabel [UILabel] \"4500\"", Screen(Menu + "DefaultHeader"));
+		Assert.True(FactoryManager.getSingleton().etherTankData.isConstruction);
+		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
+		Until(() => UIManager.overLayCnt == 0);
+
+		// when its time has passed the tank ends it itself (EndUpgradeFacility) and says so
+		Until(() => Shown(Overlay + "FactoryAvaterCreatedMenu"), 3000);
+		Shows(Overlay + "FactoryAvaterCreatedMenu", "リーンストッカー\\nがレベルアップしました！");
+		Assert.Equal(2, FactoryManager.getSingleton().etherTankData.level);
+		Assert.False(FactoryManager.getSingleton().etherTankData.isConstruction);
+	}
+
+	[Fact]
+	public void TheAteliersLevelUpStartsAndEndsWithItsAnimation()
+	{
+		OpenFactory();
+		Run("call " + Menu + "FactoryMenu OnClickLevelUpButton");
+		Until(() => Shown(Overlay + "FactoryMachineLevelUpMenu"));
+		Shows(Overlay + "FactoryMachineLevelUpMenu", "\"リーンメーカー\\nテーラーマシン\\nが追加されます\"", "needCoinLabel [UILabel] \"1000\"", "needTimeLabel [UILabel] \"00:05:00\"");
+
+		// start: StartUpgradeAtelier, the start animation plays and closes
+		Run("call " + Overlay + "FactoryMachineLevelUpMenu OnClickedLevelUpButton");
+		Until(() => Shown(Overlay + "FactoryLevelUpAnimationMenu"));
+		Assert.True(FactoryManager.getSingleton().isBulidingFlg);
+		Until(() => !Shown(Overlay + "FactoryLevelUpAnimationMenu"));
+
+		// the time has passed: the screen offers the level-up; its button ends it (EndUpgradeAtelier)
+		Until(() => Shown(Overlay + "PopUpMenu"), 3000);
+		Shows(Overlay + "PopUpMenu", "工房の拡張が完了しました");
+		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
+		Until(() => Shown(Overlay + "FactoryLevelUpAnimationMenu"));
+		Until(() => Shown(Overlay + "FactoryAvaterCreatedMenu"));
+		Shows(Overlay + "FactoryAvaterCreatedMenu", "テーラーマシンが1個増えました", "リーンメーカーが1個増えました");
+		Assert.Equal(2, FactoryManager.getSingleton().factoryLevel);
+		Assert.Equal(2, FactoryManager.getSingleton().eMachineList.Count);
+		Assert.False(FactoryManager.getSingleton().isBulidingFlg);
+	}
+
+	const string RecipeList = Overlay + "FactoryRecipeListMenu";
+
+	// the recipe list's rows in their order on the screen (the shown ones)
+	static List<string> RecipeRows()
+	{
+		List<string> rows = new List<string>();
+		foreach (Transform t in GameObject.Find(RecipeList).transform)
+			if (t.name == "rListPrefab(Clone)") rows.Add(t.Find("recipeNameLabel").GetComponent<UILabel>().text);
+		return rows;
+	}
+
+	static RecipeListObject Row(string name)
+	{
+		foreach (Transform t in GameObject.Find(RecipeList).transform)
+			if (t.name == "rListPrefab(Clone)" && t.Find("recipeNameLabel").GetComponent<UILabel>().text == name) return t.GetComponent<RecipeListObject>();
+		return null;
+	}
+
+	void SortBy(string button, string paging, params string[] first)
+	{
+		Run("call " + RecipeList + " " + button);
+		Until(() => RecipeRows().Count == 20);
+		Shows(RecipeList, paging);
+		Assert.Equal(first, RecipeRows().GetRange(0, first.Length).ToArray());
+	}
+
+	[Fact]
+	public void CraftingListsSortsAndPagesTheRecipesSaysWhatIsMissingAndMakesTheCloak()
+	{
+		OpenFactory();
+		string tailor = Machines + "Factory_Fty_MachineAnchor";
+		Run("call " + tailor + " OnClickObjectBase");
+		Shows(TapMenu, "nameLabel [UILabel] \"テーラーマシン\"", "avatarTextLabel [UILabel] \"製造から衣装が作れます\"");
+		Run("call " + TapMenu + " OnClickedRightButton");
+		Until(() => Shown(RecipeList) && RecipeRows().Count == 20);
+
+		// 24 recipes, 20 a page, in each order
+		const string page1 = "pageingLabel [UILabel] \"001 ～020\\n(全024)\"";
+		Assert.Equal(new string[] { "見習いの帽子", "見習いの上着", "見習いのズボン", "騎士のよろい", "見習いのセット", "花のドレス", "練習のレシピ7" }, RecipeRows().GetRange(0, 7).ToArray());
+		SortBy("OnClickSortButton_NoGet", page1, "騎士のよろい", "練習のレシピ7");
+		Assert.Equal("見習いの帽子", RecipeRows()[19]);
+		SortBy("OnClickSortButton_CanCreate", page1, "見習いの帽子", "見習いの上着", "見習いのズボン", "見習いのセット", "騎士のよろい", "花のドレス");
+		SortBy("OnClickSortButton_New", page1, "見習いの帽子", "花のドレス", "見習いの上着", "見習いのセット", "見習いのズボン", "騎士のよろい");
+		SortBy("OnClickSortButton_Recipe", page1, "見習いの帽子");
+		Run("call " + RecipeList + " OnClickPageingNext");
+		Until(() => RecipeRows().Count == 4);
+		Shows(RecipeList, "pageingLabel [UILabel] \"021 ～024\\n(全024)\"");
+		Assert.Equal(new string[] { "練習のレシピ21", "練習のレシピ22", "練習のレシピ23", "練習のレシピ24" }, RecipeRows().ToArray());
+		Run("call " + RecipeList + " OnClickPageingPrev");
+		Until(() => RecipeRows().Count == 20);
+
+		// a recipe lacking materials: its 虹の花 (3 of 1) in red, and the stones that would make up for it
+		RecipeListObject dress = Row("花のドレス");
+		dress.OnClickButton();
+		Until(() => dress.isOpenDetaile);
+		Assert.Contains("魔光石4個使ってつくれます", Player.Dump(RecipeList));
+		bool red = false;
+		foreach (FactoryMaterialIcon icon in dress.GetComponentsInChildren<FactoryMaterialIcon>())
+			foreach (UILabel l in icon.GetComponentsInChildren<UILabel>())
+				if (l.text == "3" && l.color == Color.red) red = true;
+		Assert.True(red);
+		dress.OnClickButton();
+		Until(() => !dress.isOpenDetaile);
+
+		// one that can be made: a search item for it (RecipeItemSelectMenu), production starts
+		RecipeListObject set = Row("見習いのセット");
+		set.OnClickButton();
+		Until(() => set.isOpenDetaile);
+		set.OnClickedCreateButton();
+		string select = Overlay + "RecipeItemSelectMenu";
+		Shows(select, "\"帽子サーチ\" \"×1\"", "\"上着サーチ\" \"×2\"", "\"ズボンサーチ\" \"×0\"");
+		System.IO.File.WriteAllText("/tmp/factory/dbg.txt", Run("click " + select + "/buttonPre(Clone)") + "\n---\n" + Player.Dump(select) + Run("call " + select + " OnClickedCreateButton") + Run("wait 30") + Player.Dump(null));
+		Shows(select, "\"見習いのセット\\nの製造を開始しました！\"", "\"(アイテム使用中)\"");
+		Assert.Equal(6, ModelManager.UserDataModel.materialDic[1].number);
+		Assert.Equal(0, ModelManager.UserDataModel.itemDic[UserItemType.SEARCH_CLOAK_HEAD].number);
+		Run("call " + select + " startBoardCloseButton");
+		Until(() => UIManager.overLayCnt == 0);
+
+		// it runs for its time, then the machine's tap ends it and the made cloak is shown
+		Run("call " + tailor + " OnClickObjectBase");
+		Shows(TapMenu, "avatarTextLabel [UILabel] \"見習いのセットを製造中\"");
+		WaitReal(1100);
+		Run("call " + tailor + " OnClickObjectBase");
+		Until(() => Shown(Overlay + "FactoryAvaterCreatedMenu"), 3000);
+		Shows(Overlay + "FactoryAvaterCreatedMenu", "\"見習いの帽子\\nが完成しました！\"");
+		Assert.True(ModelManager.UserDataModel.cloakDic.ContainsKey(1));
+	}
+
+	[Fact]
+	public void TheTurboItemDoublesTheGeneratorsRateAndTheMaterialListShowsTheMaterials()
+	{
+		OpenFactory();
+		FactoryManager fm = FactoryManager.getSingleton();
+		Run("call " + Menu + "FactoryMenu OnCliekedUseItemButton");
+		string use = Overlay + "FactoryUseItemMenu";
+		Shows(use, "\"[1e0a00]エーテルターボ[-][0050aa]×1[-]\"", "buttonLabel [UILabel] \"使用する\"");
+		Run("call " + use + " OnClickedUseButton");
+		Shows(Overlay + "PopUpMenu", "工房生産量ＵＰを使用しました。");
+		Assert.InRange(fm.turboRemainTime, 3590, 3600);
+		Assert.Equal(0, ModelManager.UserDataModel.itemDic[UserItemType.ETHER_TURBO].number);
+		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
+		Until(() => UIManager.overLayCnt == 0);
+		Assert.DoesNotContain("itemUseButton", Player.Dump(Menu + "FactoryMenu"));
+
+		// the dark generator's 1.8 a second now counts twice
+		int before = fm.dMachineList[0].lookEtherNum();
+		WaitReal(1200);
+		Assert.InRange(fm.dMachineList[0].lookEtherNum() - before, 4, 6);
+
+		Run("open FactoryMaterialListMenu");
+		Shows(Overlay + "FactoryMaterialListMenu", "numLabel [UILabel] \"8\"", "numLabel [UILabel] \"5\"", "numLabel [UILabel] \"2\"");
 	}
 }

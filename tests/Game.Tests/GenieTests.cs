@@ -1,6 +1,9 @@
 // Issue "genie": genies (majin) equip, power-up, sell, details, the reinforcement hub, and the cloak.
 using System.Collections;
+using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -12,50 +15,277 @@ public class GenieTests : PlayerTest
 
 	public GenieTests(ITestOutputHelper log) { this.log = log; }
 
-	// logged in as BootMenu does it: login, items, master data, the managers' loading
-	static IEnumerator LogIn()
+	string Open(string screen)
 	{
-		yield return ModelManager.SetCoroutine(ModelManager.MenuDataModel.Login("テスト", (UserParam res) => { ModelManager.UserDataModel.uParam = res; }));
-		yield return ModelManager.SetCoroutine(ModelManager.MenuDataModel.GetItems((GetItemsResponseParam res) => { ModelManager.UserDataModel.setItemList(res.items); }));
-		yield return BootMenu.getMaster(null);
-		UIManager.Instance.StartLoading();
-		EffectManager.Instance.StartLoading();
-		SoundManager.Instance.StartLoading();
-		FactoryAssetManager.Instance.StartLoading();
-		MaterialManager.Instance.StartLoading();
-		RecipeManager.Instance.StartLoading();
-		AvatarPartsManager.Instance.StartLoading();
-		ActorManager.Instance.StartLoading();
-		GenieMasterManager.Instance.StartLoading();
-		EnemyParamManager.Instance.StartLoading();
-		TipsManager.Instance.StartLoading();
-		AttackDataManager.Instance.StartLoadingList();
-		yield return AssetBundleManager.CheckManagerLoaded();
-		ModelManager.Instance.gameDataModel.LoadGameDataModel();
-		ModelManager.Instance.menuDataModel.LoadDataModel();
-		TutorialManager.Initialize();
-		UserDataModel.Instance.SetAvatarEquipDict(ModelManager.UserDataModel.uParam.characters);
+		string o = FirstLaunchToHome();
+		o += Run("open " + screen);
+		o += Run("wait 120");
+		return o;
 	}
 
-	void Open(string screen)
+	T Screen<T>(string path) where T : Component
 	{
-		Run("wait 900");
-		ModelManager.SetCoroutine(LogIn());
-		log.WriteLine(Run("wait 120"));
-		log.WriteLine(Run("open " + screen));
-		log.WriteLine(Run("wait 300"));
+		return Player.Resolve(path).GetComponent<T>();
+	}
+
+	GameObject Icon(string screen, string field, int id)
+	{
+		foreach (GenieListContent c in Player.Resolve(Menu + screen).GetComponentsInChildren<GenieListContent>())
+			if (c.ID == id && c.name.StartsWith(field)) return c.gameObject;
+		return null;
+	}
+
+	// Lily (character 1) wears genie 201; 202 is free; 203 is Dasenka's
+	[Fact]
+	public void EquipPutsOneGenieOnTakesAnotherOffAndTheDecisionSendsTheSlots()
+	{
+		Open("GenieEquipmentMenu");
+		Run("call " + Overlay + "PopUpSelectMenu OnClickedNegativeButton");	// the tutorial's question
+		GenieEquipmentMenu menu = Screen<GenieEquipmentMenu>(Menu + "GenieEquipmentMenu");
+
+		menu.OnClickGenie(Icon("GenieEquipmentMenu", "_GenieIconCenter", 202));
+		menu.OnClickGenie(Icon("GenieEquipmentMenu", "_GenieIconCenter", 201));
+		Run("wait 10");
+		string output = Run("call " + Menu + "GenieEquipmentMenu OnClickDecisionButton");
+		output += Run("wait 60");
+
+		Assert.Contains("POST character/update_character_majin -> 0", output);
+		Assert.Contains("\"[1e0a00]装備を変更しました。\"", Player.Dump(Overlay + "PopUpMenu"));
+		UserCharacterParam lily = ModelManager.UserDataModel.uParam.characters[0];
+		Assert.Equal("202", lily.majin1.id);	// the slots close up
+		Assert.Null(lily.majin2);
+		Assert.Equal(0, ModelManager.UserDataModel.GenieList.Find(g => g.id == "201").owner);
+	}
+
+	[Fact]
+	public void AGenieEquippedByAnotherCharacterAsksBeforeItMoves()
+	{
+		Open("GenieEquipmentMenu");
+		Run("call " + Overlay + "PopUpSelectMenu OnClickedNegativeButton");
+		Run("wait 30");
+		GenieEquipmentMenu menu = Screen<GenieEquipmentMenu>(Menu + "GenieEquipmentMenu");
+
+		menu.OnClickGenie(Icon("GenieEquipmentMenu", "_GenieIconCenter", 203));
+		Run("wait 60");
+		Assert.Contains("\"ダーシェンカが現在装備しています\\n装備を外してつけ替えますか？\"", Player.Dump(Overlay + "PopUpSelectMenu"));
+		Assert.Equal(2, ModelManager.UserDataModel.GenieList.Find(g => g.id == "203").owner);
+
+		Run("call " + Overlay + "PopUpSelectMenu OnClickedPositiveButton");
+		Run("wait 30");
+		Assert.Equal(1, ModelManager.UserDataModel.GenieList.Find(g => g.id == "203").owner);
+	}
+
+	// 202 (rarity 1, Lv1: 100 gold) and 204 (rarity 3, Lv1: 400 gold) are free; 201 is Lily's
+	[Fact]
+	public void SellTotalsTheSelectedGeniesSendsSellMajinAndTheListLosesThem()
+	{
+		string data = CopyServerData();
+		Open("GenieSellMenu");
+		GenieSellMenu menu = Screen<GenieSellMenu>(Menu + "GenieSellMenu");
+		menu.OnClickGenie(Icon("GenieSellMenu", "_GenieIconCenter", 202));
+		menu.OnClickGenie(Icon("GenieSellMenu", "_GenieIconCenter", 204));
+		menu.OnClickGenie(Icon("GenieSellMenu", "_GenieIconCenter", 201));	// equipped: not taken
+		Assert.Contains("SaleAmount [UILabel] \"500\"", Player.Dump(Menu + "GenieSellMenu"));
+
+		Run("call " + Menu + "GenieSellMenu OnClickSellButton");
+		Run("wait 60");
+		string popup = Player.Dump(Overlay + "SellPopUpMenu");
+		Assert.Contains("nowMoneyText [UILabel] \"5000\"", popup);
+		Assert.Contains("getMoneyText [UILabel] \"5500\"", popup);
+
+		// the server has sold them: its list no longer holds 202 and 204
+		string majins = Path.Combine(data, "majin", "get_majins.json");
+		File.WriteAllText(majins, Regex.Replace(File.ReadAllText(majins), "\\{[^{}]*\"id\": \"20[24]\"[^{}]*\\},?", ""));
+		string output = Run("call " + Overlay + "SellPopUpMenu OnClickedSellButton");
+		output += Run("wait 60");
+		Assert.Contains("POST majin/sell_majin -> 0", output);
+		Assert.Contains("\"売却しました\"", Player.Dump(Overlay + "PopUpMenu"));
+		Assert.Equal(5100, ModelManager.UserDataModel.uParam.gold);
+
+		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
+		Run("wait 60");
+		Assert.Null(Icon("GenieSellMenu", "_GenieIconCenter", 202));
+		Assert.Null(Icon("GenieSellMenu", "_GenieIconCenter", 204));
+		Assert.Contains("geniePageLabel [UILabel] \"7/30\"", Player.Dump(Menu + "GenieSellMenu"));
+	}
+
+	[Fact]
+	public void DetailsShowTheGeniesValuesAndPageLeftAndRight()
+	{
+		Open("GenieSellMenu");
+		Screen<GenieSellMenu>(Menu + "GenieSellMenu").OnLongClickGenie(Icon("GenieSellMenu", "_GenieIconCenter", 203));
+		Run("wait 60");
+		string details = Player.Dump(Overlay + "GenieDetailsMenu");
+		Assert.Contains("nameLabel [UILabel] \"アックサ\"", details);
+		Assert.Contains("level [UILabel] \"2 / 15\"", details);
+		Assert.Contains("nextLevelUpLabel [UILabel] \"30\"", details);
+		Assert.Contains("attributeLabel [UILabel] \"感電\"", details);
+
+		Run("call " + Overlay + "GenieDetailsMenu onClickedRightButton");
+		Run("wait 2");
+		Assert.Contains("rightArrorButton [", Player.Dump(Overlay + "GenieDetailsMenu/rightArrorButton"));
+		Assert.Contains("(inactive)", Player.Dump(Overlay + "GenieDetailsMenu/rightArrorButton"));
+		Assert.DoesNotContain("(inactive)", Player.Dump(Overlay + "GenieDetailsMenu/leftArrorButton"));
+		Run("call " + Overlay + "GenieDetailsMenu onClickedLeftButton");
+		Run("wait 2");
+		Assert.Contains("(inactive)", Player.Dump(Overlay + "GenieDetailsMenu/leftArrorButton"));
+		Assert.DoesNotContain("(inactive)", Player.Dump(Overlay + "GenieDetailsMenu/rightArrorButton"));
 	}
 
 	[Theory]
-	[InlineData("GenieEquipmentMenu")]
-	[InlineData("GeniePowerUpMenu")]
-	[InlineData("GenieSellMenu")]
-	[InlineData("ReinforcementMenu")]
-	[InlineData("CloakMenu")]
-	public void Explore(string screen)
+	[InlineData("OnClickGenieSellButton", "GenieSellMenu")]
+	[InlineData("OnClickGeniePowerUpButton", "GeniePowerUpMenu")]
+	[InlineData("OnClickEquipmentReinforcementButton", "GenieEquipmentMenu")]
+	public void TheReinforcementHubLeadsToTheGenieMenus(string button, string screen)
 	{
-		Open(screen);
-		log.WriteLine(Player.Dump(Menu));
+		Open("ReinforcementMenu");
+		Assert.Contains("Num [UILabel] \"26\"", Player.Dump(Menu + "ReinforcementMenu"));	// Lily's genie
+
+		Run("call " + Menu + "ReinforcementMenu " + button);
+		Run("wait 120");
+		Assert.StartsWith(screen + " [", Player.Dump(Menu + screen));
+		Assert.StartsWith("no object", Player.Dump(Menu + "ReinforcementMenu"));
+	}
+
+	// Config's sort id (3: attack, high first) orders the list the genie screens show
+	[Fact]
+	public void TheGenieListsAreSortedByConfigsSortId()
+	{
+		FirstLaunchToHome();
+		Config.genieSortID = 3;
+		Run("open GenieSellMenu");
+		Run("wait 120");
+
+		int[] ids = new int[3];
+		for (int i = 0; i < ids.Length; i++)
+			ids[i] = Player.Resolve(Menu + "GenieSellMenu/_GenieIconCenter" + i).GetComponent<GenieListContent>().ID;
+		Assert.Equal(new int[] { 205, 204, 203 }, ids);	// attack 47, 37, 34
+	}
+
+	// genie 201 (Lv3, 26 attack); the server raises it to Lv4 (28); Lv4 costs 40 of the user's 300 genie points
+	string PowerUp201()
+	{
+		Open("GeniePowerUpMenu");
+		Run("call " + Overlay + "PopUpSelectMenu OnClickedNegativeButton");	// the tutorial's question
+		Screen<GeniePowerUpMenu>(Menu + "GeniePowerUpMenu").OnClickGenie(Icon("GeniePowerUpMenu", "_GenieIconCenter", 201));
+		Run("wait 120");
+		return Player.Dump(Menu + "GeniePowerUpExecuteMenu");
+	}
+
+	[Fact]
+	public void PowerUpShowsTheCostExecutesAndPlaysTheLevelUpWithTheServersResult()
+	{
+		string before = PowerUp201();
+		Assert.Contains("levelLabel [UILabel] \"3\"", before);
+		Assert.Contains("nextLevelLabel [UILabel] \"4\"", before);
+		Assert.Contains("needPointLabel [UILabel] \"40\"", before);
+		Assert.Contains("nowPointLabel [UILabel] \"300\"", before);
+
+		string output = Run("call " + Menu + "GeniePowerUpExecuteMenu OnClickPowerUpButton");
+		output += Run("wait 60");
+		Assert.Contains("POST majin/upgrade_majin -> 0", output);
+		Assert.Contains("GeniePowerUpAnimationMenu", Player.Dump(Menu + "GenieAnimationMenu"));
+
+		Run("touch 640 360");	// past the animation
+		Run("wait 120");
+		string after = Player.Dump(Menu + "GeniePowerUpExecuteMenu");
+		Assert.Contains("afterLevelLabel [UILabel] \"4\"", after);
+		Assert.Contains("afterAttackLabel [UILabel] \"28\"", after);
+		Assert.Contains("nowPointLabel [UILabel] \"260\"", after);
+		Assert.StartsWith("GenieLevelUpMenu [", Player.Dump(Overlay + "GenieLevelUpMenu"));
+		Assert.StartsWith("no object", Player.Dump(Overlay + "GenieLimitBreakMenu"));
+	}
+
+	[Fact]
+	public void APowerUpThatBreaksTheLimitPlaysTheLimitBreakInstead()
+	{
+		string data = CopyServerData();
+		string answer = Path.Combine(data, "majin", "upgrade_majin.json");
+		File.WriteAllText(answer, File.ReadAllText(answer).Replace("\"level\": 4", "\"level\": 3").Replace("\"limit_break\": 0", "\"limit_break\": 1"));
+		PowerUp201();
+
+		Run("call " + Menu + "GeniePowerUpExecuteMenu OnClickPowerUpButton");
+		Run("wait 60");
+		Run("touch 640 360");
+		Run("wait 120");
+		Assert.StartsWith("GenieLimitBreakMenu [", Player.Dump(Overlay + "GenieLimitBreakMenu"));
+		Assert.StartsWith("no object", Player.Dump(Overlay + "GenieLevelUpMenu"));
+		Assert.Contains("nowPointLabel [UILabel] \"300\"", Player.Dump(Menu + "GeniePowerUpExecuteMenu"));
+	}
+
+
+	// The avatar parts database (the asset AvatarParts_Data_SO_Avatar; a blank SO_Avatar here): the test
+	// gives its content, a part for each id the server's equips and the characters' defaults use.
+	static void GiveAvatarParts()
+	{
+		System.Collections.Generic.List<AvatarData> parts = new System.Collections.Generic.List<AvatarData>();
+		System.Collections.Generic.List<int> ids = new System.Collections.Generic.List<int>();
+		foreach (AvatarParts p in System.Enum.GetValues(typeof(AvatarParts))) if (p != AvatarParts.NONE) ids.Add((int)p);
+		for (int id = 1; id <= 8; id++) if (!ids.Contains(id)) ids.Add(id);
+		foreach (int id in ids)
+		{
+			AvatarData d = new AvatarData();
+			d.AvatarID = (AvatarParts)id;
+			d.AvatarPath = "avatar_" + id;
+			d.MaleModelTexturePath0 = d.FemaleModelTexturePath0 = "avatar_tex_" + id;
+			d.IconTexturePath = "avatar_icon_" + id;
+			parts.Add(d);
+		}
+		AvatarPartsManager.Instance.GetSOData().AvatarDataArray = parts.ToArray();
+		// and the menu actor's prefab (the actor prefab table's asset is blank too)
+		GameObject prefab = Object.MakePlaceholder("MENU_PLAYER");
+		prefab.AddComponent<ActorMenuPlayer>();
+		ActorPrefabData actor = new ActorPrefabData("MENU_PLAYER", false, true);
+		actor.prefabObject = prefab;
+		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER] = actor;
+		// and the effect bundle's prefabs (the change effect)
+		GameObject[] effects = EffectManager.Instance.effectPrefabs;
+		for (int i = 0; i < effects.Length; i++)
+			if (effects[i] == null) effects[i] = Object.MakePlaceholder(((EffectNo)i).ToString());
+		ModelManager.GameDataModel.LoadAvatarPartsPrefab();
+		UserDataModel.Instance.SetAvatarEquipDict(ModelManager.UserDataModel.uParam.characters);
+	}
+
+	// a tap on a button of the cloak screen named so, wired to CloakMenu's method as the prefab wires it
+	// (the methods read the index from the button's name)
+	string CloakTap(string path, string name, string method)
+	{
+		GameObject parent = Player.Resolve(path);
+		GameObject button = null;
+		foreach (Transform t in parent.GetComponentsInChildren<Transform>())
+			if (t.name == name) button = t.gameObject;
+		if (button == null)
+		{
+			button = new GameObject(name);
+			button.transform.SetParent(parent.transform, false);
+		}
+		UIButton b = button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>();
+		b.onClick.Clear();
+		EventDelegate d = new EventDelegate();
+		d.target = Screen<CloakMenu>(Menu + "CloakMenu");
+		d.methodName = method;
+		b.onClick.Add(d);
+		Assert.True(UICamera.SimulateClick(button), "the tap reaches " + name);	// as the click command taps
+		return Run("wait 1");
+	}
+
+	[Fact]
+	public void Explore()
+	{
+		log.WriteLine(FirstLaunchToHome());
+		GiveAvatarParts();
+		log.WriteLine(Run("open CloakMenu"));
+		log.WriteLine(Run("wait 300"));
+		log.WriteLine(Player.Dump(Menu + "CloakMenu"));
+		log.WriteLine(CloakTap(Menu + "CloakMenu/_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton"));
+		log.WriteLine(Player.Dump(Menu + "CloakMenu/_EquipDispPanel"));
+		log.WriteLine(Run("wait 60"));
+		log.WriteLine(Player.Dump(Menu + "CloakMenu"));
+		log.WriteLine(Run("call " + Menu + "CloakMenu OnClickClothDecideButton"));
+		log.WriteLine(Run("wait 60"));
 		log.WriteLine(Player.Dump(Overlay));
+		log.WriteLine(Run("call " + Menu + "CloakMenu OnClickCharaChangeR"));
+		log.WriteLine(Run("wait 60"));
+		log.WriteLine(Player.Dump(Menu + "CloakMenu"));
 	}
 }

@@ -16,7 +16,11 @@ public class ModelsTests : PlayerTest
 		string output = FirstLaunchToHome();
 
 		Assert.Contains("POST user/login -> 0", output);
-		Assert.True(UIManager.Instance.FinishLoading && SoundManager.Instance.FinishLoading && AttackDataManager.Instance.FinishLoadingList);
+		// every manager BootMenu.GaugeCheck waits on loaded through its own code
+		Assert.All(new bool[] { EffectManager.Instance.FinishLoading, SoundManager.Instance.FinishLoading, FactoryAssetManager.Instance.FinishLoading,
+			MaterialManager.Instance.FinishLoading, RecipeManager.Instance.FinishLoading, AvatarPartsManager.Instance.FinishLoading,
+			ActorManager.Instance.FinishLoading, GenieMasterManager.Instance.FinishLoading, EnemyParamManager.Instance.FinishLoading,
+			TipsManager.Instance.FinishLoading, UIManager.Instance.FinishLoading, AttackDataManager.Instance.FinishLoadingList }, Assert.True);
 		Assert.StartsWith("no object", Player.Dump(Menu + "BootMenu"));
 		Assert.StartsWith("HomeMenu [", Player.Dump(Menu + "HomeMenu"));
 		// the header: user/login.json's user
@@ -94,5 +98,27 @@ public class ModelsTests : PlayerTest
 		Assert.Equal("第3章", loaded[0].section_title);
 		Assert.True(loaded[0].new_flag);
 		Assert.False(ModelManager.MenuDataModel.LoadData<List<StoryOpenData>>("NoSuchFile", ref loaded));
+	}
+
+	// UserRegistrationMenu sends any name (it has no check of its own); the game's check of an empty name
+	// is the user info screen's name change: an empty name opens a popup and sends nothing
+	[Fact]
+	public void AnEmptyNameIsRefusedByTheNameChangeAndANameIsSent()
+	{
+		FirstLaunchToHome();
+		Run("open UserInfoMenu");
+		Run("wait 60");
+		const string info = "HUDRoot/HUDCamera/Overlay/UserInfoMenu";
+
+		Run("call " + info + "/nameChange_nameInput set_value \"\"");
+		string output = Run("call " + info + " OnClickedDecideChangeName_nameChange") + Run("wait 60");
+		Assert.DoesNotContain("POST user/set_user_name", output);
+		Assert.Contains("mainTextLabel [UILabel] \"名前が入力されていません\"", Player.Dump("HUDRoot/HUDCamera/Overlay/PopUpMenu"));
+
+		Run("call " + info + "/nameChange_nameInput set_value ハナコ");
+		output = Run("call " + info + " OnClickedDecideChangeName_nameChange") + Run("wait 60");
+		Assert.Contains("POST user/set_user_name -> 0", output);
+		Assert.Equal("ハナコ", ModelManager.UserDataModel.uParam.name);
+		Assert.Contains("nameLabel [UILabel] \"ハナコ\"", Player.Dump(Menu + "DefaultHeader"));
 	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// ストーリー（アドベンチャーパート）再生画面
@@ -11,7 +12,8 @@ using System.Collections;
 ///   10 左右のキャラ画像, 11 左右の表情, 16 左右のアイコン（null は非表示）,
 ///   1,2,4 キャラを表示 / 0,3,5,8 キャラを隠す（引数 0 は左, 1 は右）, 15 終了。
 /// 12（名前）と 13（話者）は strNameData で足りるので使わない。
-/// 終わったら開いた画面へ戻る（チュートリアル中はチュートリアルの次へ）。
+/// 終わったらサーバーの OpenStory で開いたものを StoryClearPopUp に渡し、開いた画面へ戻る
+/// （チュートリアル中はチュートリアルの次へ）。
 /// </summary>
 public class AdventurePartMenu : UIBase
 {
@@ -83,7 +85,7 @@ public class AdventurePartMenu : UIBase
 
 	/// <summary>
 	/// シナリオID（シナリオマスター）でストーリーを選ぶ
-	/// 章・節・話から番号を作る（1章2節1話 → 121）
+	/// 章・話・節から番号を作る（1章2話1節 → 121、話は section % 1000）
 	/// </summary>
 	public static void changeClassData2(int scenarioID, int _backType)
 	{
@@ -91,7 +93,7 @@ public class AdventurePartMenu : UIBase
 		int storyNo = 0;
 		if (scenario != null)
 		{
-			storyNo = scenario.chapter * 100 + scenario.section * 10 + scenario.subsection;
+			storyNo = scenario.chapter * 100 + (scenario.section % 1000) * 10 + scenario.subsection;
 		}
 		changeClassData(storyNo);
 		backType = _backType;
@@ -259,11 +261,41 @@ public class AdventurePartMenu : UIBase
 			TutorialManager.NextScene();
 			return;
 		}
+		StartCoroutine(OpenStory());
+	}
+
+	// 読み終えたストーリーで開いたもの（サーバーの OpenStory）を StoryClearPopUp に渡して戻る
+	IEnumerator OpenStory()
+	{
+		List<UserQuestParam> quests = new List<UserQuestParam>();
+		List<UserScenarioParam> scenarios = new List<UserScenarioParam>();
+		UIManager.ConnectingMask(true);
+		yield return ModelManager.SetCoroutine(ModelManager.MenuDataModel.OpenStory((OpenStoryResponseParam res) =>
+		{
+			if (res.open_quests != null) quests.AddRange(res.open_quests);
+			if (res.open_scenarios != null) scenarios.AddRange(res.open_scenarios);
+		}));
+		UIManager.ConnectingMask(false);
+		if (quests.Count + scenarios.Count > 0)
+		{
+			StoryClearPopUp.isOpenSubStory = true;
+			StoryClearPopUp.GetSubScenarioData(quests, scenarios);
+		}
+
 		if (hasBackData)
 		{
+			// ダンジョン一覧は開くときに StoryClearPopUp を出す
 			DungeonListMenu.NewInitializeMenu(backSectionNum, backChapterNum);
 			DungeonListMenu.GetStorySectionData(backStorySectionData);
+			UIManager.NextScene(returnScene);
+			yield break;
 		}
-		UIManager.NextScene(returnScene != string.Empty ? returnScene : "HomeMenu");
+		UIManager.NextScene(returnScene != string.Empty ? returnScene : "HomeMenu", true, false, (menu) =>
+		{
+			if (StoryClearPopUp.isOpenSubStory)
+			{
+				UIManager.LoadOverlay("StoryClearPopUp", "Overlay", null, false);
+			}
+		});
 	}
 }

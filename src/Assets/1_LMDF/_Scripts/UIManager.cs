@@ -271,6 +271,8 @@ public class UIManager : MonoBehaviour
 		{ "TestScene",					new LoadUIData("Scene",	 "Additive",TipsType.NONE,	"DefaultHeader", 	"DefaultFooter",	string.Empty) },
 		{ "HomeMenu",					new LoadUIData("Scene",  "Additive",TipsType.SYSTEM,	"DefaultHeader", 	"DefaultFooter",	string.Empty) },
 		{ "AgreementMenu",				new LoadUIData("Overlay",   "Overlay",TipsType.NONE, 	string.Empty, 		string.Empty,		"Overlay/AgreementMenu.prefab") },
+		{ "MessageWindowMenu",			new LoadUIData("Overlay","Overlay",	TipsType.NONE,	string.Empty,		string.Empty,		"Overlay/MessageWindowMenu.prefab") },
+		{ "TipsTestMenu",				new LoadUIData("Menu",	 "Menu",	TipsType.NONE,	string.Empty, 		string.Empty,		"Menu/TipsTestMenu.prefab") },
 	};
 
 	//------------------------------------------------------------

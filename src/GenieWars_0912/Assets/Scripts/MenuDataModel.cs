@@ -319,6 +319,16 @@ public class MenuDataModel : APIBase
 		return Query<SellMajinResponseParam>("majin", "sell_majin", data, callback);
 	}
 
+	/// <summary>
+	/// 魔神の強化（強化後の魔神と所持している魔神のカケラが返る）
+	/// </summary>
+	public IEnumerator UpgradeMajin(string id, Action<UpgradeMajinResponseParam> callback)
+	{
+		Dictionary<string, object> data = CreateParam();
+		data["id"] = id;
+		return Query<UpgradeMajinResponseParam>("majin", "upgrade_majin", data, callback);
+	}
+
 	public IEnumerator GetEquips(string user_id, string token, Action<GetEquipsResponseParam> callback)
 	{
 		return Query<GetEquipsResponseParam>("equip", "get_equips", CreateParam(user_id, token), callback);

@@ -22,11 +22,11 @@ public enum ActorName
 	XENA,
 	NUNNALLY,
 	POPOTA,
-	ECOH,
 	KLUGER,
 	MISAKI,
 	TEODOR,
 	TIBERIUS,
+	ECOH = 1012,		// SoundManager の番号（1006 kluge ～ 1009 tibe、1010 lmel、1011 mugu、1012 echo）
 
 	// メニュー用
 	MENU_PLAYER = 1501,

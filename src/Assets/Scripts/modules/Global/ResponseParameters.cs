@@ -930,6 +930,8 @@ public class GetEquipPediaResponseParam
 public class OpenStoryResponseParam
 {
 	public bool succeeded;
+	public UserQuestParam[] open_quests;		// 開いたクエスト（AdventurePartMenu が StoryClearPopUp に渡す）
+	public UserScenarioParam[] open_scenarios;	// 開いたシナリオ
 }
 
 public class DbgRecoverStaminaResponseParam

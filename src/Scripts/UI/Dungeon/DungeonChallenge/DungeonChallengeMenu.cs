@@ -537,9 +537,9 @@ public class DungeonChallengeMenu : UIBase {
                 );
             }
 
-            actorArray[i].MyGameObject.layer = 9;
             if (actorArray[i] != null)
             {
+                actorArray[i].MyGameObject.layer = 9;
                 if (useCharacter.Length == 0) {
                     actorArray[i].PartsChange.CreateBody((ActorName)UserDataModel.Instance.uParam.characters[i].character_id, true);
                 } else {

@@ -1,0 +1,82 @@
+// Issue "sound": SoundManager's BGM, SE and character voices on the Unity stand-in's AudioSources.
+using UnityEngine;
+using Xunit;
+
+public class SoundTests : PlayerTest
+{
+	const string Setting = "HUDRoot/HUDCamera/Overlay/SettingMenu";
+
+	static AudioSource Source(string channel)
+	{
+		return Player.Resolve("SoundManager/" + channel).GetComponent<AudioSource>();
+	}
+
+	// the AudioSource of the channel that plays a clip whose name starts so (null: none plays one)
+	static AudioSource Playing(string channel, string clipPrefix)
+	{
+		foreach (AudioSource s in Player.Resolve("SoundManager/" + channel).GetComponents<AudioSource>())
+			if (s.isPlaying && s.clip != null && s.clip.name.StartsWith(clipPrefix)) return s;
+		return null;
+	}
+
+	[Fact]
+	public void HomePlaysItsBgmLoopingAndASwitchFadesItOutAndStopBgmStopsAll()
+	{
+		FirstLaunchToHome();
+		AudioSource primary = Source("BGMChannelPrimary");
+		AudioSource secondary = Source("BGMChannelSecondary");
+		Assert.Equal("bgm_home", primary.clip.name);
+		Assert.True(primary.loop);
+		Assert.True(primary.isPlaying);
+		Assert.Equal(Config.bgmVolume, primary.volume);
+
+		// the next BGM on the other channel while the home BGM fades out over a second
+		Run("call SoundManager FadeStopPlayBGM FACTORY 1");
+		Run("wait 30");
+		Assert.Equal("bgm_factory", secondary.clip.name);
+		Assert.True(secondary.isPlaying && secondary.loop);
+		Assert.True(primary.isPlaying && primary.volume < 1f);
+		Run("wait 40");
+		Assert.False(primary.isPlaying);
+
+		Run("call SoundManager StopBGM");
+		Assert.False(primary.isPlaying || secondary.isPlaying);
+	}
+
+	[Fact]
+	public void TheSeSliderPlaysDecideAtTheNewSeVolumeAndNothingWithSeOff()
+	{
+		Run("wait 900");
+		Run("open SettingMenu");
+		Run("wait 60");
+
+		Run("call " + Setting + "/seVolume set_value 0.5");
+		Run("call " + Setting + " OnValueChangeSE");
+		AudioSource se = Playing("SEChannel", "se_decide");
+		Assert.NotNull(se);
+		Assert.Equal(0.5f, Config.seVolume);
+		Assert.Equal(0.5f, se.volume);
+
+		Run("call SoundManager SEOnOff");
+		Run("wait 30");
+		Run("call " + Setting + " OnValueChangeSE");
+		Assert.Null(Playing("SEChannel", "se_"));
+	}
+
+	[Fact]
+	public void TheHomeVoicePicksFromTheCostumesTableAtTheCharactersVolume()
+	{
+		FirstLaunchToHome();
+		Run("open SettingMenu");
+		Run("wait 60");
+		Run("call " + Setting + "/voiceVolume set_value 0.5");
+		Run("call " + Setting + " OnValueChangeVoice");
+
+		// Lily (1) in the tops and bottoms 2100300/4100300: costume 2, whose HOME voices are cos_00003_*
+		Assert.Equal(2, HomeMenu.setCos(0, 2100300, 4100300, -1));
+		Run("call HUDRoot/HUDCamera/Menu/HomeMenu PlayHomeVoice 1 0");
+		AudioSource voice = Playing("VOICEChannel", "lily_cos_00003_0");
+		Assert.NotNull(voice);
+		Assert.Equal(0.5f * SoundManager.GetCharaVoiceVolume(1), voice.volume);
+	}
+}
