@@ -67,6 +67,7 @@ public static class Player
 	{
 		bootRoots.Clear();
 		Quitted = false;
+		Object.PrefabMade = PrefabContent;
 
 		GameObject hudRoot = new GameObject("HUDRoot");
 		bootRoots.Add(hudRoot);
@@ -121,6 +122,39 @@ public static class Player
 		bootRoots.Add(gameCamera);
 		gameCamera.AddComponent<Camera>();
 		Add(gameCamera, "CameraManager");
+	}
+
+	// ---- what some prefabs hold and their placeholder cannot guess ----
+	// the class on each factory machine model (the loader asks for their base class first)
+	static readonly Dictionary<string, string> modelClasses = new Dictionary<string, string>
+	{
+		{ "Factory_Fty_Wheel_LVAnchor", "EtherMachineObject" },
+		{ "Factory_Fty_Wheel_Dark_LVAnchor", "DarkEtherMachineObject" },
+		{ "Factory_Fty_Bobbin_LVAnchor", "EtherTankObject" },
+		{ "Factory_Fty_Bobbin_Dark_LVAnchor", "DarkEtherTankObject" },
+		{ "Factory_Fty_MachineAnchor", "AvatarMachineObject" },
+	};
+
+	static void PrefabContent(GameObject prefab)
+	{
+		string cls;
+		if (modelClasses.TryGetValue(prefab.name, out cls)) Add(prefab, cls);
+		else if (prefab.name.StartsWith("Factory_FactoryStage")) Add(prefab, "FactoryObjectManager");
+		else if (prefab.name == "RecipeItemSelectMenu") SetField(prefab.GetComponent("RecipeItemSelectMenu"), "selectbutton", null);	// set at run time
+		else if (prefab.name == "FactoryMenu")
+		{
+			// its icon templates (a child no field names) and one place where the mascot stands
+			GameObject icons = Child(prefab, "FactoryIconManager");
+			Object.MarkPlaceholder(icons);
+			Add(icons, "FactoryIconManager");
+			Component popota = prefab.GetComponentInChildren(game.GetType("FactoryPopota"), true);
+			FieldInfo f = popota.GetType().GetField("popoPos", BindingFlags.Instance | BindingFlags.NonPublic);
+			Array places = Array.CreateInstance(f.FieldType.GetElementType(), 1);
+			object place = Activator.CreateInstance(f.FieldType.GetElementType(), true);
+			place.GetType().GetField("pos").SetValue(place, popota.transform);
+			places.SetValue(place, 0);
+			f.SetValue(popota, places);
+		}
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -388,6 +422,7 @@ public static class Player
 			{
 				if (t == typeof(string)) values[i] = args[i];
 				else if (t.IsEnum) values[i] = Enum.Parse(t, args[i], true);
+				else if (t == typeof(GameObject)) { values[i] = Resolve(args[i]); if (values[i] == null) return false; }	// an object by its path, as a button's wiring passes it
 				else values[i] = System.Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
 			}
 			catch (Exception) { return false; }

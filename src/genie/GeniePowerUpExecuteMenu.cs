@@ -115,10 +115,6 @@ public class GeniePowerUpExecuteMenu : UIBase
 	// 強化の結果：払った魔神ポイントと残りのカケラを反映して強化演出へ
 	void UpgradeCallback(UpgradeMajinResponseParam param)
 	{
-		if (param == null)
-		{
-			return;
-		}
 		UserParam uParam = ModelManager.UserDataModel.uParam;
 		if (param.majin.level > nowGenie.level)
 		{

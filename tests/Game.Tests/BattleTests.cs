@@ -13,7 +13,7 @@ public abstract class BattleTest : PlayerTest
 	// The actor prefabs' content (the asset bundles are blank here): the components the battle code
 	// asks the actor for, as the prefab would hold them.
 	protected static readonly Type[] PlayerParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_ChargeSkill), typeof(ZALNETOR_SpecialSkill), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_PhotonPlayer), typeof(ZALNETOR_PartsChange) };
-	protected static readonly Type[] EnemyParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Attack), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_NavMove), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_AI), typeof(ZALNETOR_ComboAI), typeof(ZALNETOR_PhotonEnemy) };
+	protected static readonly Type[] EnemyParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_SpecialSkillBase), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_NavMove), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_AI), typeof(ZALNETOR_ComboAI), typeof(ZALNETOR_PhotonEnemy) };
 
 	// logged in: the first launch to the home screen
 	protected void LogIn()
@@ -36,7 +36,7 @@ public abstract class BattleTest : PlayerTest
 			typeof(ZALNETOR_Actor).GetField(bone, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(actor, t);
 		}
 		// the stage's ground holds the actor up; the physics stand-in has no contact solver
-		prefab.GetComponent<Rigidbody>().useGravity = false;
+		if (prefab.GetComponent<Rigidbody>() != null) prefab.GetComponent<Rigidbody>().useGravity = false;
 		prefab.tag = parts == PlayerParts ? "Player" : "Enemy";
 		ZALNETOR_ActorMotionBase motion = prefab.GetComponent<ZALNETOR_ActorMotionBase>();
 		if (motion != null) motion.MyAnimator = new Animator[] { prefab.GetComponent<Animator>() };
@@ -51,7 +51,8 @@ public abstract class BattleTest : PlayerTest
 					if (f.FieldType == typeof(AISettingData))
 					{
 						AISettingData ai = Resources.Load<AISettingData>("AISettingData");
-						ai.ActionSetting.ComboSettings = new AIComboSetting[] { new AIComboSetting() };
+						ai.ActionSetting.ComboSettings = new AIComboSetting[] { Blank(new AIComboSetting()) };
+						ai.ModeSettings = new AIModeSetting[] { Blank(new AIModeSetting()) };
 						f.SetValue(c, ai);
 					}
 				}
@@ -68,6 +69,18 @@ public abstract class BattleTest : PlayerTest
 		GameObject[] prefabs = EffectManager.Instance.effectPrefabs;
 		for (int i = 0; i < prefabs.Length; i++)
 			if (prefabs[i] == null) prefabs[i] = UnityEngine.Object.MakePlaceholder(((EffectNo)i).ToString());
+	}
+
+	// a [Serializable] setting as Unity's deserializer leaves it: arrays empty, strings ""
+	protected static T Blank<T>(T o)
+	{
+		foreach (System.Reflection.FieldInfo f in typeof(T).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+		{
+			if (f.GetValue(o) != null) continue;
+			if (f.FieldType.IsArray) f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			else if (f.FieldType == typeof(string)) f.SetValue(o, "");
+		}
+		return o;
 	}
 
 	// an enemy's parameters (the EnemyParam asset's content)
@@ -109,15 +122,15 @@ public abstract class BattleTest : PlayerTest
 		return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
 	}
 
-	// The stage scene's content (the stage scenes are blank here): the last Generator with its trigger
-	// (a 4 m box at area), spawn point 1 and a wall; its GeneratorData (the quest's asset) handed to it
+	// The stage scene's content (the stage scenes are blank here): a Generator (the last or not) with its trigger
+	// (a 4 m box at area), spawn point 0 and a wall; its GeneratorData (the quest's asset) handed to it
 	// as GameManager does, before the trigger is reached.
-	protected Generator PlaceStage(Vector3 area, Vector3 spawn, params ActorName[] enemies)
+	protected Generator PlaceStage(Vector3 area, Vector3 spawn, bool last, params ActorName[] enemies)
 	{
 		GameObject stage = new GameObject("Stage");
 		Generator gen = new GameObject("Generator").AddComponent<Generator>();
 		gen.transform.SetParent(stage.transform, false);
-		SetField(gen, "IsLastGenerator", true);
+		SetField(gen, "IsLastGenerator", last);
 		GameObject trigger = new GameObject("GenerateTrigger");
 		trigger.SetActive(false);
 		trigger.transform.SetParent(gen.transform, false);
@@ -126,7 +139,7 @@ public abstract class BattleTest : PlayerTest
 		box.isTrigger = true;
 		box.size = new Vector3(4f, 4f, 4f);
 		trigger.AddComponent<GenerateTrigger>();
-		GameObject point = new GameObject("SpawnPoint1");
+		GameObject point = new GameObject("SpawnPoint0");
 		point.transform.SetParent(gen.transform, false);
 		point.transform.position = spawn;
 		point.AddComponent<GeneratorSpawnPoint>();
@@ -145,7 +158,7 @@ public abstract class BattleTest : PlayerTest
 			data.GeneratData[i].name = enemies[i];
 			data.GeneratData[i].type = ActorType.ENEMY;
 			data.GeneratData[i].lv = 1;
-			data.GeneratData[i].position = 1;
+			data.GeneratData[i].position = 0;
 		}
 		gen.SetData(data);
 		trigger.SetActive(true);
@@ -244,15 +257,47 @@ public class BattleTests : BattleTest
 	public void ClearingTheStageEndsTheQuestAndResultMenuShowsItsPages()
 	{
 		StartBattle(1);
-		Generator gen = PlaceStage(Vector3.zero, new Vector3(0f, 0f, 3f), ActorName.PYOKOPYOKO);
+		Generator gen = PlaceStage(Vector3.zero, new Vector3(0f, 0f, 3f), true, ActorName.PYOKOPYOKO);
 		log = Run("wait 5");
 		Assert.True(gen.Mode == Generator.GeneratorMode.CHECK, log);
 		Assert.True(1 == ActorManager.GetActorCount(ActorType.ENEMY), log + Player.Dump("World"));
 
 		ActorManager.GetActorList(ActorType.ENEMY)[0].Status.HP = 0f;
-		for (int i = 0; i < 1500 && Player.Resolve(Menu + "ResultMenu") == null; i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
+		for (int i = 0; i < 1500 && !log.Contains("POST quest/end_quest"); i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
+		log += Run("wait 300");
 		Assert.True(GameManager.IsCleared, log);
+		Assert.True(log.Contains("POST quest/end_quest"), log);
+		string first = Player.Dump(Menu + "ResultMenu/resultMenus0");
+		Assert.Contains("AfterMoneyLabel [UILabel] \"5300\"", first);
+		Assert.Contains("AfterPointLabel [UILabel] \"330\"", first);
+
+		// the server's achievements and first clear give the second page (experience and genies)
+		Run("call " + Menu + "ResultMenu OnClickFirstEndButton");
+		Run("wait 30");
+		Assert.Contains("(inactive)", Player.Dump(Menu + "ResultMenu/resultMenus0"));
+		Assert.DoesNotContain("(inactive)", Player.Dump(Menu + "ResultMenu/resultMenus1").Split('\n')[0]);
+		Run("call " + Menu + "ResultMenu OnClickSecondEndButton");
+		Run("wait 30");
+		if (Player.Resolve(Menu + "ResultMenu") != null) Run("call " + Menu + "ResultMenu OnClickTherdEndButton");
+		for (int i = 0; i < 600 && Player.Resolve(Menu + "DungeonListMenu") == null; i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
+		Assert.True(Player.Resolve(Menu + "DungeonListMenu") != null, log);
+	}
+
+	[Fact]
+	public void ThePlayersHpAtZeroGivesGameOverMenuWhoseButtonEndsTheQuest()
+	{
+		StartBattle(1);
+
+		GameManager.PlayerActor.Status.HP = 0f;
+		Run("wait 200");
+		Assert.Equal(GameManager.EnumGameStatus.GAMEOVER, GameManager.GameStatus);
+		Assert.StartsWith("GameOverMenu [", Player.Dump(Overlay + "GameOverMenu"));
+
+		Run("call " + Overlay + "GameOverMenu OnClickNextButton");
+		log = "";
+		for (int i = 0; i < 1500 && Player.Resolve(Menu + "DungeonListMenu") == null; i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
 		Assert.Contains("POST quest/end_quest", log);
-		Assert.True(false, log + Player.Dump(Menu + "ResultMenu"));
+		Assert.False(GameManager.IsCleared);
+		Assert.True(Player.Resolve(Menu + "DungeonListMenu") != null, log);
 	}
 }

@@ -61,22 +61,33 @@ public class DebugTests : PlayerTest
 	}
 
 	[Fact]
-	public void DbgMenuStaminaButtonRecoversOnTheServerAndTellsIt()
+	public void DebugMenuTipsButtonOpensTheTipsViewer()
 	{
 		Run("wait 900");
-		ModelManager.UserDataModel.uParam = new UserParam();
+		Run("open DebugMenu");
+		Run("wait 60");
+		Run("call " + Menu + "DebugMenu OnClickedTipsButton");
+		Run("wait 120");
+		Assert.StartsWith("TipsTestMenu [TipsTestMenu", Player.Dump(Menu + "TipsTestMenu"));
+		Assert.StartsWith("no object", Player.Dump(Menu + "DebugMenu"));
+	}
+
+	[Fact]
+	public void DbgMenuStaminaButtonRecoversOnTheServerAndTellsIt()
+	{
+		FirstLaunchToHome();
 		Run("open DbgMenu");
 		Run("wait 60");
 		string output = Run("call " + Overlay + "DbgMenu OnClickedStaminaButton") + Run("wait 120");
-		Assert.Equal(30, ModelManager.UserDataModel.uParam.stamina);
+		Assert.Equal(30, ModelManager.UserDataModel.stamina);
+		Assert.Contains("staminaPointLabel [UILabel] \"30 / 30\"", Player.Dump(Menu + "DefaultHeader"));
 		Assert.Contains("全回復しました", Player.Dump(Overlay + "PopUpMenu"));
 	}
 
 	[Fact]
 	public void DbgMenuFullOpenButtonOpensTheStoriesOnTheServer()
 	{
-		Run("wait 900");
-		ModelManager.UserDataModel.uParam = new UserParam();
+		FirstLaunchToHome();
 		Run("open DbgMenu");
 		Run("wait 60");
 		Run("call " + Overlay + "DbgMenu OnClickedFullOpenButton");
@@ -87,17 +98,15 @@ public class DebugTests : PlayerTest
 	[Fact]
 	public void DbgMenuDataEraseClearsTheSavedDataBehindThePopUp()
 	{
-		Run("wait 900");
-		ModelManager.UserDataModel.uParam = new UserParam();
-		UserData saved = new UserData();
-		saved.guid = "guid-to-erase";
-		MenuDataModel.Instance.SaveData<UserData>("UserData", ref saved);
+		FirstLaunchToHome();
+		string guid = MenuDataModel.Instance.Guid;
+		Assert.False(string.IsNullOrEmpty(guid));
 		Run("open DbgMenu");
 		Run("wait 60");
 		Run("call " + Overlay + "DbgMenu OnClickedDataEraseButton");
 		Run("wait 60");
 		Assert.Contains("データを削除しました。", Player.Dump(Overlay + "PopUpMenu"));
-		Assert.Equal("guid-to-erase", MenuDataModel.Instance.Guid);
+		Assert.Equal(guid, MenuDataModel.Instance.Guid);
 
 		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
 		Run("wait 300");

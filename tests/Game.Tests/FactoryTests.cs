@@ -15,54 +15,11 @@ public class FactoryTests : PlayerTest
 	const string Machines = Factory + "patentTrans/Factory_FactoryStage1/machinesParent/";
 	const string TapMenu = Factory + "tapMenu";
 
-	public FactoryTests()
-	{
-		Object.PrefabMade = PrefabContent;
-	}
+	// The factory prefabs' content that the placeholders cannot guess (the machine models' classes,
+	// the screen's icon templates) is given by the player (Player.PrefabContent).
 
-	public override void Dispose()
-	{
-		Object.PrefabMade = null;
-		base.Dispose();
-	}
-
-	// What the prefabs hold and a placeholder cannot know: the class on each machine model (the
-	// loader asks for their base class FactoryObjectBase first), the screen's icon templates
-	// (FactoryIconManager, a child of the FactoryMenu prefab that no field names) and the places
-	// where the mascot may stand.
-	static readonly Dictionary<string, System.Type> modelClasses = new Dictionary<string, System.Type>
-	{
-		{ "Factory_Fty_Wheel_LVAnchor", typeof(EtherMachineObject) },
-		{ "Factory_Fty_Wheel_Dark_LVAnchor", typeof(DarkEtherMachineObject) },
-		{ "Factory_Fty_Bobbin_LVAnchor", typeof(EtherTankObject) },
-		{ "Factory_Fty_Bobbin_Dark_LVAnchor", typeof(DarkEtherTankObject) },
-		{ "Factory_Fty_MachineAnchor", typeof(AvatarMachineObject) },
-	};
-
-	static void PrefabContent(GameObject prefab)
-	{
-		System.Type t;
-		if (modelClasses.TryGetValue(prefab.name, out t)) prefab.AddComponent(t);
-		else if (prefab.name.StartsWith("Factory_FactoryStage")) prefab.AddComponent<FactoryObjectManager>();
-		else if (prefab.name == "RecipeItemSelectMenu") prefab.GetComponent<RecipeItemSelectMenu>().selectbutton = null;	// set at run time, not in the prefab
-		else if (prefab.name == "FactoryMenu")
-		{
-			GameObject icons = new GameObject("FactoryIconManager");
-			icons.transform.SetParent(prefab.transform, false);
-			Object.MarkPlaceholder(icons);
-			icons.AddComponent<FactoryIconManager>();
-
-			FactoryPopota popota = prefab.GetComponentInChildren<FactoryPopota>(true);
-			System.Reflection.FieldInfo f = typeof(FactoryPopota).GetField("popoPos", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-			System.Array places = System.Array.CreateInstance(f.FieldType.GetElementType(), 1);
-			object place = System.Activator.CreateInstance(f.FieldType.GetElementType(), true);
-			place.GetType().GetField("pos").SetValue(place, popota.transform);
-			places.SetValue(place, 0);
-			f.SetValue(popota, places);
-		}
-	}
-
-	// ---- the way in: the title, logged in as BootMenu does it, the factory screen ----
+	// ---- the way in: the first launch to the home screen and the factory, or (for the rules) the
+	// game's own login calls as BootMenu makes them ----
 
 	static IEnumerator LogIn()
 	{
@@ -104,26 +61,19 @@ public class FactoryTests : PlayerTest
 	}
 
 	static bool Shown(string path) { return GameObject.Find(path) != null; }
-	static string Screen(string path) { string d = Player.Dump(path); System.IO.File.AppendAllText("/tmp/factory/screens.txt", "==== " + path + "\n" + d); return d; }
+	static string Screen(string path) { return Player.Dump(path); }
 
-	static System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
-	static void T(string what) { System.IO.File.AppendAllText("/tmp/factory/times.txt", what + " " + sw.ElapsedMilliseconds + " f" + Time.frameCount + "\n"); }
+	// the first launch to the home screen, then the footer's factory button
 	void OpenFactory()
 	{
-		T("start");
-		Run("wait 900");
-		T("title");
-		ModelManager.SetCoroutine(LogIn());
-		Until(() => ModelManager.UserDataModel.itemDic.Count > 0);
-		Run("open FactoryMenu");
-		T("login");
+		FirstLaunchToHome();
+		Until(() => Shown(Menu + "HomeMenu"));
+		Run("call " + Menu + "DefaultFooter OnClickedFactoryButton");
 		Until(() => FactoryMenu.instance != null && FactoryMenu.instance.Initialized);
-		T("factory");
 		// the first visit asks about the tutorial: no
 		Until(() => Shown(Overlay + "PopUpSelectMenu"));
 		Run("call " + Overlay + "PopUpSelectMenu OnClickedNegativeButton");
 		Until(() => UIManager.overLayCnt == 0);
-		T("tutorial");
 	}
 
 	static EtherButton Icon(string sprite)
@@ -165,7 +115,6 @@ public class FactoryTests : PlayerTest
 		Assert.Contains("etherNum [UILabel] \"220\"", Screen(Factory + "patentTrans"));
 		Assert.InRange(fm.eMachineList[0].lookEtherNum(), 0, 4);
 		Assert.False(icon.gameObject.activeInHierarchy);
-		T("end");
 	}
 
 	[Fact]
@@ -306,8 +255,9 @@ public class FactoryTests : PlayerTest
 		Until(() => set.isOpenDetaile);
 		set.OnClickedCreateButton();
 		string select = Overlay + "RecipeItemSelectMenu";
-		Shows(select, "\"帽子サーチ\" \"×1\"", "\"上着サーチ\" \"×2\"", "\"ズボンサーチ\" \"×0\"");
-		System.IO.File.WriteAllText("/tmp/factory/dbg.txt", Run("click " + select + "/buttonPre(Clone)") + "\n---\n" + Player.Dump(select) + Run("call " + select + " OnClickedCreateButton") + Run("wait 30") + Player.Dump(null));
+		Shows(select, "\"帽子サーチ\"\n    numberLabel [UILabel] \"×1\"", "\"上着サーチ\"\n    numberLabel [UILabel] \"×2\"", "\"ズボンサーチ\"\n    numberLabel [UILabel] \"×0\"");
+		Run("click " + select + "/buttonPre(Clone)");
+		Run("call " + select + " OnClickedCreateButton");
 		Shows(select, "\"見習いのセット\\nの製造を開始しました！\"", "\"(アイテム使用中)\"");
 		Assert.Equal(6, ModelManager.UserDataModel.materialDic[1].number);
 		Assert.Equal(0, ModelManager.UserDataModel.itemDic[UserItemType.SEARCH_CLOAK_HEAD].number);
@@ -317,7 +267,7 @@ public class FactoryTests : PlayerTest
 		// it runs for its time, then the machine's tap ends it and the made cloak is shown
 		Run("call " + tailor + " OnClickObjectBase");
 		Shows(TapMenu, "avatarTextLabel [UILabel] \"見習いのセットを製造中\"");
-		WaitReal(1100);
+		WaitReal(2100);		// (the machine counts whole seconds past the end)
 		Run("call " + tailor + " OnClickObjectBase");
 		Until(() => Shown(Overlay + "FactoryAvaterCreatedMenu"), 3000);
 		Shows(Overlay + "FactoryAvaterCreatedMenu", "\"見習いの帽子\\nが完成しました！\"");
@@ -347,5 +297,109 @@ public class FactoryTests : PlayerTest
 
 		Run("open FactoryMaterialListMenu");
 		Shows(Overlay + "FactoryMaterialListMenu", "numLabel [UILabel] \"8\"", "numLabel [UILabel] \"5\"", "numLabel [UILabel] \"2\"");
+	}
+
+	// ---- rules the jobs rest on ----
+
+	[Fact]
+	public void ALevelUpIsRefusedAtTheAteliersLimitAndShownUnpayableWithTooLittleGold()
+	{
+		OpenFactory();
+		string levelUp = Overlay + "FactoryMachineLevelUpMenu";
+
+		// the ether generator is at the level atelier 1 allows: once its ether is collected (a tap on a
+		// generator with ether collects it) the tap menu masks its level-up, and the level-up menu
+		// refuses without asking the server
+		Run("call " + Machines + "Factory_Fty_Wheel_LVAnchor OnClickObjectBase");
+		Until(() => ModelManager.UserDataModel.uParam.aether == 220);
+		Assert.Contains("(inactive)", Player.Dump(TapMenu));
+		Run("call " + Machines + "Factory_Fty_Wheel_LVAnchor OnClickObjectBase");
+		Assert.Contains("levelUpMaskObj []", Player.Dump(TapMenu));
+		UIManager.LoadOverlay("FactoryMachineLevelUpMenu", "Overlay", (GameObject obj) => obj.GetComponent<FactoryMachineLevelUpMenu>().setMachineData(FactoryManager.getSingleton().eMachineList[0]));
+		Shows(levelUp, "needCoinLabel [UILabel] \"500\"");
+		Run("call " + levelUp + " OnClickedLevelUpButton");
+		Shows(Overlay + "PopUpMenu", "これ以上レベルが上がりません");
+		Assert.False(FactoryManager.getSingleton().eMachineList[0].isConstruction);
+		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
+		Run("call " + levelUp + " OnClickedCloseButton");
+		Until(() => UIManager.overLayCnt == 0);
+
+		// with less gold than the tank's 500 the pay button gives way to the shortfall
+		ModelManager.UserDataModel.uParam.gold = 300;
+		Run("call " + Machines + "Factory_Fty_Bobbin_LVAnchor OnClickObjectBase");
+		Assert.DoesNotContain("levelUpMaskObj", Player.Dump(TapMenu));
+		Run("call " + TapMenu + " OnClickedRightButton");
+		Shows(levelUp, "subCoinLabel [UILabel] \"-200\"", "notPaymentCostObj []");
+		Assert.DoesNotContain("canPaymentCostObj", Player.Dump(levelUp));
+	}
+
+	// logged in with the master data and the user's materials, as the factory screen has them
+	void LogInWithMaterials()
+	{
+		ModelManager.SetCoroutine(LogIn());
+		Until(() => ModelManager.UserDataModel.itemDic.Count > 0);
+		ModelManager.SetCoroutine(ModelManager.MenuDataModel.GetMaterials("10001", "", (MaterialPageParam res) =>
+		{
+			foreach (UserMaterialParam m in res.materials) ModelManager.UserDataModel.materialDic[m.material_id] = m;
+		}));
+		Until(() => ModelManager.UserDataModel.materialDic.Count == 6);
+	}
+
+	static RecipeIndexData Recipe(int id, bool has)
+	{
+		RecipeParam p = new RecipeParam();
+		p.id = id;
+		p.has = has;
+		return RecipeIndexData.get(p);
+	}
+
+	[Fact]
+	public void NeedMaterialsNameWhatIsMissingAndCanProductSaysWhy()
+	{
+		Run("wait 1");
+		LogInWithMaterials();
+
+		RecipeIndexData set = Recipe(5, true);
+		Assert.Equal(CanProductType.ENABLE, set.can_product);
+		Assert.Equal(2, set.needMaterialList.Count);
+		Assert.False(set.needMaterialList[0].missingFlg || set.needMaterialList[1].missingFlg);
+
+		// 虹の花: 3 needed, 1 held; rarity 2 -> 4 stones make up for the 2 missing
+		RecipeIndexData dress = Recipe(6, true);
+		Assert.Equal(CanProductType.INVALID_MATERIAL, dress.can_product);
+		Assert.Equal(2, dress.needMaterialList[0].materialID);
+		Assert.True(dress.needMaterialList[0].missingFlg);
+		Assert.Equal(MaterialType.FLOWER, dress.needMaterialList[0].type);
+		Assert.Equal(4, dress.materialMissingNum);
+
+		Assert.Equal(CanProductType.NO_RECIPE, Recipe(4, false).can_product);
+		ModelManager.UserDataModel.uParam.dark_aether = 5;		// 騎士のよろい needs 10
+		Assert.Equal(CanProductType.INVALID_DARK_AETHER, Recipe(4, true).can_product);
+		ModelManager.UserDataModel.uParam.aether = 5;			// 見習いの帽子 needs 10
+		Assert.Equal(CanProductType.INVALID_AETHER, Recipe(1, true).can_product);
+	}
+
+	[Fact]
+	public void AGeneratorsEtherGrowsByItsRateStopsFullCountsTwiceInTurboAndNotWhileBuilt()
+	{
+		Run("wait 1");
+		LogInWithMaterials();
+		FactoryManager.getSingleton().setTurboData(-1);
+
+		EtherMachineData gen = new EtherMachineData(1);		// 3600 / 1000 a second, holds 100
+		gen.setActionTime(7);								// 7 s: 25.2
+		Assert.Equal(25, gen.lookEtherNum());
+		gen.produciton = 40;								// and what it held
+		Assert.Equal(65, gen.lookEtherNum());
+		gen.setActionTime(100);
+		Assert.Equal(100, gen.lookEtherNum());
+
+		FactoryManager.getSingleton().setTurboData(60);
+		gen.produciton = 0;
+		gen.setActionTime(7);
+		Assert.Equal(50, gen.lookEtherNum());
+
+		gen.setUpGradeTime(60);
+		Assert.Equal(0, gen.lookEtherNum());
 	}
 }

@@ -1,26 +1,20 @@
 // Issue "genie": genies (majin) equip, power-up, sell, details, the reinforcement hub, and the cloak.
-using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
-using Xunit.Abstractions;
 
 public class GenieTests : PlayerTest
 {
 	const string Menu = "HUDRoot/HUDCamera/Menu/";
 	const string Overlay = "HUDRoot/HUDCamera/Overlay/";
-	readonly ITestOutputHelper log;
-
-	public GenieTests(ITestOutputHelper log) { this.log = log; }
-
-	string Open(string screen)
+	void Open(string screen)
 	{
-		string o = FirstLaunchToHome();
-		o += Run("open " + screen);
-		o += Run("wait 120");
-		return o;
+		FirstLaunchToHome();
+		Run("open " + screen);
+		Run("wait 120");
 	}
 
 	T Screen<T>(string path) where T : Component
@@ -213,13 +207,14 @@ public class GenieTests : PlayerTest
 		Assert.Contains("nowPointLabel [UILabel] \"300\"", Player.Dump(Menu + "GeniePowerUpExecuteMenu"));
 	}
 
-
-	// The avatar parts database (the asset AvatarParts_Data_SO_Avatar; a blank SO_Avatar here): the test
-	// gives its content, a part for each id the server's equips and the characters' defaults use.
-	static void GiveAvatarParts()
+	// What the cloak's asset bundles hold and a placeholder cannot know, given as the bundles would hold it:
+	// the avatar parts database (AvatarParts_Data_SO_Avatar, a blank SO_Avatar here) with a part for each id
+	// the server's equips and the characters' defaults use, the menu actor's prefab with its parts changer,
+	// and the effect prefabs (the change effect).
+	static void GiveCloakAssets()
 	{
-		System.Collections.Generic.List<AvatarData> parts = new System.Collections.Generic.List<AvatarData>();
-		System.Collections.Generic.List<int> ids = new System.Collections.Generic.List<int>();
+		List<AvatarData> parts = new List<AvatarData>();
+		List<int> ids = new List<int>();
 		foreach (AvatarParts p in System.Enum.GetValues(typeof(AvatarParts))) if (p != AvatarParts.NONE) ids.Add((int)p);
 		for (int id = 1; id <= 8; id++) if (!ids.Contains(id)) ids.Add(id);
 		foreach (int id in ids)
@@ -232,16 +227,16 @@ public class GenieTests : PlayerTest
 			parts.Add(d);
 		}
 		AvatarPartsManager.Instance.GetSOData().AvatarDataArray = parts.ToArray();
-		// and the menu actor's prefab (the actor prefab table's asset is blank too)
 		GameObject prefab = Object.MakePlaceholder("MENU_PLAYER");
-		prefab.AddComponent<ActorMenuPlayer>();
+		ZALNETOR_PartsChange change = prefab.AddComponent<ZALNETOR_PartsChange>();
+		typeof(ActorMenuPlayer).GetField("_partsChange", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(prefab.AddComponent<ActorMenuPlayer>(), change);
 		ActorPrefabData actor = new ActorPrefabData("MENU_PLAYER", false, true);
 		actor.prefabObject = prefab;
 		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER] = actor;
-		// and the effect bundle's prefabs (the change effect)
 		GameObject[] effects = EffectManager.Instance.effectPrefabs;
 		for (int i = 0; i < effects.Length; i++)
 			if (effects[i] == null) effects[i] = Object.MakePlaceholder(((EffectNo)i).ToString());
+		// read again as BootMenu's loading did with the blank database
 		ModelManager.GameDataModel.LoadAvatarPartsPrefab();
 		UserDataModel.Instance.SetAvatarEquipDict(ModelManager.UserDataModel.uParam.characters);
 	}
@@ -269,23 +264,86 @@ public class GenieTests : PlayerTest
 		return Run("wait 1");
 	}
 
-	[Fact]
-	public void Explore()
+	void OpenCloak()
 	{
-		log.WriteLine(FirstLaunchToHome());
-		GiveAvatarParts();
-		log.WriteLine(Run("open CloakMenu"));
-		log.WriteLine(Run("wait 300"));
-		log.WriteLine(Player.Dump(Menu + "CloakMenu"));
-		log.WriteLine(CloakTap(Menu + "CloakMenu/_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton"));
-		log.WriteLine(Player.Dump(Menu + "CloakMenu/_EquipDispPanel"));
-		log.WriteLine(Run("wait 60"));
-		log.WriteLine(Player.Dump(Menu + "CloakMenu"));
-		log.WriteLine(Run("call " + Menu + "CloakMenu OnClickClothDecideButton"));
-		log.WriteLine(Run("wait 60"));
-		log.WriteLine(Player.Dump(Overlay));
-		log.WriteLine(Run("call " + Menu + "CloakMenu OnClickCharaChangeR"));
-		log.WriteLine(Run("wait 60"));
-		log.WriteLine(Player.Dump(Menu + "CloakMenu"));
+		FirstLaunchToHome();
+		GiveCloakAssets();
+		Run("open CloakMenu");
+		Run("wait 200");
+	}
+
+	const string Cloak = Menu + "CloakMenu/";
+
+	// the part buttons the cloak's page shows
+	static int PartButtons()
+	{
+		int n = 0;
+		foreach (ActorCloakEquipButton b in Player.Resolve(Cloak + "_EquipItemPage").GetComponentsInChildren<ActorCloakEquipButton>())
+			if (b.gameObject.activeInHierarchy && b.name.StartsWith("AvatarPartsButton")) n++;
+		return n;
+	}
+
+	// the category tabs list the user's parts of that category (equips: 301 hat, 302 top, 303 bottom, ...)
+	[Fact]
+	public void TheCloakListsThePartsByCategoryTab()
+	{
+		OpenCloak();
+		Assert.Equal(1, PartButtons());	// 頭: the hat
+		CloakTap(Cloak + "_CloakTab", "CategoryTab02", "OnClickCategoryTabButton");	// 上着: the worn default first, then the user's
+		Run("wait 10");
+		Assert.Equal(2, PartButtons());
+		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton01", "OnClickAvatarPartsButton");
+		Run("wait 60");
+		Assert.Contains("BodyLabel1 [UILabel] \"見習いの上着\"", Player.Dump(Cloak + "_EquipDispPanel"));
+	}
+
+	// a part tried on shows on the character; the decision saves it on the server
+	[Fact]
+	public void APartTriedOnIsDecidedAndSavedOnTheServer()
+	{
+		OpenCloak();
+		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton");	// the hat
+		Run("wait 60");
+		Assert.Contains("HeadLabel1 [UILabel] \"見習いの帽子\"", Player.Dump(Cloak + "_EquipDispPanel"));
+
+		string output = Run("call " + Menu + "CloakMenu OnClickClothDecideButton");
+		output += Run("wait 60");
+		Assert.Contains("POST character/update_character_equips -> 0", output);
+		Assert.Contains("\"保存しました！\"", Player.Dump(Overlay + "PopUpMenu"));
+		Assert.Equal((int)AvatarParts.HAIR_0001, AvatarPartsManager.GetAvatarNowSetting(ActorName.LILY).headEquip);	// equip id 1
+	}
+
+	[Fact]
+	public void ChangingCharacterLeftAndRightShowsTheirOutfits()
+	{
+		OpenCloak();
+		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton");	// Lily tries the hat on
+		Run("wait 60");
+
+		Run("call " + Menu + "CloakMenu OnClickCharaChangeR");
+		Run("wait 60");
+		Assert.Contains("HeadLabel1 [UILabel] \"なし\"", Player.Dump(Cloak + "_EquipDispPanel"));
+		Run("call " + Menu + "CloakMenu OnClickCharaChangeL");
+		Run("wait 60");
+		Assert.Contains("HeadLabel1 [UILabel] \"見習いの帽子\"", Player.Dump(Cloak + "_EquipDispPanel"));
+	}
+
+	[Fact]
+	public void APartIsSoldFromTheSellMode()
+	{
+		OpenCloak();
+		Run("call " + Menu + "CloakMenu OnClickSellModeButton");
+		Run("wait 60");
+		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton");	// the hat, 100
+		Assert.Contains("_SellValueLabel [UILabel] \"100\"", Player.Dump(Menu + "CloakMenu"));
+
+		Run("call " + Menu + "CloakMenu OnClickClothDecideButton");
+		Run("wait 60");
+		Assert.Contains("\"1個 のアイテムを\\n合計 100 グラに換金します\\nよろしいですか?\"", Player.Dump(Overlay + "PopUpSelectMenu"));
+		string output = Run("call " + Overlay + "PopUpSelectMenu OnClickedPositiveButton");
+		output += Run("wait 60");
+		Assert.Contains("POST equip/sell_equip -> 0", output);
+		Assert.Contains("_CounterLabel [UILabel] \"3/30\"", Player.Dump(Menu + "CloakMenu"));	// 4 parts before
+		Assert.Equal(0, PartButtons());	// back in the cloak's head tab: the hat is gone
 	}
 }

@@ -121,10 +121,23 @@ public class HomeTests : PlayerTest
 			Run("call HUDRoot DestroyOverlay Overlay");
 			Settle(30);
 		}
-		Call(Menu + "HomeMenu", "OnClickedMissionButton");
-		Settle(200);
-		Assert.StartsWith("MissionMenu [", Player.Dump(Menu + "MissionMenu"));
-		Assert.StartsWith("no object", Player.Dump(Menu + "HomeMenu"));
+		// the others leave home for their scene; back (UIManager.PrevScene) comes home again
+		string[][] scenes =
+		{
+			new string[] { "OnClickedStoryButton", "SelectAdvMenu" },
+			new string[] { "OnClickedFriendTopButton", "FriendTopMenu" },
+			new string[] { "OnClickedMissionButton", "MissionMenu" },
+		};
+		foreach (string[] sc in scenes)
+		{
+			Call(Menu + "HomeMenu", sc[0]);
+			Settle(200);
+			Assert.StartsWith(sc[1] + " [", Player.Dump(Menu + sc[1]));
+			Assert.StartsWith("no object", Player.Dump(Menu + "HomeMenu"));
+			Run("call HUDRoot PrevScene");
+			Settle(200);
+			Assert.StartsWith("HomeMenu [", Player.Dump(Menu + "HomeMenu"));
+		}
 	}
 
 	// ---- settings ----

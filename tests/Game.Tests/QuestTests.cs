@@ -1,8 +1,5 @@
 // Issue "quests": the main quest chain, the sub story / event / treasure map lists and the story player.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -219,8 +216,14 @@ public class QuestTests : PlayerTest
 
 		Run("call " + List + "/eventListBaseObject(Clone) OnClickEventList");
 		Run("wait 90");
-		Console.WriteLine(Player.Dump(Menu + "DungeonDifficultyMenu"));
-		Assert.True(false);
+		const string Difficulty = Menu + "DungeonDifficultyMenu";
+		Assert.Contains("titleLabel [UILabel] \"冬の魔神まつり\"", Player.Dump(Difficulty));
+		ClickItem(Difficulty, "魔神まつりの森");
+		Run("wait 120");
+		Run("call " + Challenge + " OnClickDungeonStartButton");
+		Run("wait 200");
+		Assert.StartsWith("GameMain [", Player.Dump("HUDRoot/HUDCamera/Game/GameMain"));
+		Assert.Equal(70010001, GameManager.QuestID);
 	}
 
 	[Fact]
@@ -231,10 +234,12 @@ public class QuestTests : PlayerTest
 		const string List = Maps + "/mapScrollView/Container";
 		TreasuremapMenu menu = Player.Resolve(Maps).GetComponent<TreasuremapMenu>();
 		Transform[] tabs = NameTabs(Maps, "MyMap", "Open", "Friend");
+		// friends' maps: フレンドB's room on 坑道の地図
 		menu.MoveCenter(tabs[2]);
 		Run("call " + Maps + " CreateFriendMapList");
 		Run("wait 30");
-		Console.WriteLine(Player.Dump(List));
+		Assert.Contains("坑道の地図|3|-8|フレンドB|", Labels(List));
+		// my maps by genre, and a genre's maps with their counts
 		menu.MoveCenter(tabs[0]);
 		Run("call " + Maps + " CreateMyMapList");
 		Run("wait 30");
@@ -243,8 +248,16 @@ public class QuestTests : PlayerTest
 		Assert.Contains("坑道の宝の地図|", mine);
 		Run("call " + List + "/mapListBaseObject(Clone) OnClickMyMap");
 		Run("wait 90");
-		Console.WriteLine(Player.Dump(Menu + "DungeonDifficultyMenu"));
-		Assert.True(false);
+		const string Difficulty = Menu + "DungeonDifficultyMenu";
+		string maps = Labels(Difficulty);
+		Assert.Contains("森の地図|-5|所持数 2|", maps);
+		Assert.Contains("湖の地図|-5|所持数 1|", maps);
+		ClickItem(Difficulty, "森の地図");
+		Run("wait 120");
+		Run("call " + Challenge + " OnClickDungeonStartButton");
+		Run("wait 200");
+		Assert.StartsWith("GameMain [", Player.Dump("HUDRoot/HUDCamera/Game/GameMain"));
+		Assert.Equal(90000001, GameManager.QuestID);
 	}
 
 	const string Adv = Menu + "AdventurePartMenu";
