@@ -52,11 +52,12 @@ public static class Player
 		new string[] { "WeaponManager" },
 		new string[] { "StageManager" },
 		new string[] { "AIManager" },
+		new string[] { "LifeBarManager" },
 		new string[] { "PurchaseManager" },
 	};
 	// their content is known: EffectManager's center is HUDCamera/Center; InputManager's cameras and
 	// actor are set at run time (GameMain, the debug menu)
-	static readonly List<string> plain = new List<string> { "EffectManager", "InputManager", "GameManager", "QuestManager", "GeneratorManager", "WeaponManager", "StageManager", "AIManager" };
+	static readonly List<string> plain = new List<string> { "EffectManager", "InputManager", "GameManager", "QuestManager", "GeneratorManager", "WeaponManager", "StageManager", "AIManager", "LifeBarManager" };
 
 	static readonly List<GameObject> bootRoots = new List<GameObject>();
 

@@ -125,7 +125,8 @@ namespace UnityEngine
 		readonly List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationState this[string name] { get { return State(name, false); } }
+		// the default clip has its state, as a clip in the Animation's list does
+		public AnimationState this[string name] { get { return State(name, clip != null && clip.name == name); } }
 
 		AnimationState State(string name, bool make)
 		{

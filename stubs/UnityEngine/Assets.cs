@@ -15,11 +15,16 @@
 //    field of such a type: a blank one named after the field).
 // A placeholder object answers GetComponent<T>() for a concrete Component it lacks by adding a blank
 // one, and transform.Find(name) for a missing child by adding a blank child (Object.IsPlaceholder).
+// A data asset whose content the game ships (AssetData/<asset name>.json beside the program, plain
+// JSON) gets its serialized fields from that file by name: numbers, strings, bools, enums by name
+// or number, arrays and lists, objects field by field; a string for an Object field is the
+// placeholder asset of that name. Fields the file leaves out stay as above.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -120,6 +125,41 @@ namespace UnityEngine
 			if (o == null) return null;
 			o.objName = name;
 			if (o is ScriptableObject) FillFields(o, null, 0);
+			string data = Path.Combine(AppContext.BaseDirectory, "AssetData", name + ".json");
+			if (File.Exists(data))
+				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(data), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+					SetFields(o, doc.RootElement);
+			return o;
+		}
+
+		// the fields named in a shipped data file (see the header)
+		static void SetFields(object target, JsonElement json)
+		{
+			foreach (FieldInfo f in Object.AllFields(target.GetType(), typeof(Object)))
+			{
+				JsonElement v;
+				if (Object.IsSerialized(f) && json.TryGetProperty(f.Name, out v)) f.SetValue(target, DataValue(f.FieldType, v));
+			}
+		}
+
+		static object DataValue(Type t, JsonElement v)
+		{
+			if (v.ValueKind == JsonValueKind.Null) return null;
+			if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString()) : Enum.ToObject(t, v.GetInt64());
+			if (typeof(Object).IsAssignableFrom(t)) return Asset(v.GetString(), t);
+			bool list = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+			if (t.IsArray || list)
+			{
+				Type e = list ? t.GetGenericArguments()[0] : t.GetElementType();
+				Array a = Array.CreateInstance(e, v.GetArrayLength());
+				int i = 0;
+				foreach (JsonElement x in v.EnumerateArray()) a.SetValue(DataValue(e, x), i++);
+				return list ? Activator.CreateInstance(t, a) : a;
+			}
+			if (v.ValueKind != JsonValueKind.Object) return JsonSerializer.Deserialize(v.GetRawText(), t);
+			object o = Object.CreateBlank(t);
+			if (!t.IsValueType) FillFields(o, null, 1);
+			SetFields(o, v);
 			return o;
 		}
 

@@ -152,4 +152,221 @@ public class ActorTests : BattleTest
 		Run("wait 130");
 		Assert.Equal(hp, weak.Status.HP);
 	}
+
+	[Fact]
+	public void LockOnPicksTheNearestEnemyInRangeAndSwitchesToANearerOneWhileRunning()
+	{
+		StartWithHammer();
+		ZALNETOR_Actor player = GameManager.PlayerActor;
+		SpawnEnemy(ActorName.SHEEP, new Vector3(0f, 0f, 4.5f), 1000);
+		ZALNETOR_Actor near = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(3f, 0f, 0f), 1000);
+		Run("wait 5");
+		Assert.Same(near, player.LockOn.Target);
+
+		// standing still the lock stays; running, it goes to the nearest
+		ZALNETOR_Actor nearer = SpawnEnemy(ActorName.SHEEP_L, new Vector3(-1.5f, 0f, 0f), 1000);
+		Run("wait 5");
+		Assert.Same(near, player.LockOn.Target);
+		Run("key Horizontal+ 3");
+		Assert.Same(nearer, player.LockOn.Target);
+	}
+
+	static AIModeChangeSetting Change(AIModeChangeCondition condition, AIModeChangeOperator op, float parameter, int next)
+	{
+		AIModeChangeSetting c = new AIModeChangeSetting();
+		SetField(c, "_condition", condition);
+		SetField(c, "_operator", op);
+		SetField(c, "_parameter", parameter);
+		SetField(c, "_nextModeIndex", next);
+		return c;
+	}
+
+	static AIModeSetting Mode(AIMode mode, params AIModeChangeSetting[] changes)
+	{
+		AIModeSetting m = Blank(new AIModeSetting());
+		SetField(m, "_mode", mode);
+		SetField(m, "_useNavMesh", false);
+		m.ModeChangeSettings = changes;
+		return m;
+	}
+
+	[Fact]
+	public void ASleepingEnemyWakesByThePlayersDistanceOrByItsHp()
+	{
+		StartWithHammer();
+		ZALNETOR_Actor first = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(8f, 0f, 0f), 1000);
+		ZALNETOR_Actor second = SpawnEnemy(ActorName.SHEEP, new Vector3(-8f, 0f, 0f), 1000);
+		// their AIModeSetting: asleep until the player is within 4 m or the HP is under 90 %
+		AISettingData setting = ScriptableObject.CreateInstance<AISettingData>();
+		setting.ActionSetting = first.AI.AISetting.ActionSetting;
+		setting.ModeSettings = new AIModeSetting[]
+		{
+			Mode(AIMode.Sleep, Change(AIModeChangeCondition.PlayerDistance, AIModeChangeOperator.LessEqual, 4f, 1), Change(AIModeChangeCondition.HP, AIModeChangeOperator.Less, 0.9f, 1)),
+			Mode(AIMode.Normal),
+		};
+		SetField(first.AI, "_AISetting", setting);
+		SetField(second.AI, "_AISetting", setting);
+		Run("wait 120");
+		Assert.Equal(AIMode.Sleep, GetField(first.AI, "aiMode"));
+		Assert.Equal(AIMode.Sleep, GetField(second.AI, "aiMode"));
+
+		first.MyTransform.position = new Vector3(3f, 0f, 0f);
+		second.Status.HP = 800f;
+		Run("wait 5");
+		Assert.Equal(AIMode.Normal, GetField(first.AI, "aiMode"));
+		Assert.Equal(AIMode.Normal, GetField(second.AI, "aiMode"));
+	}
+
+	[Fact]
+	public void ARangedBulletFliesHitsTheEnemyAndEndsOrEndsAtItsLifeTime()
+	{
+		StartBattle(1);
+		AddActorPrefab(ActorName.BULLET_ARROW, new Type[] { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit), typeof(ZALNETOR_BulletMove) });
+		HitData arrow = MeleeHit(10f, 0.5f);
+		SetField(arrow, "_TypeOfBullet", BulletType.RANGED);
+		SetField(arrow, "_ActorName", ActorName.BULLET_ARROW);
+		SetField(arrow, "_Speed", 0.2f);
+		SetField(arrow, "_LifeTime", 1f);
+		SetField(arrow, "_Position", new Vector3(0f, 1f, 1f));
+		AddAttackData("HammerAttackA", 0.5f, 0.2f, arrow).Weapon = WEAPON_TYPE.HAMMER;
+		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(0f, 0f, 6f), 1000);
+
+		Run("key Fire1");
+		Run("wait 5");
+		ZALNETOR_Actor bullet = ActorManager.GetActorList(ActorType.PLAYER_BULLET)[0];
+		float z = bullet.MyTransform.position.z;
+		Assert.True(z > 1.5f, "z " + z);
+		Assert.Equal(1000f, enemy.Status.HP);
+		Run("wait 30");
+		Assert.True(enemy.Status.HP < 1000f);
+		Assert.True(bullet == null);
+
+		// nothing in its way: it ends at its life time
+		enemy.MyTransform.position = new Vector3(20f, 0f, 0f);
+		Run("wait 60");
+		Run("key Fire1");
+		Run("wait 10");
+		bullet = ActorManager.GetActorList(ActorType.PLAYER_BULLET)[0];
+		Assert.True(bullet != null);
+		Run("wait 60");
+		Assert.True(bullet == null);
+	}
+
+	[Fact]
+	public void AParentEnemyPlacesItsChildBehindItAsItsFollowerAndTheChildGoesWithIt()
+	{
+		StartWithHammer();
+		Type[] childParts = new Type[EnemyParts.Length + 1];
+		EnemyParts.CopyTo(childParts, 0);
+		childParts[EnemyParts.Length] = typeof(ZALNETOR_ChildActor);
+		AddActorPrefab(ActorName.SHEEP_L, childParts);
+		AddEnemyParam(ActorName.SHEEP_L);
+		Type[] parentParts = new Type[EnemyParts.Length + 1];
+		EnemyParts.CopyTo(parentParts, 0);
+		parentParts[EnemyParts.Length] = typeof(ZALNETOR_ChildrenManager);
+		AddActorPrefab(ActorName.SHEEP, parentParts);
+		AddEnemyParam(ActorName.SHEEP);
+		// the parent prefab's setting: one dependent child behind it; no blow-away at death
+		GameObject prefab = ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.SHEEP].prefabObject;
+		ZALNETOR_ChildrenManager.ChildSetting child = new ZALNETOR_ChildrenManager.ChildSetting();
+		SetField(child, "_childActorName", ActorName.SHEEP_L);
+		SetField(child, "_relation", ZALNETOR_ChildrenManager.RelationType.Dependence);
+		SetField(child, "_generateActorType", ActorType.ENEMY);
+		SetField(child, "_startPos", ZALNETOR_ChildrenManager.StartPosType.BackParent);
+		SetField(prefab.GetComponent<ZALNETOR_ChildrenManager>(), "_childSettings", new ZALNETOR_ChildrenManager.ChildSetting[] { child });
+		SetField(prefab.GetComponent<ZALNETOR_Damager>(), "DisableBlowAway", true);
+
+		ZALNETOR_Actor parent = ActorManager.CreateActor(ActorName.SHEEP, ActorType.ENEMY, null, new Vector3(0f, 0f, 6f), Quaternion.identity);
+		parent.Status.SetParamForEnemy(EnemyParamManager.Instance.GetData("SHEEP", 1));
+		Run("wait 2");
+		ZALNETOR_ChildActor kid = parent.GetComponent<ZALNETOR_ChildrenManager>().MyChildren[0];
+		Assert.Same(parent, kid.ParentActor);
+		Assert.Same(parent, ((ZALNETOR_AI)kid.BaseActor.AI).FollowTarget);
+		Assert.Equal(new Vector3(0f, 0f, 4.5f), kid.BaseActor.MyTransform.position);
+
+		parent.Status.HP = 0f;
+		log = Run("wait 240");
+		Assert.True(parent == null, log);
+		Assert.True(kid == null);
+	}
+
+	[Fact]
+	public void AComboAiChainsItsActionsInOrderAndEnds()
+	{
+		StartWithHammer();
+		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(0f, 0f, 8f), 1000);
+		AddAttackData("EnemyBite", 0.3f, 0.2f);
+		AddAttackData("EnemyTail", 0.3f, 0.2f);
+		Run("wait 2");
+		ZALNETOR_ComboAI combo = enemy.AI.ComboAI;
+		combo.ActionSetting.ActionList = new string[] { "EnemyBite", "EnemyTail" };
+		AIComboSetting setting = combo.ActionSetting.ComboSettings[0];
+		SetField(setting, "_actionIndex", new int[] { 0, 1 });
+
+		combo.StartCombo(setting, true);
+		Run("wait 2");
+		Assert.True(enemy.Attack.NowAttacking);
+		Assert.Equal("EnemyBite", GetField(combo, "nowAttackName"));
+		Run("wait 20");
+		Assert.Equal("EnemyTail", GetField(combo, "nowAttackName"));
+		Assert.True(enemy.Attack.NowAttacking);
+		Assert.False(combo.ComboEnd);
+		Run("wait 20");
+		Assert.True(combo.ComboEnd);
+	}
+
+	[Fact]
+	public void APlayersHitTakesRiseTimesGenieAttackPowerAndWeaponRateLessDefenceByTheEnemysWeaponRate()
+	{
+		StartWithHammer();
+		ZALNETOR_Actor weak = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(-0.8f, 0f, 1f), 1000);
+		weak.Status.MyEnemyParam.HammerDamageRate = 300;
+		ZALNETOR_Actor hard = SpawnEnemy(ActorName.SHEEP, new Vector3(0.8f, 0f, 1f), 1000);
+		hard.Status.MyEnemyParam.HammerDamageRate = 30;
+		hard.Status.MyEnemyParam.PoisonResist = 100;
+		weak.Status.MyEnemyParam.PoisonResist = 100;
+
+		Run("key Fire1");
+		Run("wait 10");
+
+		// LILY (master): rise 10-100 %, hammer rate 100 %; the genie's attack 26, the hit's power 10,
+		// the enemy's defence 10: 0.1-1.0 x (26 x 10 - 10), then x the enemy's hammer rate
+		Assert.InRange(1000f - weak.Status.HP, 0.1f * 250f * 3f - 0.01f, 250f * 3f + 0.01f);
+		Assert.InRange(1000f - hard.Status.HP, 0.1f * 250f * 0.3f - 0.01f, 250f * 0.3f + 0.01f);
+	}
+
+	[Fact]
+	public void AnAwakeEnemyInAttackMoveModeApproachesThePlayerAndAttacksInRange()
+	{
+		StartWithHammer();
+		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(0f, 0f, 8f), 1000);
+		enemy.Status.MoveSpeed = 4f;
+		AddAttackData("EnemyBite", 0.5f, 0.3f);
+		// its setting: awake, moving to attack (aggressive), one attack combo used within 2 m
+		AIComboSetting bite = Blank(new AIComboSetting());
+		SetField(bite, "_actionIndex", new int[] { 0 });
+		SetField(bite, "_type", AIActionType.Attack);
+		SetField(bite, "_useRangeMax", 2f);
+		SetField(bite, "_useAngleMax", 360f);
+		AIUseActionSetting use = new AIUseActionSetting();
+		SetField(use, "_comboIndex", 0);
+		SetField(use, "_frequency", 1f);
+		AIModeSetting normal = Mode(AIMode.Normal);
+		SetField(normal, "_moveMode", AIMoveMode.Attack);
+		SetField(normal, "_aggressive", 1f);
+		SetField(normal, "_useActionSettings", new AIUseActionSetting[] { use });
+		AISettingData setting = ScriptableObject.CreateInstance<AISettingData>();
+		setting.ActionSetting = Blank(new AIActionSetting());
+		setting.ActionSetting.ActionList = new string[] { "EnemyBite" };
+		setting.ActionSetting.ComboSettings = new AIComboSetting[] { bite };
+		setting.ModeSettings = new AIModeSetting[] { normal };
+		SetField(enemy.AI, "_AISetting", setting);
+
+		log = "";
+		bool attacked = false;
+		for (int i = 0; i < 600 && !attacked; i++) { log += Run("wait"); attacked = enemy.Attack.NowAttacking; }
+		Assert.True(attacked, log);
+		float dist = Vector3.Distance(enemy.MyTransform.position, GameManager.PlayerActor.MyTransform.position);
+		Assert.True(dist <= 2.5f, "distance " + dist);
+	}
 }

@@ -1,6 +1,5 @@
 // Issue "battle": GameMain, GameManager, the stage, input, camera, pause and results, from the player's start.
 using System;
-using System.Collections;
 using UnityEngine;
 using Xunit;
 
@@ -41,7 +40,7 @@ public abstract class BattleTest : PlayerTest
 		ZALNETOR_ActorMotionBase motion = prefab.GetComponent<ZALNETOR_ActorMotionBase>();
 		if (motion != null) motion.MyAnimator = new Animator[] { prefab.GetComponent<Animator>() };
 		// each component's references to the actor's parts point at the root's components (the
-		// prefab's wiring); the AI setting is a blank asset with one blank combo
+		// prefab's wiring); the AI setting is a blank asset with one blank combo and one blank (Sleep) mode
 		foreach (Component c in prefab.GetComponents<Component>())
 			for (Type t = c.GetType(); t != null && t.Assembly == typeof(ZALNETOR_Actor).Assembly; t = t.BaseType)
 				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
@@ -69,6 +68,10 @@ public abstract class BattleTest : PlayerTest
 		GameObject[] prefabs = EffectManager.Instance.effectPrefabs;
 		for (int i = 0; i < prefabs.Length; i++)
 			if (prefabs[i] == null) prefabs[i] = UnityEngine.Object.MakePlaceholder(((EffectNo)i).ToString());
+		// the life bar's gauge is its Animation's clip
+		AnimationClip clip = new AnimationClip();
+		clip.name = "LifeBar";
+		prefabs[(int)EffectNo.life_bar].GetComponent<Animation>().clip = clip;
 	}
 
 	// a [Serializable] setting as Unity's deserializer leaves it: arrays empty, strings ""
@@ -172,11 +175,17 @@ public abstract class BattleTest : PlayerTest
 	protected void StartBattle(int questID)
 	{
 		LogIn();
+		BeginQuest(questID);
+	}
+
+	protected void BeginQuest(int questID)
+	{
 		AddActorPrefab(ActorName.LILY, PlayerParts);
 		AddEffectPrefabs();
 		log = Run("open GameMain");
 		GameManager.Initialize(questID, ActorName.LILY, false, "");
 		for (int i = 0; i < 3000 && (GameManager.GameStatus != GameManager.EnumGameStatus.GAME || Player.Resolve(GameMainPath) == null); i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
+		log += Run("wait 2");
 	}
 }
 
@@ -185,13 +194,35 @@ public class BattleTests : BattleTest
 	[Fact]
 	public void TheQuestStartsWithThePlayerAtTheStartPoint()
 	{
-		StartBattle(1);
+		LogIn();
+		// the stage's road map: its start point, and the next point
+		GameObject map = new GameObject("RoadMap");
+		map.AddComponent<RoadMap>();
+		RoadMapPoint start = new GameObject("Start").AddComponent<RoadMapPoint>();
+		RoadMapPoint next = new GameObject("Next").AddComponent<RoadMapPoint>();
+		start.transform.SetParent(map.transform, false);
+		next.transform.SetParent(map.transform, false);
+		start.transform.position = new Vector3(5f, 0f, 2f);
+		start.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		SetField(start, "_Type", RoadMapPoint.PointType.START);
+		SetField(start, "_NextPoint", new RoadMapPoint[] { next });
+		SetField(next, "_NextPoint", new RoadMapPoint[0]);
+		Run("wait 2");
+
+		BeginQuest(1);
 
 		Assert.True(GameManager.GameStatus == GameManager.EnumGameStatus.GAME, log);
 		Assert.NotNull(GameManager.CurrentGameData);
 		Assert.NotNull(GameManager.PlayerActor);
 		Assert.Same(GameManager.worldTrans, GameManager.PlayerActor.MyTransform.parent);
+		Assert.Equal(new Vector3(5f, 0f, 2f), GameManager.PlayerActor.MyTransform.position);
+		Assert.Equal(90f, GameManager.PlayerActor.MyTransform.eulerAngles.y, 1);
 		Assert.StartsWith("GameMain [", Player.Dump(GameMainPath));
+		// the cameras: the input's game and HUD cameras, the game camera following the player
+		Assert.Same(GameManager.PlayerActor, InputManager.Instance.Actor);
+		Assert.Same(CameraManager.GameCamera, InputManager.Instance.GameCamera);
+		Assert.Same(UIManager.Instance.HUDCamera, InputManager.Instance.HUDCamera);
+		Assert.Same(GameManager.PlayerActor.MyTransform, CameraManager.GetTargetTrans());
 	}
 
 	[Fact]

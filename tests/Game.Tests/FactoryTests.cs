@@ -61,7 +61,6 @@ public class FactoryTests : PlayerTest
 	}
 
 	static bool Shown(string path) { return GameObject.Find(path) != null; }
-	static string Screen(string path) { return Player.Dump(path); }
 
 	// the first launch to the home screen, then the footer's factory button
 	void OpenFactory()
@@ -89,7 +88,7 @@ public class FactoryTests : PlayerTest
 	public void TheFactoryPlacesTheAteliersMachinesTheirEtherGrowsAndTappingTheIconCollectsIt()
 	{
 		OpenFactory();
-		string screen = Screen(Factory + "patentTrans");
+		string screen = Player.Dump(Factory + "patentTrans");
 		Assert.Contains("Factory_Fty_Wheel_LVAnchor [EtherMachineObject]", screen);
 		Assert.Contains("Factory_Fty_Wheel_Dark_LVAnchor [DarkEtherMachineObject]", screen);
 		Assert.Contains("Factory_Fty_Bobbin_LVAnchor [EtherTankObject]", screen);
@@ -112,7 +111,7 @@ public class FactoryTests : PlayerTest
 		icon.OnTapIcon();
 		Until(() => ModelManager.UserDataModel.uParam.aether == 220);
 		Run("wait 2");
-		Assert.Contains("etherNum [UILabel] \"220\"", Screen(Factory + "patentTrans"));
+		Assert.Contains("etherNum [UILabel] \"220\"", Player.Dump(Factory + "patentTrans"));
 		Assert.InRange(fm.eMachineList[0].lookEtherNum(), 0, 4);
 		Assert.False(icon.gameObject.activeInHierarchy);
 	}
@@ -126,7 +125,7 @@ public class FactoryTests : PlayerTest
 		// the tap menu, then its info: the tank's values
 		Run("call " + tank + " OnClickObjectBase");
 		Run("wait 2");
-		string tap = Screen(TapMenu);
+		string tap = Player.Dump(TapMenu);
 		Assert.Contains("nameLabel [UILabel] \"リーンストッカー\"", tap);
 		Assert.Contains("levelLabel [UILabel] \"1\"", tap);
 		Run("call " + TapMenu + " OnClickedLeftButton");
@@ -147,7 +146,7 @@ public class FactoryTests : PlayerTest
 
 		Run("call " + Overlay + "FactoryMachineLevelUpMenu OnClickedLevelUpButton");
 		Shows(Overlay + "PopUpMenu", "設備の強化を開始しました");
-		Assert.Contains("coinLabel [UILabel] \"4500\"", Screen(Menu + "DefaultHeader"));
+		Assert.Contains("coinLabel [UILabel] \"4500\"", Player.Dump(Menu + "DefaultHeader"));
 		Assert.True(FactoryManager.getSingleton().etherTankData.isConstruction);
 		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
 		Until(() => UIManager.overLayCnt == 0);

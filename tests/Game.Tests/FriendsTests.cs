@@ -123,13 +123,11 @@ public class FriendsTests : PlayerTest
 		string friends = System.IO.Path.Combine(CopyServerData(), "friend", "get_friends.json");
 		System.IO.File.WriteAllText(friends, System.IO.File.ReadAllText(friends).Replace("\"bottom_equip_id\": 0", "\"bottom_equip_id\": 4"));
 		LogIn();
-		// the menu actor's prefab (the actor prefab table's asset is blank here), as HomeTests does
+		// the menu actor's prefab with its parts changer, as the bundle would hold it
 		GameObject prefab = Object.MakePlaceholder("MENU_PLAYER");
 		ZALNETOR_PartsChange change = prefab.AddComponent<ZALNETOR_PartsChange>();
 		typeof(ActorMenuPlayer).GetField("_partsChange", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(prefab.AddComponent<ActorMenuPlayer>(), change);
-		ActorPrefabData actor = new ActorPrefabData("MENU_PLAYER", false, true);
-		actor.prefabObject = prefab;
-		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER] = actor;
+		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER].prefabObject = prefab;
 
 		Run("open FriendListMenu");
 		Run("wait 60");
@@ -190,6 +188,14 @@ public class CoopFriendsTests : BattleTest
 		Assert.Equal(ModelManager.UserDataModel.uParam.id, GameManager.CoopPlayerList[0].UserID);
 	}
 
+	string CoopState(int turnOnNum)
+	{
+		GameObject state = (GameObject)Object.Instantiate(Object.MakePlaceholder("IngameCoopState"));
+		typeof(IngameCoopState).GetField("TurnOnNum", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(state.GetComponent<IngameCoopState>(), turnOnNum);
+		Run("wait 3");
+		return state.GetComponentInChildren<UISprite>().spriteName;
+	}
+
 	[Fact]
 	public void ThePlayerCountViewShowsTheRoomOpenAndClosedAfterTheClearRpc()
 	{
@@ -201,6 +207,9 @@ public class CoopFriendsTests : BattleTest
 		Assert.Contains("JoinLabel [UILabel] \"参加者受付中\"", Player.Dump(path));
 		Assert.True(Player.Resolve(path + "/JoinerSprite1").activeSelf);	// one of four
 		Assert.False(Player.Resolve(path + "/JoinerSprite4").activeSelf);
+		// the join state marks of the HUD, each turned on from its number of players (the prefab's TurnOnNum)
+		Assert.Equal("action_join_entry01", CoopState(1));
+		Assert.Equal("action_join_entry02", CoopState(2));
 
 		// the stage clear (the GameClear RPC on the local view) makes GameManager close the room
 		NetWorkManager.Instance.photonView.RPC("GameClear", PhotonTargets.All);

@@ -80,8 +80,11 @@ public class GachaTests : PlayerTest
 	public void TenDrawWithEnoughStonesShowsTheResultListOfTheGenies()
 	{
 		string data = CopyServerData();
-		string login = System.IO.Path.Combine(data, "user", "login.json");
-		System.IO.File.WriteAllText(login, System.IO.File.ReadAllText(login).Replace("\"magic_stone\": 50", "\"magic_stone\": 500"));
+		foreach (string f in new string[] { "login.json", "get_user.json" })	// the login and home's refresh after the login bonus
+		{
+			string login = System.IO.Path.Combine(data, "user", f);
+			System.IO.File.WriteAllText(login, System.IO.File.ReadAllText(login).Replace("\"magic_stone\": 50", "\"magic_stone\": 500"));
+		}
 		LogIn();
 		Run("open GachaTopMenu");
 		Run("wait 120");
@@ -126,6 +129,29 @@ public class GachaTests : PlayerTest
 		Run("call " + Menu + "GachaHistoryMenu OnClickedBackButton");
 		Run("wait 120");
 		Assert.StartsWith("GachaTopMenu [", Player.Dump(Menu + "GachaTopMenu"));
+	}
+
+	[Fact]
+	public void GachaCheckMenuGoesToTheAnimationOnlyInItsEnoughLayouts()
+	{
+		LogIn();
+		Run("open GachaCheckMenu");
+		Run("wait 30");
+		Run("call " + Overlay + "GachaCheckMenu set_layout MULTIPLE_GACHA_NO_ENOUGH");
+		string check = Player.Dump(Overlay + "GachaCheckMenu");
+		Assert.Contains("titleLabel [UILabel] \"１０連召喚\"", check);
+		Assert.Contains("positiveLabel [UILabel] \"購入する\"", check);
+		Run("call " + Overlay + "GachaCheckMenu OnClickedPositiveButton");
+		Run("wait 60");
+		Assert.StartsWith("no object", Player.Dump(Menu + "GachaAnimationMenu"));
+
+		Run("open GachaCheckMenu");
+		Run("wait 30");
+		Run("call " + Overlay + "GachaCheckMenu set_layout SINGLE_GACHA");
+		Assert.Contains("titleLabel [UILabel] \"単発召喚\"", Player.Dump(Overlay + "GachaCheckMenu"));
+		Run("call " + Overlay + "GachaCheckMenu OnClickedPositiveButton");
+		Run("wait 60");
+		Assert.StartsWith("GachaAnimationMenu [", Player.Dump(Menu + "GachaAnimationMenu"));
 	}
 
 	// ---- stone shop ----
@@ -176,7 +202,7 @@ public class GachaTests : PlayerTest
 		Assert.Contains("payLimitlabel [UILabel] \"(制限なし)\"", shop);
 		Assert.DoesNotContain("get_pay_items", output);
 
-		output = Tap("OnClickedAgeButton", AgeButton(2));
+		Tap("OnClickedAgeButton", AgeButton(2));
 		shop = Player.Dump(Shop);
 		Assert.Contains("\"魔光石 1個\"", shop);
 		Assert.Contains("\"￥600\"", shop);
@@ -274,8 +300,11 @@ public class GachaTests : PlayerTest
 	public void WithTooFewStonesTheShopRefusesExtensionAndHeal()
 	{
 		string data = CopyServerData();
-		string login = System.IO.Path.Combine(data, "user", "login.json");
-		System.IO.File.WriteAllText(login, System.IO.File.ReadAllText(login).Replace("\"magic_stone\": 50", "\"magic_stone\": 5"));
+		foreach (string f in new string[] { "login.json", "get_user.json" })	// the login and home's refresh after the login bonus
+		{
+			string login = System.IO.Path.Combine(data, "user", f);
+			System.IO.File.WriteAllText(login, System.IO.File.ReadAllText(login).Replace("\"magic_stone\": 50", "\"magic_stone\": 5"));
+		}
 		OpenShop();
 		Run("call " + Menu + "ShopMenu OnClickedExtendButton");
 		Run("wait 60");

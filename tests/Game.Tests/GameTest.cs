@@ -82,8 +82,10 @@ public abstract class PlayerTest : GameTest
 	// UserRegistrationMenu's input and its Enter button (the server gets user/login, then item/get_items and
 	// master/get_master), then, while the managers load, BootMenu's GaugeCheck each frame (the title's Update
 	// would call it, but the end-of-service date stops Update) until BootMenu.LoadingData places HomeMenu and
-	// its header under HUDRoot/HUDCamera/Menu. About 1500 frames. Asserts nothing; returns the commands' output.
-	protected string FirstLaunchToHome(string name = "テスト")
+	// its header under HUDRoot/HUDCamera/Menu. About 1500 frames. Then (unless told not to) home's opening as
+	// the user answers it: the home tutorial's offer "no", the login bonus and the notices closed, after which
+	// home places its characters. Asserts nothing; returns the commands' output.
+	protected string FirstLaunchToHome(string name = "テスト", bool throughOpening = true)
 	{
 		string output = Run("wait 900");
 		output += Run("call " + Boot + " OnClickedHomeButton");
@@ -98,6 +100,15 @@ public abstract class PlayerTest : GameTest
 			output += Run("call " + Boot + " GaugeCheck");
 			output += Run("wait 1");
 		}
-		return output + Run("wait 300");
+		output += Run("wait 300");
+		string[][] opening = { new string[] { "PopUpSelectMenu", "OnClickedNegativeButton" }, new string[] { "LoginBonusDetailMenu", "OnClickedCloseButton" }, new string[] { "NoticeMenu", "OnClickedBackButton" } };
+		for (int i = 0; throughOpening && i < opening.Length; i++)
+		{
+			string path = "HUDRoot/HUDCamera/Overlay/" + opening[i][0];
+			for (int f = 0; f < 180 && Player.Resolve(path) == null; f++) { output += Run("wait 1"); System.Threading.Thread.Sleep(1); }
+			output += Run("wait 30");	// shown and set up
+			if (Player.Resolve(path) != null) output += Run("call " + path + " " + opening[i][1]);
+		}
+		return output + (throughOpening ? Run("wait 120") : "");
 	}
 }

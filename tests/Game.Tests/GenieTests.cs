@@ -51,6 +51,20 @@ public class GenieTests : PlayerTest
 		Assert.Equal(0, ModelManager.UserDataModel.GenieList.Find(g => g.id == "201").owner);
 	}
 
+	// every character must keep a genie: Lily's only one taken off, the decision is refused
+	[Fact]
+	public void TheDecisionIsRefusedWhileACharacterHasNoGenie()
+	{
+		Open("GenieEquipmentMenu");
+		Run("call " + Overlay + "PopUpSelectMenu OnClickedNegativeButton");
+		Screen<GenieEquipmentMenu>(Menu + "GenieEquipmentMenu").OnClickGenie(Icon("GenieEquipmentMenu", "_GenieIconCenter", 201));
+		string output = Run("call " + Menu + "GenieEquipmentMenu OnClickDecisionButton");
+		output += Run("wait 60");
+
+		Assert.DoesNotContain("update_character_majin", output);
+		Assert.Contains("\"[1e0a00]魔神が外れているキャラクターがいます。\\n装備してください。\"", Player.Dump(Overlay + "PopUpMenu"));
+	}
+
 	[Fact]
 	public void AGenieEquippedByAnotherCharacterAsksBeforeItMoves()
 	{
@@ -207,38 +221,18 @@ public class GenieTests : PlayerTest
 		Assert.Contains("nowPointLabel [UILabel] \"300\"", Player.Dump(Menu + "GeniePowerUpExecuteMenu"));
 	}
 
-	// What the cloak's asset bundles hold and a placeholder cannot know, given as the bundles would hold it:
-	// the avatar parts database (AvatarParts_Data_SO_Avatar, a blank SO_Avatar here) with a part for each id
-	// the server's equips and the characters' defaults use, the menu actor's prefab with its parts changer,
+	// What the cloak's asset bundles hold and a placeholder cannot know, given as the bundles would hold it
+	// (the avatar parts database ships with the game): the menu actor's prefab with its parts changer,
 	// and the effect prefabs (the change effect).
 	static void GiveCloakAssets()
 	{
-		List<AvatarData> parts = new List<AvatarData>();
-		List<int> ids = new List<int>();
-		foreach (AvatarParts p in System.Enum.GetValues(typeof(AvatarParts))) if (p != AvatarParts.NONE) ids.Add((int)p);
-		for (int id = 1; id <= 8; id++) if (!ids.Contains(id)) ids.Add(id);
-		foreach (int id in ids)
-		{
-			AvatarData d = new AvatarData();
-			d.AvatarID = (AvatarParts)id;
-			d.AvatarPath = "avatar_" + id;
-			d.MaleModelTexturePath0 = d.FemaleModelTexturePath0 = "avatar_tex_" + id;
-			d.IconTexturePath = "avatar_icon_" + id;
-			parts.Add(d);
-		}
-		AvatarPartsManager.Instance.GetSOData().AvatarDataArray = parts.ToArray();
 		GameObject prefab = Object.MakePlaceholder("MENU_PLAYER");
 		ZALNETOR_PartsChange change = prefab.AddComponent<ZALNETOR_PartsChange>();
 		typeof(ActorMenuPlayer).GetField("_partsChange", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(prefab.AddComponent<ActorMenuPlayer>(), change);
-		ActorPrefabData actor = new ActorPrefabData("MENU_PLAYER", false, true);
-		actor.prefabObject = prefab;
-		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER] = actor;
+		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER].prefabObject = prefab;
 		GameObject[] effects = EffectManager.Instance.effectPrefabs;
 		for (int i = 0; i < effects.Length; i++)
 			if (effects[i] == null) effects[i] = Object.MakePlaceholder(((EffectNo)i).ToString());
-		// read again as BootMenu's loading did with the blank database
-		ModelManager.GameDataModel.LoadAvatarPartsPrefab();
-		UserDataModel.Instance.SetAvatarEquipDict(ModelManager.UserDataModel.uParam.characters);
 	}
 
 	// a tap on a button of the cloak screen named so, wired to CloakMenu's method as the prefab wires it

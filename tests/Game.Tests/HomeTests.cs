@@ -80,7 +80,7 @@ public class HomeTests : PlayerTest
 	public void HomeShowsTheUserAndItsButtonsOpenTheirScreens()
 	{
 		CharactersWearABottom();
-		string output = FirstLaunchToHome() + Settle(120);
+		string output = FirstLaunchToHome("テスト", false) + Settle(120);
 		Assert.Contains("POST character/get_characters -> 0", output);
 
 		// the home tutorial is offered once: "no" records it

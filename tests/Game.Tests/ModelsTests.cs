@@ -121,4 +121,21 @@ public class ModelsTests : PlayerTest
 		Assert.Equal("ハナコ", ModelManager.UserDataModel.uParam.name);
 		Assert.Contains("nameLabel [UILabel] \"ハナコ\"", Player.Dump(Menu + "DefaultHeader"));
 	}
+
+	// with the avatar parts list and the actor prefab list that ship with the game, the first launch ends
+	// without an exception (UserDataModel.SetAvatarEquipDict finds the characters' default parts) and home,
+	// past its opening, places its characters: the user's and its friends' (the menu actor) and an NPC
+	[Fact]
+	public void TheFirstLaunchEndsWithoutAnExceptionAndHomePlacesItsCharacters()
+	{
+		string output = FirstLaunchToHome();
+
+		Assert.False(output.Contains("Exception"), output);
+		Assert.Equal(ModelManager.UserDataModel.uParam.characters.Length, ModelManager.UserDataModel.AvatarEquipDict.Count);
+		List<string> placed = new List<string>();
+		foreach (ActorMenuPlayer a in Player.Resolve(Menu + "HomeMenu/_FolderChar").GetComponentsInChildren<ActorMenuPlayer>())
+			placed.Add(a.name);
+		Assert.Contains("MENU_PLAYER(Clone)", placed);
+		Assert.Contains(placed, n => n != "MENU_PLAYER(Clone)");	// an NPC (FRITZ ... POPOTA)
+	}
 }

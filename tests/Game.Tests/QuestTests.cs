@@ -9,20 +9,9 @@ public class QuestTests : PlayerTest
 	const string Menu = "HUDRoot/HUDCamera/Menu/";
 	const string Overlay = "HUDRoot/HUDCamera/Overlay/";
 
-	// The menu actor's prefab (the actor prefab table's asset is blank here), as the bundle would hold it.
-	static void AddMenuPlayerPrefab()
-	{
-		GameObject prefab = Object.MakePlaceholder("MENU_PLAYER");
-		prefab.AddComponent<ActorMenuPlayer>();
-		ActorPrefabData data = new ActorPrefabData("MENU_PLAYER", false, true);
-		data.prefabObject = prefab;
-		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER] = data;
-	}
-
 	void LogIn()
 	{
 		FirstLaunchToHome();
-		AddMenuPlayerPrefab();
 	}
 
 	// a tap on the list item (one of the screen's clones of the same name) that shows the text, as the click command sends it
