@@ -118,14 +118,15 @@ namespace UnityEngine
 				GameObject go = Prefab(name);
 				return type.IsAbstract || type.IsInterface ? go.FindComponent(type) : go.GetComponent(type);
 			}
-			// a ScriptableObject only when a class of the type asked for has the asset's name
-			if (typeof(ScriptableObject).IsAssignableFrom(type) && type != named) return null;
+			// a ScriptableObject only when a class of the type asked for has the asset's name, or the
+			// game ships the asset's content
+			string data = Path.Combine(AppContext.BaseDirectory, "AssetData", name + ".json");
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && type != named && !File.Exists(data)) return null;
 			if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
 			Object o = (Object)Object.CreateBlank(type);
 			if (o == null) return null;
 			o.objName = name;
 			if (o is ScriptableObject) FillFields(o, null, 0);
-			string data = Path.Combine(AppContext.BaseDirectory, "AssetData", name + ".json");
 			if (File.Exists(data))
 				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(data), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
 					SetFields(o, doc.RootElement);

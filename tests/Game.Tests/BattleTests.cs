@@ -62,13 +62,11 @@ public abstract class BattleTest : PlayerTest
 		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)name] = data;
 	}
 
-	// the effect bundle's prefabs, named as EffectManager lists them (EffectNo)
+	// the effect bundle's prefabs (their names ship in AssetData/Effect.json): the life bar's gauge is
+	// its Animation's clip
 	protected static void AddEffectPrefabs()
 	{
 		GameObject[] prefabs = EffectManager.Instance.effectPrefabs;
-		for (int i = 0; i < prefabs.Length; i++)
-			if (prefabs[i] == null) prefabs[i] = UnityEngine.Object.MakePlaceholder(((EffectNo)i).ToString());
-		// the life bar's gauge is its Animation's clip
 		AnimationClip clip = new AnimationClip();
 		clip.name = "LifeBar";
 		prefabs[(int)EffectNo.life_bar].GetComponent<Animation>().clip = clip;

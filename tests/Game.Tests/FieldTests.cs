@@ -133,7 +133,7 @@ public class FieldTests : BattleTest
 		Assert.False(chest.GetComponent<ZALNETOR_Status>().IsAlive);
 		Assert.Equal(1, GameManager.ComboNum);
 		Assert.Equal(1, GameManager.CommonDropNum);
-		Assert.True(Player.Resolve("World/item_bag(Clone)") != null, Player.Dump("World"));
+		Assert.True(Player.Resolve("World/itemBag(Clone)") != null, Player.Dump("World"));
 
 		Vector3 start = player.MyTransform.position;
 		Run("key Horizontal+ 10");

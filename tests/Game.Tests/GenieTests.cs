@@ -222,17 +222,14 @@ public class GenieTests : PlayerTest
 	}
 
 	// What the cloak's asset bundles hold and a placeholder cannot know, given as the bundles would hold it
-	// (the avatar parts database ships with the game): the menu actor's prefab with its parts changer,
-	// and the effect prefabs (the change effect).
+	// (the avatar parts database and the effects' names ship with the game): the menu actor's prefab
+	// with its parts changer.
 	static void GiveCloakAssets()
 	{
 		GameObject prefab = Object.MakePlaceholder("MENU_PLAYER");
 		ZALNETOR_PartsChange change = prefab.AddComponent<ZALNETOR_PartsChange>();
 		typeof(ActorMenuPlayer).GetField("_partsChange", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(prefab.AddComponent<ActorMenuPlayer>(), change);
 		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER].prefabObject = prefab;
-		GameObject[] effects = EffectManager.Instance.effectPrefabs;
-		for (int i = 0; i < effects.Length; i++)
-			if (effects[i] == null) effects[i] = Object.MakePlaceholder(((EffectNo)i).ToString());
 	}
 
 	// a tap on a button of the cloak screen named so, wired to CloakMenu's method as the prefab wires it
