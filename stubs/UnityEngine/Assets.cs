@@ -18,7 +18,8 @@
 // A data asset whose content the game ships (AssetData/<asset name>.json beside the program, plain
 // JSON) gets its serialized fields from that file by name: numbers, strings, bools, enums by name
 // or number, arrays and lists, objects field by field; a string for an Object field is the
-// placeholder asset of that name. Fields the file leaves out stay as above.
+// placeholder asset of that name. Fields the file leaves out stay as above. A prefab's field of a
+// ScriptableObject class whose content ships under the class's name holds that asset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -158,7 +159,8 @@ namespace UnityEngine
 				return list ? Activator.CreateInstance(t, a) : a;
 			}
 			if (v.ValueKind != JsonValueKind.Object) return JsonSerializer.Deserialize(v.GetRawText(), t);
-			object o = Object.CreateBlank(t);
+			// as the deserializer does, a class with no parameterless constructor is made without one
+			object o = Object.CreateBlank(t) ?? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			if (!t.IsValueType) FillFields(o, null, 1);
 			SetFields(o, v);
 			return o;
@@ -244,6 +246,8 @@ namespace UnityEngine
 					return t == typeof(Transform) ? ch.transform : ch.AddComponent(t);
 				}
 				// textures, materials, clips and the like: a blank asset named after the field
+				// a data asset whose content the game ships under its class's name
+				if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract && File.Exists(Path.Combine(AppContext.BaseDirectory, "AssetData", t.Name + ".json"))) return Asset(t.Name, t);
 				if (t.IsAbstract || t == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(t)) return null;
 				Object asset = (Object)Object.CreateBlank(t);
 				if (asset != null) asset.objName = fieldName;

@@ -13,26 +13,6 @@ public class GachaTests : PlayerTest
 		Assert.StartsWith("HomeMenu [", Player.Dump(Menu + "HomeMenu"));
 	}
 
-	// the user's characters wear a bottom (user equip 303), as HomeTests does: the avatar list (SO_Avatar)
-	// is not known here, and without it HomeMenu's characters callback fails and APIBase shows its
-	// communication error dialog, before the dialogs these tests look at
-	void CharactersWearABottom()
-	{
-		string dir = CopyServerData();
-		foreach (string f in new string[] { "character/get_characters.json", "user/login.json", "user/get_user.json" })
-		{
-			string path = System.IO.Path.Combine(dir, f);
-			System.Text.StringBuilder sb = new System.Text.StringBuilder();
-			foreach (string line in System.IO.File.ReadAllLines(path))
-			{
-				sb.AppendLine(line);
-				if (line.Trim().StartsWith("\"character_id\": ") && line.Trim().Length < 22 && line.StartsWith("\t\t\t\t"))
-					sb.AppendLine("\"bottom_equip\": {\"id\": \"303\", \"user_id\": \"10001\", \"equip_id\": 4, \"owner\": 0, \"name\": \"見習いのズボン\", \"description\": \"\", \"type\": 4, \"set_id\": 1, \"price\": 200},");
-			}
-			System.IO.File.WriteAllText(path, sb.ToString());
-		}
-	}
-
 	static int Stones { get { return ModelManager.UserDataModel.uParam.magic_stone; } }
 
 	[Fact]
@@ -212,7 +192,6 @@ public class GachaTests : PlayerTest
 	[Fact]
 	public void AnUnpaidPurchaseShowsTheFailureAndAddsNoStones()
 	{
-		CharactersWearABottom();
 		OpenStoneShop();
 		Tap("OnClickedAgeButton", AgeButton(2));
 		string output = Tap("OnClickedPurchaseButton", ProductButton(600));
@@ -355,7 +334,6 @@ public class GachaTests : PlayerTest
 	[Fact]
 	public void RePaymentShowsTheAmountsOfGetRepaymentAndItsButtonFailsWithoutNetwork()
 	{
-		CharactersWearABottom();
 		LogIn();
 		Run("open BootMenu");
 		Run("wait 120");

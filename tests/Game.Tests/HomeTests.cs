@@ -50,25 +50,6 @@ public class HomeTests : PlayerTest
 		return Player.Dump(path).Split('\n')[0];
 	}
 
-	// the user's characters wear a bottom (user equip 303): the prefab's avatar list (SO_Avatar) is not
-	// known here, and without it a character wearing nothing has no default legs to look up
-	void CharactersWearABottom()
-	{
-		string dir = CopyServerData();
-		foreach (string f in new string[] { "character/get_characters.json", "user/login.json", "user/get_user.json" })
-		{
-			string path = Path.Combine(dir, f);
-			StringBuilder sb = new StringBuilder();
-			foreach (string line in File.ReadAllLines(path))
-			{
-				sb.AppendLine(line);
-				if (line.Trim().StartsWith("\"character_id\": ") && line.Trim().Length < 22 && line.StartsWith("\t\t\t\t"))
-					sb.AppendLine("\"bottom_equip\": {\"id\": \"303\", \"user_id\": \"10001\", \"equip_id\": 4, \"owner\": 0, \"name\": \"見習いのズボン\", \"description\": \"\", \"type\": 4, \"set_id\": 1, \"price\": 200},");
-			}
-			File.WriteAllText(path, sb.ToString());
-		}
-	}
-
 	void ServerAnswers(string api, string method, string json)
 	{
 		File.WriteAllText(Path.Combine(CopyServerData(), api, method + ".json"), json);
@@ -79,7 +60,6 @@ public class HomeTests : PlayerTest
 	[Fact]
 	public void HomeShowsTheUserAndItsButtonsOpenTheirScreens()
 	{
-		CharactersWearABottom();
 		string output = FirstLaunchToHome("テスト", false) + Settle(120);
 		Assert.Contains("POST character/get_characters -> 0", output);
 
