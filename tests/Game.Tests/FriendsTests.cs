@@ -119,9 +119,6 @@ public class FriendsTests : PlayerTest
 	[Fact]
 	public void TheStatusMenuShowsTheFriendsCharacterAndGenies()
 	{
-		// the friends wear a bottom (equip 4): the avatar list (SO_Avatar) that gives default legs is not known here
-		string friends = System.IO.Path.Combine(CopyServerData(), "friend", "get_friends.json");
-		System.IO.File.WriteAllText(friends, System.IO.File.ReadAllText(friends).Replace("\"bottom_equip_id\": 0", "\"bottom_equip_id\": 4"));
 		LogIn();
 		// the menu actor's prefab with its parts changer, as the bundle would hold it
 		GameObject prefab = Object.MakePlaceholder("MENU_PLAYER");
