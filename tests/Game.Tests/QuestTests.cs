@@ -183,6 +183,11 @@ public class QuestTests : PlayerTest
 	[Fact]
 	public void EventsListInSessionAndLimitedEventsAndLeadThroughTheDifficultiesToTheChallengeMenu()
 	{
+		// フレンドA asks for help on the event quest (its room and quest in the server's friend list)
+		string friends = System.IO.Path.Combine(CopyServerData(), "friend", "get_friends.json");
+		string text = System.IO.File.ReadAllText(friends);
+		int a = text.IndexOf("\"room\": \"\",");
+		System.IO.File.WriteAllText(friends, text.Substring(0, a) + "\"room\": \"room-10002\",\n\t\t\t\t\"quest_id\": 70010001," + text.Substring(text.IndexOf("\"quest_id\": 0,", a) + "\"quest_id\": 0,".Length));
 		OpenFromQuestTop("OnClickEventListMenu");
 		const string Events = Menu + "EventListMenu";
 		const string List = Events + "/eventScrollView/Container";
@@ -192,11 +197,11 @@ public class QuestTests : PlayerTest
 		Run("call " + Events + " CreateLimitedEventList");
 		Run("wait 30");
 		Assert.Contains("limitedTimeLabel [UILabel] \"13日", Player.Dump(List));
-		// the friends' tab (a tap: the tab centred, then its list): no friend is on an event quest
+		// the friends' tab (a tap: the tab centred, then its list): the friend on an event quest
 		menu.MoveCenter(tabs[1]);
 		Run("call " + Events + " CreateFriendList");
 		Run("wait 30");
-		Assert.Equal("", Labels(List));
+		Assert.Contains("フレンドA", Labels(List));
 		// in session
 		menu.MoveCenter(tabs[0]);
 		Run("call " + Events + " CreateInsessionList");
