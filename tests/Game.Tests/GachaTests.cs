@@ -56,15 +56,21 @@ public class GachaTests : PlayerTest
 		Assert.Equal(50, Stones);
 	}
 
+	// the user's stones in the test's copy of the server data (the login and home's refresh after the login bonus)
+	void UserStones(int stones)
+	{
+		string data = CopyServerData();
+		foreach (string f in new string[] { "login.json", "get_user.json" })
+		{
+			string login = System.IO.Path.Combine(data, "user", f);
+			System.IO.File.WriteAllText(login, System.IO.File.ReadAllText(login).Replace("\"magic_stone\": 50", "\"magic_stone\": " + stones));
+		}
+	}
+
 	[Fact]
 	public void TenDrawWithEnoughStonesShowsTheResultListOfTheGenies()
 	{
-		string data = CopyServerData();
-		foreach (string f in new string[] { "login.json", "get_user.json" })	// the login and home's refresh after the login bonus
-		{
-			string login = System.IO.Path.Combine(data, "user", f);
-			System.IO.File.WriteAllText(login, System.IO.File.ReadAllText(login).Replace("\"magic_stone\": 50", "\"magic_stone\": 500"));
-		}
+		UserStones(500);
 		LogIn();
 		Run("open GachaTopMenu");
 		Run("wait 120");
@@ -278,12 +284,7 @@ public class GachaTests : PlayerTest
 	[Fact]
 	public void WithTooFewStonesTheShopRefusesExtensionAndHeal()
 	{
-		string data = CopyServerData();
-		foreach (string f in new string[] { "login.json", "get_user.json" })	// the login and home's refresh after the login bonus
-		{
-			string login = System.IO.Path.Combine(data, "user", f);
-			System.IO.File.WriteAllText(login, System.IO.File.ReadAllText(login).Replace("\"magic_stone\": 50", "\"magic_stone\": 5"));
-		}
+		UserStones(5);
 		OpenShop();
 		Run("call " + Menu + "ShopMenu OnClickedExtendButton");
 		Run("wait 60");
