@@ -141,7 +141,35 @@ public static class Player
 		string cls;
 		if (modelClasses.TryGetValue(prefab.name, out cls)) Add(prefab, cls);
 		else if (prefab.name.StartsWith("Factory_FactoryStage")) Add(prefab, "FactoryObjectManager");
+		else if (prefab.name == "ResultMenu") Add(((GameObject[])prefab.GetComponent("ResultMenu").GetType().GetField("resultMenus", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prefab.GetComponent("ResultMenu")))[3], "FourthResult");	// its last page
 		else if (prefab.name == "RecipeItemSelectMenu") SetField(prefab.GetComponent("RecipeItemSelectMenu"), "selectbutton", null);	// set at run time
+		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) < ActorName.CLOVER)
+		{
+			ActorContent(prefab, PlayerParts, null);
+			prefab.tag = "Player";
+		}
+		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.BULLET_MELEE) ActorContent(prefab, BulletParts, null);	// an attack's hit
+		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.PYOKOPYOKO)
+		{
+			ActorContent(prefab, EnemyParts, BlankAI());
+			prefab.tag = "Enemy";
+			prefab.GetComponent<ZALNETOR_Status>().useEnemyParamName = prefab.name;	// its EnemyParam asset
+		}
+		else if (prefab.name == "life_bar")	// the life bar: its gauge is its Animation's clip
+		{
+			prefab.GetComponent<Animation>().clip = new AnimationClip();
+			prefab.GetComponent<Animation>().clip.name = "LifeBar";
+		}
+		else if (prefab.name == "MENU_PLAYER") SetField(Add(prefab, "ActorMenuPlayer"), "_partsChange", Add(prefab, "ZALNETOR_PartsChange"));	// the menu actor dresses by its parts changer
+		else if (prefab.name == "CloakMenu")	// its part buttons' template taps the menu's OnClickAvatarPartsButton
+			foreach (Component page in prefab.GetComponentsInChildren(game.GetType("ActorCloakEquipPage"), true))
+			{
+				UIButton button = ((GameObject)page.GetType().GetField("_EquipIconBase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).AddComponent<UIButton>();
+				EventDelegate d = new EventDelegate();
+				d.target = (MonoBehaviour)prefab.GetComponent("CloakMenu");
+				d.methodName = "OnClickAvatarPartsButton";
+				button.onClick.Add(d);
+			}
 		else if (prefab.name == "FactoryMenu")
 		{
 			// its icon templates (a child no field names) and one place where the mascot stands
@@ -156,6 +184,56 @@ public static class Player
 			places.SetValue(place, 0);
 			f.SetValue(popota, places);
 		}
+	}
+
+	// The battle's actors (their prefabs are blank in the bundles): the parts the battle code asks the
+	// actor for, its bones, and each part's references to the others (and to the AI setting) pointing at
+	// the root's (the prefab's wiring). The stage's ground holds the actor up; the physics stand-in has no
+	// contact solver.
+	public static readonly Type[] PlayerParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_ChargeSkill), typeof(ZALNETOR_SpecialSkill), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_PhotonPlayer), typeof(ZALNETOR_PartsChange) };
+	public static readonly Type[] EnemyParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_SpecialSkillBase), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_NavMove), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_AI), typeof(ZALNETOR_ComboAI), typeof(ZALNETOR_PhotonEnemy) };
+
+	public static readonly Type[] BulletParts = { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) };
+
+	// an enemy's AI setting: a blank asset with one blank combo and one blank (Sleep) mode
+	public static AISettingData BlankAI()
+	{
+		AISettingData ai = Resources.Load<AISettingData>("AISettingData");
+		ai.ActionSetting.ComboSettings = new AIComboSetting[] { Blank(new AIComboSetting()) };
+		ai.ModeSettings = new AIModeSetting[] { Blank(new AIModeSetting()) };
+		return ai;
+	}
+
+	// a [Serializable] setting as Unity's deserializer leaves it: arrays empty, strings ""
+	public static T Blank<T>(T o)
+	{
+		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+		{
+			if (f.GetValue(o) != null) continue;
+			if (f.FieldType.IsArray) f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			else if (f.FieldType == typeof(string)) f.SetValue(o, "");
+		}
+		return o;
+	}
+
+	public static void ActorContent(GameObject prefab, Type[] parts, AISettingData ai)
+	{
+		Object.MarkPlaceholder(prefab, false);	// its content is known
+		foreach (Type t in parts) prefab.AddComponent(t);
+		ZALNETOR_Actor actor = prefab.GetComponent<ZALNETOR_Actor>();
+		foreach (string bone in new string[] { "Head", "RightHand", "LeftHand", "RightFoot", "LeftFoot" })
+			SetField(actor, bone, Child(prefab, bone).transform);
+		if (prefab.GetComponent<Rigidbody>() != null) prefab.GetComponent<Rigidbody>().useGravity = false;
+		ZALNETOR_ActorMotionBase motion = prefab.GetComponent<ZALNETOR_ActorMotionBase>();
+		if (motion != null) motion.MyAnimator = new Animator[] { prefab.GetComponent<Animator>() };
+		foreach (Component c in prefab.GetComponents<Component>())
+			for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(Transform) && f.GetValue(c) == null)
+						f.SetValue(c, prefab.GetComponent(f.FieldType));
+					if (f.FieldType == typeof(AISettingData)) f.SetValue(c, ai);
+				}
 	}
 
 	static GameObject Child(GameObject parent, string name)

@@ -302,7 +302,21 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 		Object main;
-		public Object mainAsset { get { if (main == null) main = Placeholders.Asset(name, typeof(Object)); return main; } }
+		public Object mainAsset { get { if (main == null) main = MainAsset(name); return main; } }
+		// the project names a bundle after its asset's path, "/" as "_" ("AvatarParts_Prefabs_" + name): the main
+		// asset is the asset itself, named after what follows its kind folder; in Textures and Icon a texture
+		static Object MainAsset(string bundle)
+		{
+			if (Listed(bundle) != null) return Placeholders.Asset(bundle, Placeholders.FindType("SOStringList"));
+			string[] kinds = { "_Prefabs_", "_Textures_", "_Icon_" };
+			for (int i = 0; i < kinds.Length; i++)
+				if (bundle.Contains(kinds[i]))
+					return Placeholders.Asset(bundle.Substring(bundle.IndexOf(kinds[i]) + kinds[i].Length), i == 0 ? typeof(Object) : typeof(Texture2D));
+			return Placeholders.Asset(bundle, typeof(Object));
+		}
+		// the project's data bundles: the main asset is the name list (SOStringList) of the assets they hold,
+		// a skill's ("Skill_" + its path) AttackData, the enemies' parameters ("EnemyParam") SO_EnemyParam
+		static string Listed(string bundle) { return bundle.StartsWith("Skill_") ? "AttackData" : bundle == "EnemyParam" ? "SO_EnemyParam" : null; }
 		public static AssetBundle LoadFromFile(string path) { AssetBundle b = new AssetBundle(); b.objName = Placeholders.FileName(path); return b; }
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type)
@@ -310,7 +324,7 @@ namespace UnityEngine
 			string key = name + "|" + type.FullName;
 			Object o;
 			if (loaded.TryGetValue(key, out o) && o) return o;
-			o = Placeholders.Asset(name, type);
+			o = Placeholders.Asset(name, type == typeof(Object) && Listed(objName) != null ? Placeholders.FindType(Listed(objName)) : type);
 			loaded[key] = o;
 			return o;
 		}

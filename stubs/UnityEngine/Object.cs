@@ -240,7 +240,7 @@ namespace UnityEngine
 		// ---- placeholders (see Assets.cs) ----
 		public static bool IsPlaceholder(GameObject go) { return Alive(go) && go.placeholder; }
 		public static GameObject MakePlaceholder(string assetName) { return Placeholders.Prefab(assetName); }
-		public static void MarkPlaceholder(GameObject go) { go.placeholder = true; }
+		public static void MarkPlaceholder(GameObject go, bool placeholder = true) { go.placeholder = placeholder; }
 		public static Action<GameObject> PrefabMade;
 		public static void FillSerializedFields(Component c) { Placeholders.Fill(c, c.gameObject, 0); }
 	}

@@ -7,11 +7,13 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] mats = new Material[] { new Material() };
+		bool own;	// material(s) read: the renderer's own copies of the materials set, as Unity makes them
+		Material[] Own() { if (!own) for (int i = 0; i < mats.Length; i++) if (mats[i] != null) mats[i] = new Material(mats[i]); own = true; return mats; }
 		public bool enabled { get; set; } = true;
-		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
-		public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
+		public Material material { get { return Own().Length > 0 ? mats[0] : null; } set { sharedMaterial = value; } }
+		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; own = false; } }
+		public Material[] materials { get { return Own(); } set { sharedMaterials = value; } }
+		public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; own = false; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 	public class MeshRenderer : Renderer { }

@@ -6,9 +6,6 @@ using Xunit;
 
 public class ActorTests : BattleTest
 {
-	// the melee hit's bullet: what ZALNETOR_Attack's Hit places (its collider comes from the hit data)
-	static readonly Type[] BulletParts = { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) };
-
 	// an enemy as the Generator creates it: the actor, then its EnemyParam
 	protected ZALNETOR_Actor SpawnEnemy(ActorName name, Vector3 pos, int maxHP)
 	{
@@ -38,7 +35,7 @@ public class ActorTests : BattleTest
 	void StartWithHammer()
 	{
 		StartBattle(1);
-		AddActorPrefab(ActorName.BULLET_MELEE, BulletParts);
+		AddActorPrefab(ActorName.BULLET_MELEE, Player.BulletParts);
 		AttackData a = AddAttackData("HammerAttackA", 0.5f, 0.2f, MeleeHit(10f, 2f));
 		a.Weapon = WEAPON_TYPE.HAMMER;
 		AttackData b = AddAttackData("HammerAttackB", 0.5f, 0.2f, MeleeHit(10f, 2f));
@@ -183,7 +180,7 @@ public class ActorTests : BattleTest
 
 	static AIModeSetting Mode(AIMode mode, params AIModeChangeSetting[] changes)
 	{
-		AIModeSetting m = Blank(new AIModeSetting());
+		AIModeSetting m = Player.Blank(new AIModeSetting());
 		SetField(m, "_mode", mode);
 		SetField(m, "_useNavMesh", false);
 		m.ModeChangeSettings = changes;
@@ -343,7 +340,7 @@ public class ActorTests : BattleTest
 		enemy.Status.MoveSpeed = 4f;
 		AddAttackData("EnemyBite", 0.5f, 0.3f);
 		// its setting: awake, moving to attack (aggressive), one attack combo used within 2 m
-		AIComboSetting bite = Blank(new AIComboSetting());
+		AIComboSetting bite = Player.Blank(new AIComboSetting());
 		SetField(bite, "_actionIndex", new int[] { 0 });
 		SetField(bite, "_type", AIActionType.Attack);
 		SetField(bite, "_useRangeMax", 2f);
@@ -356,7 +353,7 @@ public class ActorTests : BattleTest
 		SetField(normal, "_aggressive", 1f);
 		SetField(normal, "_useActionSettings", new AIUseActionSetting[] { use });
 		AISettingData setting = ScriptableObject.CreateInstance<AISettingData>();
-		setting.ActionSetting = Blank(new AIActionSetting());
+		setting.ActionSetting = Player.Blank(new AIActionSetting());
 		setting.ActionSetting.ActionList = new string[] { "EnemyBite" };
 		setting.ActionSetting.ComboSettings = new AIComboSetting[] { bite };
 		setting.ModeSettings = new AIModeSetting[] { normal };
@@ -368,5 +365,230 @@ public class ActorTests : BattleTest
 		Assert.True(attacked, log);
 		float dist = Vector3.Distance(enemy.MyTransform.position, GameManager.PlayerActor.MyTransform.position);
 		Assert.True(dist <= 2.5f, "distance " + dist);
+	}
+
+	[Fact]
+	public void AStickBulletSticksToTheLockedEnemyHitsItByItsColliderAndEndsAtItsLifeTime()
+	{
+		StartBattle(1);
+		AddActorPrefab(ActorName.BULLET_NEEDLE, new Type[] { typeof(Rigidbody), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_StickBulletHit), typeof(ZALNETOR_StickBulletMove) });
+		HitData needle = MeleeHit(10f, 0.5f);
+		SetField(needle, "_TypeOfBullet", BulletType.STICK);
+		SetField(needle, "_ActorName", ActorName.BULLET_NEEDLE);
+		SetField(needle, "_LifeTime", 1f);
+		SetField(needle, "_Position", new Vector3(0f, 0f, 1f));
+		AddAttackData("HammerAttackA", 0.5f, 0.2f, needle).Weapon = WEAPON_TYPE.HAMMER;
+		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(3f, 0f, 0f), 1000);
+		enemy.Status.MyEnemyParam.PoisonResist = 100;
+		Run("wait 5");
+
+		// placed before the player, it goes onto the lock-on target, follows it and hits it (a sphere)
+		log = Run("key Fire1");
+		log += Run("wait 1");
+		ZALNETOR_Actor bullet = ActorManager.GetActorList(ActorType.PLAYER_BULLET)[0];
+		Assert.IsType<SphereCollider>(bullet.GetComponent<Collider>());
+		log += Run("wait 4");
+		Assert.InRange(Vector3.Distance(enemy.MyTransform.position, bullet.MyTransform.position), 0f, 0.3f);
+		float hp = enemy.Status.HP;
+		Assert.True(hp < 1000f, log);
+		enemy.MyTransform.position = new Vector3(3f, 0f, 2f);
+		Run("wait 2");
+		Assert.InRange(Vector3.Distance(enemy.MyTransform.position, bullet.MyTransform.position), 0f, 0.3f);
+		Run("wait 60");
+		Assert.True(bullet == null);
+
+		// a capsule hits as well
+		SetField(needle, "_TypeOfCollider", ColliderType.CAPSULE);
+		SetField(needle, "_Height", 2f);
+		Run("key Fire1");
+		Run("wait 1");
+		Assert.IsType<CapsuleCollider>(ActorManager.GetActorList(ActorType.PLAYER_BULLET)[0].GetComponent<Collider>());
+		Run("wait 4");
+		Assert.True(enemy.Status.HP < hp);
+	}
+
+	[Fact]
+	public void TheChargeSkillChargesThenRunsItsAttacksMotionAndHitAndTheSpecialSkillHitsAfterItsCutIn()
+	{
+		StartWithHammer();
+		ZALNETOR_Actor player = GameManager.PlayerActor;
+		AddAttackData("PlayerChargeAttack", 0.5f, 0.2f, MeleeHit(10f, 2f));
+		AddAttackData(player.Status.GetSkill(), 1f, 0.5f, MeleeHit(10f, 2f));
+		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(0f, 0f, 1f), 1000);
+		enemy.Status.MyEnemyParam.PoisonResist = 100;
+		ZALNETOR_ChargeSkill charge = player.GetComponent<ZALNETOR_ChargeSkill>();
+		Animator animator = player.ActorMotion.MyAnimator[0];
+		System.Collections.Generic.Dictionary<int, object> parameters = (System.Collections.Generic.Dictionary<int, object>)GetField(animator, "parameters");
+		log = Run("wait 5");
+
+		// held: the charge motion (step 1); released: step 2, the charge attack's motion and hit for 0.4 s
+		charge.Ready();
+		log += Run("wait 30");
+		Assert.Equal(1, parameters[ZALNETOR_MotionManager.ChargeSkillStepID]);
+		Assert.Equal(1000f, enemy.Status.HP);
+		charge.Do();
+		log += Run("wait 5");
+		Assert.Equal(2, parameters[ZALNETOR_MotionManager.ChargeSkillStepID]);
+		Assert.True(charge.NowPlaying);
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerChargeAttack"));
+		float hp = enemy.Status.HP;
+		Assert.True(hp < 1000f, log);
+		log += Run("wait 25");
+		Assert.False(charge.NowPlaying);
+
+		// the special skill (the majin button's): its cut-in, then the genie skill's motion and hit
+		GameObject cutIn = (GameObject)UnityEngine.Object.Instantiate(UnityEngine.Object.MakePlaceholder("IngameCutIn"));
+		cutIn.transform.SetParent(Player.Resolve(GameMainPath).transform, false);
+		Run("wait 60");
+		player.SpecialSkill.Do();
+		Run("wait 2");
+		Assert.True(player.SpecialSkill.NowPlaying);
+		Assert.Equal(hp, enemy.Status.HP);
+		for (int i = 0; i < 300 && enemy.Status.HP == hp; i++) log += Run("wait");
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName(player.Status.GetSkill()));
+		Assert.True(enemy.Status.HP < hp, log);
+	}
+
+	static AIModeSetting MoveMode(AIMoveMode move, float distance, params AIModeChangeSetting[] changes)
+	{
+		AIModeSetting m = Mode(AIMode.Normal, changes);
+		SetField(m, "_moveMode", move);
+		SetField(m, "_moveDistance", distance);
+		return m;
+	}
+
+	void SetAI(ZALNETOR_Actor enemy, params AIModeSetting[] modes)
+	{
+		AISettingData setting = ScriptableObject.CreateInstance<AISettingData>();
+		setting.ActionSetting = enemy.AI.AISetting.ActionSetting;
+		setting.ModeSettings = modes;
+		SetField(enemy.AI, "_AISetting", setting);
+	}
+
+	float Distance(ZALNETOR_Actor a)
+	{
+		return Vector3.Distance(a.MyTransform.position, GameManager.PlayerActor.MyTransform.position);
+	}
+
+	[Fact]
+	public void AnEnemyChangesModeByItsHpOrThePlayersDistanceAndThenEscapesOrKeepsItsDistance()
+	{
+		StartWithHammer();
+		ZALNETOR_Actor runner = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(0f, 0f, 2f), 1000);
+		ZALNETOR_Actor keeper = SpawnEnemy(ActorName.SHEEP, new Vector3(12f, 0f, 0f), 1000);
+		// the runner stands until its HP is under half, then escapes; the keeper stands until the player is
+		// within 8 m, then keeps 4 m from it (moving by the nav mesh)
+		SetAI(runner, MoveMode(AIMoveMode.Fix, 0f, Change(AIModeChangeCondition.HP, AIModeChangeOperator.Less, 0.5f, 1)), MoveMode(AIMoveMode.Escape, 0f));
+		AIModeSetting keep = MoveMode(AIMoveMode.KeepPlayer, 4f);
+		SetField(keep, "_useNavMesh", true);
+		SetAI(keeper, MoveMode(AIMoveMode.Fix, 0f, Change(AIModeChangeCondition.PlayerDistance, AIModeChangeOperator.LessEqual, 8f, 1)), keep);
+		log = Run("wait 120");
+		Assert.Equal(0, GetField(runner.AI, "aiModeIndex"));
+		Assert.Equal(0, GetField(keeper.AI, "aiModeIndex"));
+		Assert.Equal(2f, Distance(runner), 2);
+		Assert.Equal(12f, Distance(keeper), 2);
+
+		runner.Status.HP = 400f;
+		keeper.MyTransform.position = new Vector3(7f, 0f, 0f);
+		log += Run("wait 30");
+		Assert.Equal(1, GetField(runner.AI, "aiModeIndex"));
+		Assert.Equal(1, GetField(keeper.AI, "aiModeIndex"));
+		Assert.True(keeper.NavMove.EnableNavMesh);
+		float away = Distance(runner);
+		Assert.True(away > 4f, log);
+		// the runner goes on away from the player; the keeper circles it within its distance
+		log += Run("wait 90");
+		Assert.True(Distance(runner) > away + 4f);
+		Vector3 at = keeper.MyTransform.position;
+		Assert.InRange(Distance(keeper), 2.5f, 4.5f);
+		log += Run("wait 30");
+		Assert.InRange(Distance(keeper), 2.5f, 4.5f);
+		Assert.True(Vector3.Distance(at, keeper.MyTransform.position) > 1f, log);
+	}
+
+	[Fact]
+	public void EachAilmentIsGivenByItsAttributeAndTheResistAndRunsForItsTimeWithItsEffect()
+	{
+		StartWithHammer();
+		ZALNETOR_Actor player = GameManager.PlayerActor;
+		// each ailment given: actor, ailment, its time (s), the frames it was first seen and first gone
+		System.Collections.Generic.List<object[]> given = new System.Collections.Generic.List<object[]>();
+		Action<string> run = command =>
+		{
+			Run(command);
+			foreach (object[] g in given)
+			{
+				bool on = ((ZALNETOR_Actor)g[0]).Status.IsStatusAilment((StatusAilment)g[1]);
+				if (on && g[3] == null) g[3] = Time.frameCount;
+				if (!on && g[3] != null && g[4] == null) g[4] = Time.frameCount;
+			}
+		};
+		Action<int> step = n => { for (int i = 0; i < n; i++) run("wait"); };
+
+		// the player's genie (given as the debug menu gives one) hits a weak and a resistant enemy: the
+		// attribute's ailment by the resist. The weak ones' AI: standing, then (hit) wandering round their place.
+		object[][] genies = { new object[] { WEAPON_ATTRIBUTION.FIRE, StatusAilment.BURN, 10f }, new object[] { WEAPON_ATTRIBUTION.THUNDER, StatusAilment.SHOCK, 10f }, new object[] { WEAPON_ATTRIBUTION.ICE, StatusAilment.FREEZING, 3f }, new object[] { WEAPON_ATTRIBUTION.CHIKUWA, StatusAilment.CHIKUWA, 5f } };
+		ZALNETOR_Actor[] weak = new ZALNETOR_Actor[genies.Length];
+		for (int i = 0; i < genies.Length; i++)
+		{
+			ZALNETOR_Actor resistant = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(20f * i - 0.8f, 0f, 1f), 1000);
+			EnemyParam r = resistant.Status.MyEnemyParam;
+			r.BurnResist = r.ShockResist = r.FreezeResist = r.ChikuwaResist = 100;
+			weak[i] = SpawnEnemy(ActorName.SHEEP, new Vector3(20f * i + 0.8f, 0f, 1f), 1000);
+			SetAI(weak[i], MoveMode(AIMoveMode.Fix, 0f, Change(AIModeChangeCondition.HP, AIModeChangeOperator.Less, 0.99f, 1)), MoveMode(AIMoveMode.KeepGeneratedPos, 3f));
+			player.MyTransform.position = new Vector3(20f * i, 0f, 0f);
+			player.Status.SetMajinSlot(new System.Collections.Generic.List<Majin> { new Majin(1, WEAPON_TYPE.HAMMER, 1, "Majin1", "HammerSkillA", 0, 26f, (WEAPON_ATTRIBUTION)genies[i][0], 1f) });
+			given.Add(new object[] { weak[i], genies[i][1], genies[i][2], null, null });
+			step(30);
+			run("key Fire1");
+			step(10);
+			Assert.True(weak[i].Status.IsStatusAilment((StatusAilment)genies[i][1]), genies[i][0].ToString());
+			Assert.Equal((StatusAilment)0, resistant.Status.Status);
+		}
+		// burn and shock drain the HP; the frozen and the chikuwa enemy's AI stands still while the burning one wanders
+		float[] hp = { weak[0].Status.HP, weak[1].Status.HP };
+		step(60);
+		Assert.True(Vector3.Distance(new Vector3(0.8f, 0f, 1f), weak[0].MyTransform.position) > 0.3f);
+		Assert.True(Vector3.Distance(new Vector3(40.8f, 0f, 1f), weak[2].MyTransform.position) < 0.01f);
+		Assert.True(Vector3.Distance(new Vector3(60.8f, 0f, 1f), weak[3].MyTransform.position) < 0.01f);
+		step(100);
+		Assert.True(weak[0].Status.HP < hp[0]);
+		Assert.True(weak[1].Status.HP < hp[1]);
+
+		// an enemy's attack gives its hit's ailment to the (moving) player, after its no-damage time (charm
+		// is left out: SetAilment gives it no time, so it ends at the next update)
+		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.SHEEP_L, new Vector3(100f, 0f, 0f), 1000);
+		enemy.Status.Attack = 0;
+		Action<StatusAilment, float> hitPlayer = (ailment, time) =>
+		{
+			while (given.Count > 4 && player.Status.Status != 0) step(1);
+			step(60);
+			HitData hit = MeleeHit(1f, 2f);
+			SetField(hit, "_GiveStatusAilment", ailment);
+			enemy.MyTransform.position = player.MyTransform.position + new Vector3(0f, 0f, 1f);
+			run("key Horizontal+ 2");
+			EnemyHit(enemy, hit);
+			run("key Horizontal+");
+			given.Add(new object[] { player, ailment, time, Time.frameCount, null });
+			Assert.True(player.Status.IsStatusAilment(ailment), ailment.ToString());
+		};
+		// rage: the idle player no longer avoids
+		hitPlayer(StatusAilment.RAGE, 3f);
+		step(30);
+		Assert.False(player.Status.IsAvoid);
+		// tire: the genie's SP doesn't recover
+		hitPlayer(StatusAilment.TIRE, 10f);
+		player.Status.SubSP(50f);
+		player.Status.AddSP(5f);
+		Assert.Equal(50f, player.Status.SP);
+		hitPlayer(StatusAilment.SILENCE, 10f);
+
+		// each ends after its time; then the player avoids and recovers SP again
+		step(620);
+		foreach (object[] g in given)
+			Assert.InRange(((int)g[4] - (int)g[3]) / 60f, (float)g[2] - 0.05f, (float)g[2] + 0.05f);
+		Assert.True(player.Status.IsAvoid);
+		player.Status.AddSP(5f);
+		Assert.Equal(55f, player.Status.SP);
 	}
 }

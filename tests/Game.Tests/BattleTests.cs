@@ -9,10 +9,9 @@ public abstract class BattleTest : PlayerTest
 	protected const string Menu = "HUDRoot/HUDCamera/Menu/";
 	protected const string Overlay = "HUDRoot/HUDCamera/Overlay/";
 
-	// The actor prefabs' content (the asset bundles are blank here): the components the battle code
-	// asks the actor for, as the prefab would hold them.
-	protected static readonly Type[] PlayerParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_ChargeSkill), typeof(ZALNETOR_SpecialSkill), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_PhotonPlayer), typeof(ZALNETOR_PartsChange) };
-	protected static readonly Type[] EnemyParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_SpecialSkillBase), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_NavMove), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_AI), typeof(ZALNETOR_ComboAI), typeof(ZALNETOR_PhotonEnemy) };
+	// The actor prefabs' content (the asset bundles are blank here), as the player gives it
+	protected static readonly Type[] PlayerParts = Player.PlayerParts;
+	protected static readonly Type[] EnemyParts = Player.EnemyParts;
 
 	// logged in: the first launch to the home screen
 	protected void LogIn()
@@ -26,62 +25,13 @@ public abstract class BattleTest : PlayerTest
 	{
 		GameObject prefab = new GameObject(name.ToString());
 		prefab.SetActive(false);
-		foreach (Type t in parts) prefab.AddComponent(t);
-		ZALNETOR_Actor actor = prefab.GetComponent<ZALNETOR_Actor>();
-		foreach (string bone in new string[] { "Head", "RightHand", "LeftHand", "RightFoot", "LeftFoot" })
-		{
-			Transform t = new GameObject(bone).transform;
-			t.SetParent(prefab.transform, false);
-			typeof(ZALNETOR_Actor).GetField(bone, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(actor, t);
-		}
-		// the stage's ground holds the actor up; the physics stand-in has no contact solver
-		if (prefab.GetComponent<Rigidbody>() != null) prefab.GetComponent<Rigidbody>().useGravity = false;
+		Player.ActorContent(prefab, parts, Player.BlankAI());
 		prefab.tag = parts == PlayerParts ? "Player" : "Enemy";
-		ZALNETOR_ActorMotionBase motion = prefab.GetComponent<ZALNETOR_ActorMotionBase>();
-		if (motion != null) motion.MyAnimator = new Animator[] { prefab.GetComponent<Animator>() };
-		// each component's references to the actor's parts point at the root's components (the
-		// prefab's wiring); the AI setting is a blank asset with one blank combo and one blank (Sleep) mode
-		foreach (Component c in prefab.GetComponents<Component>())
-			for (Type t = c.GetType(); t != null && t.Assembly == typeof(ZALNETOR_Actor).Assembly; t = t.BaseType)
-				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
-				{
-					if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(Transform) && f.GetValue(c) == null)
-						f.SetValue(c, prefab.GetComponent(f.FieldType));
-					if (f.FieldType == typeof(AISettingData))
-					{
-						AISettingData ai = Resources.Load<AISettingData>("AISettingData");
-						ai.ActionSetting.ComboSettings = new AIComboSetting[] { Blank(new AIComboSetting()) };
-						ai.ModeSettings = new AIModeSetting[] { Blank(new AIModeSetting()) };
-						f.SetValue(c, ai);
-					}
-				}
 		ZALNETOR_Status status = prefab.GetComponent<ZALNETOR_Status>();
 		status.useEnemyParamName = name.ToString();
 		ActorPrefabData data = new ActorPrefabData(name.ToString(), true, false);
 		data.prefabObject = prefab;
 		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)name] = data;
-	}
-
-	// the effect bundle's prefabs (their names ship in AssetData/Effect.json): the life bar's gauge is
-	// its Animation's clip
-	protected static void AddEffectPrefabs()
-	{
-		GameObject[] prefabs = EffectManager.Instance.effectPrefabs;
-		AnimationClip clip = new AnimationClip();
-		clip.name = "LifeBar";
-		prefabs[(int)EffectNo.life_bar].GetComponent<Animation>().clip = clip;
-	}
-
-	// a [Serializable] setting as Unity's deserializer leaves it: arrays empty, strings ""
-	protected static T Blank<T>(T o)
-	{
-		foreach (System.Reflection.FieldInfo f in typeof(T).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
-		{
-			if (f.GetValue(o) != null) continue;
-			if (f.FieldType.IsArray) f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-			else if (f.FieldType == typeof(string)) f.SetValue(o, "");
-		}
-		return o;
 	}
 
 	// an enemy's parameters (the EnemyParam asset's content)
@@ -176,12 +126,11 @@ public abstract class BattleTest : PlayerTest
 		BeginQuest(questID);
 	}
 
-	protected void BeginQuest(int questID)
+	protected void BeginQuest(int questID, bool online = false)
 	{
 		AddActorPrefab(ActorName.LILY, PlayerParts);
-		AddEffectPrefabs();
 		log = Run("open GameMain");
-		GameManager.Initialize(questID, ActorName.LILY, false, "");
+		GameManager.Initialize(questID, ActorName.LILY, online, "");
 		for (int i = 0; i < 3000 && (GameManager.GameStatus != GameManager.EnumGameStatus.GAME || Player.Resolve(GameMainPath) == null); i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
 		log += Run("wait 2");
 	}
@@ -227,7 +176,6 @@ public class BattleTests : BattleTest
 	public void KeysMoveThePlayerAndStartItsAttackAndTheCameraFollows()
 	{
 		StartBattle(1);
-		AddAttackData("HammerAttackA", 0.5f, 0.3f);
 		ZALNETOR_Actor player = GameManager.PlayerActor;
 		Vector3 start = player.MyTransform.position;
 
@@ -328,5 +276,37 @@ public class BattleTests : BattleTest
 		Assert.Contains("POST quest/end_quest", log);
 		Assert.False(GameManager.IsCleared);
 		Assert.True(Player.Resolve(Menu + "DungeonListMenu") != null, log);
+	}
+
+	[Fact]
+	public void TheLastPageListsTheCoopPlayerWhoseButtonSendsAFriendRequest()
+	{
+		LogIn();
+		BeginQuest(1, true);
+		// another player enters the room and its client's buffered CreateCoopPlayer RPC arrives
+		((System.Collections.Generic.List<PhotonPlayer>)GetField(PhotonNetwork.room, "players")).Add(new PhotonPlayer(false, 2, "けんさくユーザー"));
+		log += Run("call NetWorkManager CreateCoopPlayer 10005 2 3 2001");
+		log += Run("call NetWorkManager GameClear");
+		for (int i = 0; i < 1500 && Player.Resolve(Menu + "ResultMenu/resultMenus0") == null; i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }
+		log += Run("wait 300");
+		Assert.Contains("POST friend/search_user", log);
+
+		Run("call " + Menu + "ResultMenu OnClickFirstEndButton");
+		Run("call " + Menu + "ResultMenu OnClickSecondEndButton");
+		Run("call " + Menu + "ResultMenu OnClickTherdEndButton");
+		Run("wait 30");
+		string row = Menu + "ResultMenu/resultMenus3/_contentsParent/_friendContet(Clone)";
+		Assert.Contains("_playerNameLabel [UILabel] \"けんさくユーザー\"", Player.Dump(row));
+		Assert.Contains("_LVNumberLabel [UILabel] \"2\"", Player.Dump(row));
+		Assert.Contains("_friendButtonLabel [UILabel] \"フレンド申請\"", Player.Dump(row));
+
+		Run("call " + row + " OnClickFriendRequestButton");
+		Run("wait 30");
+		Assert.Contains("けんさくユーザーさんに\\nフレンド申請しますか？", Player.Dump(Overlay + "PopUpSelectMenu"));
+		Run("call " + Overlay + "PopUpSelectMenu OnClickedPositiveButton");
+		log = Run("wait 60");
+		Assert.Contains("POST friend/request_friend", log);
+		Assert.Contains("けんさくユーザーさんに\\nフレンド申請しました", Player.Dump(Overlay + "PopUpMenu"));
+		Assert.Contains("_friendButtonLabel [UILabel] \"申請済み\"", Player.Dump(row));
 	}
 }

@@ -12,6 +12,22 @@ public class FieldTests : BattleTest
 		return hud;
 	}
 
+	// the hammer's first step (its skill asset): one melee hit of the power, 2 m round
+	static void Hammer(float power)
+	{
+		AddActorPrefab(ActorName.BULLET_MELEE, new System.Type[] { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) });
+		HitData hit = new HitData();
+		SetField(hit, "_Power", power);
+		SetField(hit, "_TypeOfBullet", BulletType.MELEE);
+		SetField(hit, "_TypeOfCollider", ColliderType.SPHERE);
+		SetField(hit, "_ActorName", ActorName.BULLET_MELEE);
+		SetField(hit, "_LifeTime", 0.2f);
+		SetField(hit, "_BulletNum", 1);
+		SetField(hit, "_Radius", 2f);
+		SetField(hit, "_SE", "NONE");
+		AddAttackData("HammerAttackA", 0.5f, 0.2f, hit).Weapon = WEAPON_TYPE.HAMMER;
+	}
+
 	[Fact]
 	public void WalkingIntoTheTriggerSpawnsTheGeneratorsEnemyBehindItsWallUntilItDies()
 	{
@@ -104,16 +120,7 @@ public class FieldTests : BattleTest
 	{
 		StartBattle(1);
 		ZALNETOR_Actor player = GameManager.PlayerActor;
-		AddActorPrefab(ActorName.BULLET_MELEE, new System.Type[] { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) });
-		HitData hit = new HitData();
-		SetField(hit, "_TypeOfBullet", BulletType.MELEE);
-		SetField(hit, "_TypeOfCollider", ColliderType.SPHERE);
-		SetField(hit, "_ActorName", ActorName.BULLET_MELEE);
-		SetField(hit, "_LifeTime", 0.2f);
-		SetField(hit, "_BulletNum", 1);
-		SetField(hit, "_Radius", 2f);
-		SetField(hit, "_SE", "NONE");
-		AddAttackData("HammerAttackA", 0.5f, 0.2f, hit).Weapon = WEAPON_TYPE.HAMMER;
+		Hammer(0f);
 		GameManager.CurrentGameData.normal_drop_rate = 10000;
 
 		// the stage's chest (found by ActorManager.FindTreasure as the battle's loading does) and warp
@@ -208,5 +215,112 @@ public class FieldTests : BattleTest
 		log += Run("wait 300");
 		Assert.False(IngameCutIn.Instance.IsPlaying);
 		Assert.False(player.SpecialSkill.NowPlaying, log);
+	}
+
+	[Fact]
+	public void TheArrowsPointFromThePlayerAtTheEnemiesWithinTheirRange()
+	{
+		StartBattle(1);
+		ZALNETOR_Actor player = GameManager.PlayerActor;
+		Assert.Equal(ActorArrow.MaxArrows, Object.FindObjectsOfType(typeof(ActorArrow)).Length);
+		ActorArrow arrow = Player.Resolve("World/arrow(Clone)").GetComponent<ActorArrow>();
+		Assert.Equal(Vector3.zero, arrow.MyTransform.localScale);
+
+		PlaceStage(Vector3.zero, new Vector3(0f, 0f, 12f), false, ActorName.PYOKOPYOKO);
+		log = Run("wait 5");
+		ZALNETOR_Actor enemy = ActorManager.GetActorList(ActorType.ENEMY)[0];
+		// shown 3 m from the player towards the enemy, 1 m up, turned to it
+		Assert.True(Vector3.one == arrow.MyTransform.localScale, log);
+		Vector3 to = enemy.MyTransform.localPosition - player.MyTransform.localPosition;
+		Assert.True(player.MyTransform.localPosition + to.normalized * 3f + Vector3.up == arrow.MyTransform.localPosition);
+		Assert.Equal(Mathf.Repeat(-Mathf.Atan2(to.z, to.x) * Mathf.Rad2Deg - 90f, 360f), arrow.MyTransform.localEulerAngles.y, 1);
+
+		// beyond 30 m the enemy gets no arrow
+		enemy.MyTransform.position = new Vector3(0f, 0f, 40f);
+		Run("wait 2");
+		Assert.Equal(Vector3.zero, arrow.MyTransform.localScale);
+	}
+
+	[Fact]
+	public void TheHudsComboNumberCountsThePlayersHitsAndGoesWhenTheComboEnds()
+	{
+		StartBattle(1);
+		Hammer(10f);
+		GameObject hud = PlaceHud("ActorCombo");
+		foreach (string anchor in new string[] { "TopRightAnchorTransform", "TopLeftAnchorTransform" })
+			hud.transform.Find(anchor).SetParent(hud.transform.parent, false);
+		// the numbers flying in (a quarter second) with their digit
+		foreach (IngameComboNumAnimator a in hud.GetComponentsInChildren<IngameComboNumAnimator>())
+		{
+			SetField(a, "FadeTime", 0.25f);
+			SetField(GetField(a, "MyNumViewController"), "DigitSprite", new UISprite[] { new GameObject("Digit").AddComponent<UISprite>() });
+		}
+		IngameComboNumViewController num = hud.transform.Find("ComboNumView").GetComponent<IngameComboNumViewController>();
+		UISprite bg = hud.transform.Find("BackGroundSprite").GetComponent<UISprite>();
+		PlaceStage(Vector3.zero, new Vector3(0f, 0f, 1f), false, ActorName.PYOKOPYOKO);
+		log = Run("wait 5");
+		ZALNETOR_Actor enemy = ActorManager.GetActorList(ActorType.ENEMY)[0];
+		enemy.Status.HP = enemy.Status.MaxHP = 1000f;
+		Assert.False(bg.enabled);
+
+		log += Run("key Fire1");
+		log += Run("wait 5");
+		Assert.Equal(1, GameManager.ComboNum);
+		Assert.Equal(0, num.Value);
+		Run("wait 20");
+		Assert.Equal(1, num.Value);
+		Assert.True(bg.enabled);
+		Run("wait 20");
+
+		log += Run("key Fire1");
+		log += Run("wait 60");
+		Assert.True(2 == GameManager.ComboNum, log);
+		Assert.Equal(2, num.Value);
+		Assert.Equal("2", hud.transform.Find("ComboNumView/DigitSprite0").GetComponent<UISprite>().spriteName);
+
+		// the player's damage ends the combo
+		GameManager.ResetCombo();
+		Run("wait 1");
+		Assert.Equal(0, num.Value);
+		Assert.False(bg.enabled);
+	}
+
+	[Fact]
+	public void AnAttackBreaksAPotWhoseHeartHealsThePlayerAndAStarMakesThePlayerInvincible()
+	{
+		StartBattle(1);
+		Hammer(0f);
+		ZALNETOR_Actor player = GameManager.PlayerActor;
+		player.Status.SubHP(player.Status.MaxHP / 2f);
+		float hp = player.Status.HP;
+		// the stage's heart pot
+		GameObject pot = new GameObject("Pot");
+		pot.transform.position = new Vector3(0f, 0f, 1f);
+		pot.AddComponent<BoxCollider>().isTrigger = true;
+		pot.AddComponent<ActorPot>();
+		Run("wait 2");
+
+		log = Run("key Fire1");
+		log += Run("wait 5");
+		Assert.True(pot == null, log);
+		Assert.Equal(1, GameManager.ComboNum);
+		Assert.True(Player.Resolve("World/HealHeart(Clone)") != null, Player.Dump("World"));
+		log += Run("wait 120");
+		Assert.True(Player.Resolve("World/HealHeart(Clone)") == null, log + Player.Dump("World"));
+		Assert.Equal(hp + (int)(player.Status.MaxHP * 0.2f), player.Status.HP);
+
+		// a star as the star pot drops it (its prefab: a body on the ground, a collider, ActorStar); the
+		// player touching it after its first second
+		GameObject prefab = EffectManager.Instance.effectPrefabs[(int)EffectNo.Star];
+		prefab.AddComponent<Rigidbody>().useGravity = false;
+		prefab.AddComponent<SphereCollider>();
+		prefab.AddComponent<ActorStar>();
+		GameObject star = EffectManager.Create(EffectNo.Star, null, new Vector3(0f, 0f, 5f), "FLOOR");
+		log = Run("wait 65");
+		Assert.False(player.Status.IsInvincible);
+		star.transform.position = player.MyTransform.position;
+		log += Run("wait 2");
+		Assert.True(star == null, log);
+		Assert.True(player.Status.IsInvincible);
 	}
 }

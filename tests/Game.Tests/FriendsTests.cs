@@ -149,7 +149,6 @@ public class CoopFriendsTests : BattleTest
 		PlayerParts.CopyTo(parts, 0);
 		parts[PlayerParts.Length] = typeof(PlayerEmotionActor);
 		AddActorPrefab(ActorName.LILY, parts);
-		AddEffectPrefabs();
 		Run("open GameMain");
 		GameManager.Initialize(1, ActorName.LILY, true, "");
 		for (int i = 0; i < 3000 && GameManager.GameStatus != GameManager.EnumGameStatus.GAME; i++) Run("wait");

@@ -221,17 +221,6 @@ public class GenieTests : PlayerTest
 		Assert.Contains("nowPointLabel [UILabel] \"300\"", Player.Dump(Menu + "GeniePowerUpExecuteMenu"));
 	}
 
-	// What the cloak's asset bundles hold and a placeholder cannot know, given as the bundles would hold it
-	// (the avatar parts database and the effects' names ship with the game): the menu actor's prefab
-	// with its parts changer.
-	static void GiveCloakAssets()
-	{
-		GameObject prefab = Object.MakePlaceholder("MENU_PLAYER");
-		ZALNETOR_PartsChange change = prefab.AddComponent<ZALNETOR_PartsChange>();
-		typeof(ActorMenuPlayer).GetField("_partsChange", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(prefab.AddComponent<ActorMenuPlayer>(), change);
-		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)ActorName.MENU_PLAYER].prefabObject = prefab;
-	}
-
 	// a tap on a button of the cloak screen named so, wired to CloakMenu's method as the prefab wires it
 	// (the methods read the index from the button's name)
 	string CloakTap(string path, string name, string method)
@@ -258,7 +247,6 @@ public class GenieTests : PlayerTest
 	void OpenCloak()
 	{
 		FirstLaunchToHome();
-		GiveCloakAssets();
 		Run("open CloakMenu");
 		Run("wait 200");
 	}
@@ -288,14 +276,27 @@ public class GenieTests : PlayerTest
 		Assert.Contains("BodyLabel1 [UILabel] \"見習いの上着\"", Player.Dump(Cloak + "_EquipDispPanel"));
 	}
 
-	// a part tried on shows on the character; the decision saves it on the server
+	// the mesh of a part the character's model wears (its object, named as the parts changer names it)
+	static SkinnedMeshRenderer Worn(ActorName actor, string part)
+	{
+		foreach (ZALNETOR_PartsChange model in Object.FindObjectsOfType<ZALNETOR_PartsChange>())
+			foreach (Transform t in model.transform)
+				if (model.AvatarBaseType == actor && t.name == part) return t.GetComponent<SkinnedMeshRenderer>();
+		return null;
+	}
+
+	// a part tried on shows on the character and its model; the decision saves it on the server
 	[Fact]
 	public void APartTriedOnIsDecidedAndSavedOnTheServer()
 	{
 		OpenCloak();
+		Assert.Null(Worn(ActorName.LILY, "Head_Ac_0000"));
 		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton");	// the hat
 		Run("wait 60");
 		Assert.Contains("HeadLabel1 [UILabel] \"見習いの帽子\"", Player.Dump(Cloak + "_EquipDispPanel"));
+		// its model and texture loaded (bundles AvatarParts_Prefabs_avatar_1, _Textures_avatar_tex_1), the hat's mesh on Lily's model
+		Assert.Equal("avatar_tex_1", Worn(ActorName.LILY, "Head_Ac_0000").material.GetTexture("_MainTex").name);
+		Assert.Equal("avatar_tex_0", Worn(ActorName.LILY, "Hair").material.GetTexture("_MainTex").name);	// the hair keeps its own
 
 		string output = Run("call " + Menu + "CloakMenu OnClickClothDecideButton");
 		output += Run("wait 60");

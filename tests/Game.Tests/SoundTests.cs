@@ -1,4 +1,5 @@
 // Issue "sound": SoundManager's BGM, SE and character voices on the Unity stand-in's AudioSources.
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ public class SoundTests : PlayerTest
 	}
 
 	// the AudioSource of the channel that plays a clip whose name starts so (null: none plays one)
-	static AudioSource Playing(string channel, string clipPrefix)
+	internal static AudioSource Playing(string channel, string clipPrefix)
 	{
 		foreach (AudioSource s in Player.Resolve("SoundManager/" + channel).GetComponents<AudioSource>())
 			if (s.isPlaying && s.clip != null && s.clip.name.StartsWith(clipPrefix)) return s;
@@ -77,6 +78,30 @@ public class SoundTests : PlayerTest
 		Run("call HUDRoot/HUDCamera/Menu/HomeMenu PlayHomeVoice 1 0");
 		AudioSource voice = Playing("VOICEChannel", "lily_cos_00003_0");
 		Assert.NotNull(voice);
+		Assert.Equal(0.5f * SoundManager.GetCharaVoiceVolume(1), voice.volume);
+	}
+}
+
+public class SoundBattleTests : BattleTest
+{
+	// Lily wears the tops and bottoms 2100300/4100300 (costume 2, 応援団): her special skill's SKILL voice
+	// comes from costume 2's table (cos_00003_04/05, not the default's cos_00001_*) at the voice volume
+	// times her own
+	[Fact]
+	public void TheSkillVoiceInBattlePicksFromTheWornCostumesTable()
+	{
+		string data = CopyServerData();
+		foreach (string f in new string[] { "user/login.json", "user/get_user.json", "character/get_characters.json" })
+			File.WriteAllText(Path.Combine(data, f), File.ReadAllText(Path.Combine(data, f)).Replace("\"name\": \"リリー\",", "\"top_equip\": {\"equip_id\": 2100300}, \"bottom_equip\": {\"equip_id\": 4100300}, \"name\": \"リリー\","));
+		StartBattle(1);
+		Config.voiceVolume = 0.5f;
+		ZALNETOR_Actor lily = GameManager.PlayerActor;
+		lily.Status.AddSP(100f);
+		lily.SpecialSkill.Do();	// the genie button's call (IngameMajinButton.OnClickButton)
+
+		AudioSource voice = SoundTests.Playing("VOICEChannel", "lily_cos_0000");
+		Assert.NotNull(voice);
+		Assert.Matches("^lily_cos_00003_0[45]$", voice.clip.name);
 		Assert.Equal(0.5f * SoundManager.GetCharaVoiceVolume(1), voice.volume);
 	}
 }

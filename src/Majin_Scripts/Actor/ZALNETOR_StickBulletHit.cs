@@ -32,9 +32,9 @@ public class ZALNETOR_StickBulletHit : ZALNETOR_HitBase {
 			MajinData = AttackerActor.Status.MajinSlot[AttackerActor.Status.SlotIndex];
 
 			if(AttackerActor.LockOn.Target == null) {
-				AttackerActor.Move.Do(null);
+				Actor.Move.Do(null);
 			} else {
-				AttackerActor.Move.Do(AttackerActor.LockOn.Target.MyTransform);
+				Actor.Move.Do(AttackerActor.LockOn.Target.MyTransform);
 			}
 		}
 

@@ -209,6 +209,11 @@ public class GameManager : SingletonBehaviourBase<GameManager>
 		if (DebugMode != DEBUG_MODE.SKILL_VIEWER)
 		{
 			ActorManager.LoadActor(SelectedCharacter);
+			// 攻撃の当たり判定（弾）
+			for (ActorName bullet = ActorName.BULLET_MELEE; bullet <= ActorName.SKILL_BULLET_HAMMER3; bullet++)
+			{
+				ActorManager.LoadActor(bullet);
+			}
 			foreach (ActorName name in GeneratorManager.GenerateActorList)
 			{
 				ActorManager.LoadActor(name);
@@ -316,6 +321,7 @@ public class GameManager : SingletonBehaviourBase<GameManager>
 			PlayerActor.Status.Defense = CharaParam.defense;
 		}
 		PlayerActor.Status.SetMajinSlot(_majinList);
+		ActorArrow.CreateArrows(PlayerActor);
 
 		if (SingletonBehaviourBase<InputManager>.Instance != null)
 		{
@@ -328,6 +334,7 @@ public class GameManager : SingletonBehaviourBase<GameManager>
 		{
 			int viewID = PhotonNetwork.AllocateViewID();
 			PlayerActor.MyPhotonView.viewID = viewID;
+			NetWorkManager.Instance.SetPlayerName(ModelManager.UserDataModel.uParam.name);
 			NetWorkManager.Instance.photonView.RPC("CreateCoopPlayer", PhotonTargets.AllBuffered, MyUserID, PhotonNetwork.player.ID, (int)SelectedCharacter, viewID);
 		}
 		else
@@ -661,7 +668,24 @@ public class GameManager : SingletonBehaviourBase<GameManager>
 		param.quest_id = QuestID;
 		CoopPlayerParamDic[_userID] = param;
 
+		Instance.StartCoroutine(FindCoopUser(param));
 		Instance.StartCoroutine(CreateCoopActor(_userID, _photonID, (ActorName)_actorName, _viewID));
+	}
+
+	/// <summary>
+	/// 協力プレイヤーのキャラとフレンド状態をサーバーで名前から探す（リザルトのフレンド申請用）
+	/// </summary>
+	static IEnumerator FindCoopUser(OtherUserParam _param)
+	{
+		yield return FriendUtility.SearchUserAPI(Instance, _param.name, null);
+		foreach (OtherUserParam user in FriendUtility.SearchUserResult.user)
+		{
+			if (user.user_id == _param.user_id)
+			{
+				user.last_character = _param.last_character;
+				CoopPlayerParamDic[_param.user_id] = user;
+			}
+		}
 	}
 
 	static IEnumerator CreateCoopActor(string _userID, int _photonID, ActorName _actorName, int _viewID)

@@ -109,6 +109,7 @@ public class ZALNETOR_Attack : ZALNETOR_AttackBase
                             attackActor = ActorManager.CreateActor( Data.ActorName, (Actor.Status.Team == ZALNETOR_Status.TeamDef.Player) ? ActorType.PLAYER_BULLET : ActorType.ENEMY_BULLET, Actor.MyTransform, Data.Position );
                             break;
                         case BulletType.RANGED:
+                        case BulletType.STICK:
                             attackActor = ActorManager.CreateActor( Data.ActorName, (Actor.Status.Team == ZALNETOR_Status.TeamDef.Player) ? ActorType.PLAYER_BULLET : ActorType.ENEMY_BULLET, GameManager.worldTrans, Actor.MyTransform.position + Actor.MyTransform.rotation * Data.Position, Actor.MyTransform.rotation * Data.Rotation );
                             break;
                     }
