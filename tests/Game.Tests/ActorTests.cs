@@ -17,21 +17,6 @@ public class ActorTests : BattleTest
 		return enemy;
 	}
 
-	protected static HitData MeleeHit(float power, float radius)
-	{
-		HitData hit = new HitData();
-		SetField(hit, "_Power", power);
-		SetField(hit, "_TypeOfBullet", BulletType.MELEE);
-		SetField(hit, "_TypeOfCollider", ColliderType.SPHERE);
-		SetField(hit, "_ActorName", ActorName.BULLET_MELEE);
-		SetField(hit, "_LifeTime", 0.2f);
-		SetField(hit, "_BulletNum", 1);
-		SetField(hit, "_Radius", radius);
-		SetField(hit, "_Effect", "ef_hit");
-		SetField(hit, "_SE", "NONE");
-		return hit;
-	}
-
 	void StartWithHammer()
 	{
 		StartBattle(1);

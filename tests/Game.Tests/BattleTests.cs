@@ -34,6 +34,22 @@ public abstract class BattleTest : PlayerTest
 		ModelManager.GameDataModel.ActorPrefabModel.actorPrefabList[(int)name] = data;
 	}
 
+	// a skill's melee hit of the power, radius m round
+	protected static HitData MeleeHit(float power, float radius)
+	{
+		HitData hit = new HitData();
+		SetField(hit, "_Power", power);
+		SetField(hit, "_TypeOfBullet", BulletType.MELEE);
+		SetField(hit, "_TypeOfCollider", ColliderType.SPHERE);
+		SetField(hit, "_ActorName", ActorName.BULLET_MELEE);
+		SetField(hit, "_LifeTime", 0.2f);
+		SetField(hit, "_BulletNum", 1);
+		SetField(hit, "_Radius", radius);
+		SetField(hit, "_Effect", "ef_hit");
+		SetField(hit, "_SE", "NONE");
+		return hit;
+	}
+
 	// an enemy's parameters (the EnemyParam asset's content)
 	protected static EnemyParam AddEnemyParam(ActorName name)
 	{

@@ -15,17 +15,8 @@ public class FieldTests : BattleTest
 	// the hammer's first step (its skill asset): one melee hit of the power, 2 m round
 	static void Hammer(float power)
 	{
-		AddActorPrefab(ActorName.BULLET_MELEE, new System.Type[] { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) });
-		HitData hit = new HitData();
-		SetField(hit, "_Power", power);
-		SetField(hit, "_TypeOfBullet", BulletType.MELEE);
-		SetField(hit, "_TypeOfCollider", ColliderType.SPHERE);
-		SetField(hit, "_ActorName", ActorName.BULLET_MELEE);
-		SetField(hit, "_LifeTime", 0.2f);
-		SetField(hit, "_BulletNum", 1);
-		SetField(hit, "_Radius", 2f);
-		SetField(hit, "_SE", "NONE");
-		AddAttackData("HammerAttackA", 0.5f, 0.2f, hit).Weapon = WEAPON_TYPE.HAMMER;
+		AddActorPrefab(ActorName.BULLET_MELEE, Player.BulletParts);
+		AddAttackData("HammerAttackA", 0.5f, 0.2f, MeleeHit(power, 2f)).Weapon = WEAPON_TYPE.HAMMER;
 	}
 
 	[Fact]
