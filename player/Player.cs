@@ -155,9 +155,18 @@ public static class Player
 			prefab.tag = "Enemy";
 			prefab.GetComponent<ZALNETOR_Status>().useEnemyParamName = prefab.name;	// its EnemyParam asset
 		}
+		// made once for the battle or an actor, these effects hold no particle system that would end them
+		else if (prefab.name == "arrow") Object.MarkPlaceholder(prefab, false);
+		else if (prefab.name == "lock_on")	// its two rings turn against each other
+		{
+			Object.MarkPlaceholder(prefab, false);
+			Child(prefab, "ring0").AddComponent<MeshRenderer>();
+			Child(prefab, "ring1").AddComponent<MeshRenderer>();
+		}
 		else if (prefab.name == "life_bar")	// the life bar: its gauge is its Animation's clip
 		{
-			prefab.GetComponent<Animation>().clip = new AnimationClip();
+			Object.MarkPlaceholder(prefab, false);
+			prefab.AddComponent<Animation>().clip = new AnimationClip();
 			prefab.GetComponent<Animation>().clip.name = "LifeBar";
 		}
 		else if (prefab.name == "MENU_PLAYER") SetField(Add(prefab, "ActorMenuPlayer"), "_partsChange", Add(prefab, "ZALNETOR_PartsChange"));	// the menu actor dresses by its parts changer
