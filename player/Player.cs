@@ -151,9 +151,10 @@ public static class Player
 		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.BULLET_MELEE) ActorContent(prefab, BulletParts, null);	// an attack's hit
 		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.PYOKOPYOKO)
 		{
-			ActorContent(prefab, EnemyParts, BlankAI());
+			ActorContent(prefab, EnemyParts, Resources.Load<AISettingData>("AISettingData"));	// its shipped AI setting
 			prefab.tag = "Enemy";
 			prefab.GetComponent<ZALNETOR_Status>().useEnemyParamName = prefab.name;	// its EnemyParam asset
+			prefab.GetComponent<ZALNETOR_Status>().Team = ZALNETOR_Status.TeamDef.Enemy;	// its attacks are the enemy's
 		}
 		// made once for the battle or an actor, these effects hold no particle system that would end them
 		else if (prefab.name == "arrow") Object.MarkPlaceholder(prefab, false);
@@ -204,10 +205,12 @@ public static class Player
 
 	public static readonly Type[] BulletParts = { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) };
 
-	// an enemy's AI setting: a blank asset with one blank combo and one blank (Sleep) mode
+	// a blank AI setting (the tests give it their enemies; the shipped asset stays as it is): one blank
+	// combo and one blank (Sleep) mode
 	public static AISettingData BlankAI()
 	{
-		AISettingData ai = Resources.Load<AISettingData>("AISettingData");
+		AISettingData ai = ScriptableObject.CreateInstance<AISettingData>();
+		ai.ActionSetting = Blank(new AIActionSetting());
 		ai.ActionSetting.ComboSettings = new AIComboSetting[] { Blank(new AIComboSetting()) };
 		ai.ModeSettings = new AIModeSetting[] { Blank(new AIModeSetting()) };
 		return ai;

@@ -576,4 +576,24 @@ public class ActorTests : BattleTest
 		player.Status.AddSP(5f);
 		Assert.Equal(55f, player.Status.SP);
 	}
+
+	[Fact]
+	public void TheShippedEnemySleepsWhileThePlayerIsFarThenWakesApproachesAndHitsThePlayer()
+	{
+		StartBattle(1);
+		ZALNETOR_Actor player = GameManager.PlayerActor;
+		Run("call ActorManager LoadActor PYOKOPYOKO");
+		Run("call HUDRoot LoadOverlay DebugMenu");
+		Run("key Horizontal+ 60");	// away from where the debug menu places the enemy (4,0,2): over 6 m
+		Run("call " + Overlay + "DebugMenu CreateEnemy PYOKOPYOKO");
+		ZALNETOR_Actor enemy = ActorManager.GetActorList(ActorType.ENEMY)[0];
+		log = Run("wait 120");
+		Assert.Equal(new Vector3(4f, 0f, 2f), enemy.MyTransform.position);
+
+		// within its 6 m it wakes, comes and attacks; a moving player takes the hit (a still one dodges)
+		log += Run("key Horizontal- 45");
+		for (int i = 0; i < 20 && player.Status.HP == player.Status.MaxHP; i++) log += Run(i % 2 == 0 ? "key Vertical+ 15" : "key Vertical- 15");
+		Assert.True(player.Status.HP < player.Status.MaxHP, log);
+		Assert.True(Distance(enemy) < 3f, "distance " + Distance(enemy));
+	}
 }
