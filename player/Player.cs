@@ -170,6 +170,28 @@ public static class Player
 			prefab.AddComponent<Animation>().clip = new AnimationClip();
 			prefab.GetComponent<Animation>().clip.name = "LifeBar";
 		}
+		else if (prefab.name == "GameMain")	// the battle HUD: its parts (children no field names), hung on GameMain's corners
+			foreach (string part in new string[] { "PlayerHpBar", "PlayerSpBar", "IngameCoinViewController", "IngameCommonDropNumViewController", "IngameRareDropNumViewController", "IngameGeniePointViewController", "ActorCombo", "IngameMajinButtonPositionController", "IngameCutIn" })
+			{
+				GameObject hud = Child(prefab, part);
+				Object.MarkPlaceholder(hud);
+				Component c = Add(hud, part);
+				foreach (string anchor in new string[] { "TopRightAnchorTransform", "TopLeftAnchorTransform", "BottomRightAnchorTransform", "BottomLeftAnchorTransform" })
+					if (c.GetType().GetField(anchor, BindingFlags.Instance | BindingFlags.NonPublic) != null)
+					{
+						Object.DestroyImmediate(hud.transform.Find(anchor).gameObject);
+						SetField(c, anchor, prefab.transform.Find(anchor));
+					}
+				// the combo's numbers fly in for a quarter second, each one digit
+				foreach (IngameComboNumAnimator a in hud.GetComponentsInChildren<IngameComboNumAnimator>())
+				{
+					SetField(a, "FadeTime", 0.25f);
+					GameObject view = a.transform.Find("MyNumViewController").gameObject;
+					SetField(view.GetComponent<IngameComboNumViewController>(), "DigitSprite", new UISprite[] { Child(view, "DigitSprite0").AddComponent<UISprite>() });
+				}
+				// the three majin buttons, one a slot
+				for (int i = 1; i <= 3 && part == "IngameMajinButtonPositionController"; i++) SetField(Add(hud.transform.Find("Button" + i).gameObject, "IngameMajinButton"), "SlotIndex", i - 1);
+			}
 		else if (prefab.name == "MENU_PLAYER") SetField(Add(prefab, "ActorMenuPlayer"), "_partsChange", Add(prefab, "ZALNETOR_PartsChange"));	// the menu actor dresses by its parts changer
 		else if (prefab.name == "CloakMenu")	// its part buttons' template taps the menu's OnClickAvatarPartsButton
 			foreach (Component page in prefab.GetComponentsInChildren(game.GetType("ActorCloakEquipPage"), true))

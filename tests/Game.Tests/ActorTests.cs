@@ -421,9 +421,7 @@ public class ActorTests : BattleTest
 		log += Run("wait 25");
 		Assert.False(charge.NowPlaying);
 
-		// the special skill (the majin button's): its cut-in, then the genie skill's motion and hit
-		GameObject cutIn = (GameObject)UnityEngine.Object.Instantiate(UnityEngine.Object.MakePlaceholder("IngameCutIn"));
-		cutIn.transform.SetParent(Player.Resolve(GameMainPath).transform, false);
+		// the special skill (the majin button's): its cut-in (GameMain's), then the genie skill's motion and hit
 		Run("wait 60");
 		player.SpecialSkill.Do();
 		Run("wait 2");

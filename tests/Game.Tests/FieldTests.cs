@@ -4,14 +4,6 @@ using Xunit;
 
 public class FieldTests : BattleTest
 {
-	// a HUD part of GameMain's prefab, as the prefab holds it (a placeholder carrying the class)
-	static GameObject PlaceHud(string className)
-	{
-		GameObject hud = (GameObject)Object.Instantiate(Object.MakePlaceholder(className));
-		hud.transform.SetParent(Player.Resolve(GameMainPath).transform, false);
-		return hud;
-	}
-
 	// the hammer's first step (its skill asset): one melee hit of the power, 2 m round
 	static void Hammer(float power)
 	{
@@ -50,8 +42,8 @@ public class FieldTests : BattleTest
 	public void ADeadEnemysGranaGeniePointsAndDropAreCountedAndTheHudShowsThem()
 	{
 		StartBattle(1);
-		GameObject coins = PlaceHud("IngameCoinViewController");
-		GameObject drops = PlaceHud("IngameCommonDropNumViewController");
+		GameObject coins = Player.Resolve(GameMainPath + "/IngameCoinViewController");
+		GameObject drops = Player.Resolve(GameMainPath + "/IngameCommonDropNumViewController");
 		Generator gen = PlaceStage(Vector3.zero, new Vector3(0f, 0f, 3f), false, ActorName.PYOKOPYOKO);
 		Run("wait 5");
 		ZALNETOR_Actor enemy = ActorManager.GetActorList(ActorType.ENEMY)[0];
@@ -77,13 +69,7 @@ public class FieldTests : BattleTest
 	public void ThePlayersHpBarFollowsItsHpAndMovesWithTheHandedness()
 	{
 		StartBattle(1);
-		GameObject bar = PlaceHud("PlayerHpBar");
-		// the anchors are GameMain's corners, not the bar's children
-		foreach (string anchor in new string[] { "BottomRightAnchorTransform", "BottomLeftAnchorTransform" })
-		{
-			Transform t = bar.transform.Find(anchor);
-			t.SetParent(bar.transform.parent, false);
-		}
+		GameObject bar = Player.Resolve(GameMainPath + "/BottomLeftAnchorTransform/PlayerHpBar");
 		Config.handedness = HandednessType.RIGHT;
 		log = Run("wait 5");
 		Assert.True("BottomLeftAnchorTransform" == bar.transform.parent.name, log + Player.Dump(GameMainPath));
@@ -181,8 +167,8 @@ public class FieldTests : BattleTest
 		ZALNETOR_Actor player = GameManager.PlayerActor;
 		AddAttackData(player.Status.GetSkill(), 1f, 0.5f);
 		player.Status.ResetCombo();
-		GameObject button = PlaceHud("IngameMajinButton");
-		PlaceHud("IngameCutIn");
+		string path = GameMainPath + "/TopRightAnchorTransform/IngameMajinButtonPositionController/Button1";
+		GameObject button = Player.Resolve(path);
 		UISprite charged = button.transform.Find("ChargedSignSprite").GetComponent<UISprite>();
 		UISprite meter = button.transform.Find("MeterSprite").GetComponent<UISprite>();
 		log = Run("wait 5");
@@ -192,13 +178,13 @@ public class FieldTests : BattleTest
 		Run("wait 10");
 		Assert.False(charged.enabled);
 		Assert.Equal(0.5f, meter.fillAmount, 2);
-		Run("call " + GameMainPath + "/IngameMajinButton(Clone) OnClickButton");
+		Run("call " + path + " OnClickButton");
 		Assert.False(player.SpecialSkill.NowPlaying);
 
 		player.Status.AddSP(50f);
 		Run("wait 10");
 		Assert.True(charged.enabled);
-		log = Run("call " + GameMainPath + "/IngameMajinButton(Clone) OnClickButton");
+		log = Run("call " + path + " OnClickButton");
 		Run("wait 1");
 		Assert.True(player.SpecialSkill.NowPlaying, log);
 		Assert.True(IngameCutIn.Instance.IsPlaying);
@@ -237,15 +223,7 @@ public class FieldTests : BattleTest
 	{
 		StartBattle(1);
 		Hammer(10f);
-		GameObject hud = PlaceHud("ActorCombo");
-		foreach (string anchor in new string[] { "TopRightAnchorTransform", "TopLeftAnchorTransform" })
-			hud.transform.Find(anchor).SetParent(hud.transform.parent, false);
-		// the numbers flying in (a quarter second) with their digit
-		foreach (IngameComboNumAnimator a in hud.GetComponentsInChildren<IngameComboNumAnimator>())
-		{
-			SetField(a, "FadeTime", 0.25f);
-			SetField(GetField(a, "MyNumViewController"), "DigitSprite", new UISprite[] { new GameObject("Digit").AddComponent<UISprite>() });
-		}
+		GameObject hud = Player.Resolve(GameMainPath + "/TopLeftAnchorTransform/ActorCombo");
 		IngameComboNumViewController num = hud.transform.Find("ComboNumView").GetComponent<IngameComboNumViewController>();
 		UISprite bg = hud.transform.Find("BackGroundSprite").GetComponent<UISprite>();
 		PlaceStage(Vector3.zero, new Vector3(0f, 0f, 1f), false, ActorName.PYOKOPYOKO);
