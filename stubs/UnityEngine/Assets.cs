@@ -5,7 +5,7 @@
 //    whose class has that name, if one exists in the loaded assemblies; its serialized fields are
 //    filled as Unity's deserializer leaves them (strings "", [Serializable] classes new, lists and
 //    arrays empty, each GameObject/Component field a blank child object named after the field
-//    carrying that component, to a depth of 3; near the prefab's root an array of GameObjects or
+//    carrying that component, to a depth of 4; near the prefab's root an array of GameObjects or
 //    Components holds 16 such blank elements, the slots the screens index);
 //  - a ScriptableObject when a ScriptableObject class has the asset's name (or the project's
 //    naming: "..._SO_X" holds an SO_X, "Name12" and "Name" an SO_Name, "...List" the bundle's name
@@ -31,7 +31,7 @@ namespace UnityEngine
 {
 	internal static class Placeholders
 	{
-		const int MaxDepth = 3;
+		const int MaxDepth = 4;
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
 		// the class named so (global namespace first) among the loaded assemblies
@@ -304,11 +304,12 @@ namespace UnityEngine
 		Object main;
 		public Object mainAsset { get { if (main == null) main = MainAsset(name); return main; } }
 		// the project names a bundle after its asset's path, "/" as "_" ("AvatarParts_Prefabs_" + name): the main
-		// asset is the asset itself, named after what follows its kind folder; in Textures and Icon a texture
+		// asset is the asset itself, named after what follows its kind folder; in Textures, Icon and the
+		// genie textures ("GenieTexture_" + kind + name) a texture
 		static Object MainAsset(string bundle)
 		{
 			if (Listed(bundle) != null) return Placeholders.Asset(bundle, Placeholders.FindType("SOStringList"));
-			string[] kinds = { "_Prefabs_", "_Textures_", "_Icon_" };
+			string[] kinds = { "_Prefabs_", "_Textures_", "_Icon_", "GenieTexture_" };
 			for (int i = 0; i < kinds.Length; i++)
 				if (bundle.Contains(kinds[i]))
 					return Placeholders.Asset(bundle.Substring(bundle.IndexOf(kinds[i]) + kinds[i].Length), i == 0 ? typeof(Object) : typeof(Texture2D));
