@@ -148,7 +148,7 @@ public static class Player
 			ActorContent(prefab, PlayerParts, null);
 			prefab.tag = "Player";
 		}
-		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.BULLET_MELEE) ActorContent(prefab, BulletParts, null);	// an attack's hit
+		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.BULLET_MELEE) ActorContent(prefab, prefab.name == "BULLET_ARROW" || prefab.name == "BULLET_GUN" ? RangedBulletParts : prefab.name == "BULLET_NEEDLE" ? StickBulletParts : BulletParts, null);	// an attack's hit: the bow's and gun's fly, the needle sticks
 		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.PYOKOPYOKO)
 		{
 			ActorContent(prefab, EnemyParts, Resources.Load<AISettingData>("AISettingData"));	// its shipped AI setting
@@ -226,6 +226,9 @@ public static class Player
 	public static readonly Type[] EnemyParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_SpecialSkillBase), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_NavMove), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_AI), typeof(ZALNETOR_ComboAI), typeof(ZALNETOR_PhotonEnemy) };
 
 	public static readonly Type[] BulletParts = { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) };
+	// a bullet that is not melee: the Damager reads its Rigidbody's velocity for the hit's direction
+	public static readonly Type[] RangedBulletParts = { typeof(Rigidbody), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit), typeof(ZALNETOR_BulletMove) };
+	public static readonly Type[] StickBulletParts = { typeof(Rigidbody), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_StickBulletHit), typeof(ZALNETOR_StickBulletMove) };
 
 	// a blank AI setting (the tests give it their enemies; the shipped asset stays as it is): one blank
 	// combo and one blank (Sleep) mode

@@ -80,7 +80,7 @@ public class ActorTests : BattleTest
 		ZALNETOR_Actor player = GameManager.PlayerActor;
 		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(0f, 0f, 1f), 1000);
 		enemy.Status.Attack = 50;
-		AddActorPrefab(ActorName.BULLET_MELEE, new Type[] { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) });
+		AddActorPrefab(ActorName.BULLET_MELEE, Player.BulletParts);
 		float hp = player.Status.HP;
 		float defense = player.Status.Defense;
 
@@ -203,7 +203,7 @@ public class ActorTests : BattleTest
 	public void ARangedBulletFliesHitsTheEnemyAndEndsOrEndsAtItsLifeTime()
 	{
 		StartBattle(1);
-		AddActorPrefab(ActorName.BULLET_ARROW, new Type[] { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit), typeof(ZALNETOR_BulletMove) });
+		AddActorPrefab(ActorName.BULLET_ARROW, Player.RangedBulletParts);
 		HitData arrow = MeleeHit(10f, 0.5f);
 		SetField(arrow, "_TypeOfBullet", BulletType.RANGED);
 		SetField(arrow, "_ActorName", ActorName.BULLET_ARROW);
@@ -356,7 +356,7 @@ public class ActorTests : BattleTest
 	public void AStickBulletSticksToTheLockedEnemyHitsItByItsColliderAndEndsAtItsLifeTime()
 	{
 		StartBattle(1);
-		AddActorPrefab(ActorName.BULLET_NEEDLE, new Type[] { typeof(Rigidbody), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_StickBulletHit), typeof(ZALNETOR_StickBulletMove) });
+		AddActorPrefab(ActorName.BULLET_NEEDLE, Player.StickBulletParts);
 		HitData needle = MeleeHit(10f, 0.5f);
 		SetField(needle, "_TypeOfBullet", BulletType.STICK);
 		SetField(needle, "_ActorName", ActorName.BULLET_NEEDLE);
