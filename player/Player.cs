@@ -139,17 +139,18 @@ public static class Player
 	static void PrefabContent(GameObject prefab)
 	{
 		string cls;
+		ActorName actor = Enum.IsDefined(typeof(ActorName), prefab.name) ? (ActorName)Enum.Parse(typeof(ActorName), prefab.name) : ActorName.NONE;
 		if (modelClasses.TryGetValue(prefab.name, out cls)) Add(prefab, cls);
 		else if (prefab.name.StartsWith("Factory_FactoryStage")) Add(prefab, "FactoryObjectManager");
 		else if (prefab.name == "ResultMenu") Add(((GameObject[])prefab.GetComponent("ResultMenu").GetType().GetField("resultMenus", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prefab.GetComponent("ResultMenu")))[3], "FourthResult");	// its last page
 		else if (prefab.name == "RecipeItemSelectMenu") SetField(prefab.GetComponent("RecipeItemSelectMenu"), "selectbutton", null);	// set at run time
-		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) < ActorName.CLOVER)
+		else if (actor > ActorName.NONE && actor < ActorName.CLOVER)
 		{
 			ActorContent(prefab, PlayerParts, null);
 			prefab.tag = "Player";
 		}
-		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.BULLET_MELEE) ActorContent(prefab, prefab.name == "BULLET_ARROW" || prefab.name == "BULLET_GUN" ? RangedBulletParts : prefab.name == "BULLET_NEEDLE" ? StickBulletParts : BulletParts, null);	// an attack's hit: the bow's and gun's fly, the needle sticks
-		else if (Enum.IsDefined(typeof(ActorName), prefab.name) && (ActorName)Enum.Parse(typeof(ActorName), prefab.name) >= ActorName.PYOKOPYOKO)
+		else if (actor >= ActorName.BULLET_MELEE) ActorContent(prefab, prefab.name == "BULLET_ARROW" || prefab.name == "BULLET_GUN" ? RangedBulletParts : prefab.name == "BULLET_NEEDLE" ? StickBulletParts : BulletParts, null);	// an attack's hit: the bow's and gun's fly, the needle sticks
+		else if (actor >= ActorName.PYOKOPYOKO)
 		{
 			ActorContent(prefab, EnemyParts, Resources.Load<AISettingData>("AISettingData"));	// its shipped AI setting
 			prefab.tag = "Enemy";

@@ -20,7 +20,6 @@ public class ActorTests : BattleTest
 	void StartWithHammer()
 	{
 		StartBattle(1);
-		AddActorPrefab(ActorName.BULLET_MELEE, Player.BulletParts);
 		AttackData a = AddAttackData("HammerAttackA", 0.5f, 0.2f, MeleeHit(10f, 2f));
 		a.Weapon = WEAPON_TYPE.HAMMER;
 		AttackData b = AddAttackData("HammerAttackB", 0.5f, 0.2f, MeleeHit(10f, 2f));
@@ -80,7 +79,6 @@ public class ActorTests : BattleTest
 		ZALNETOR_Actor player = GameManager.PlayerActor;
 		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(0f, 0f, 1f), 1000);
 		enemy.Status.Attack = 50;
-		AddActorPrefab(ActorName.BULLET_MELEE, Player.BulletParts);
 		float hp = player.Status.HP;
 		float defense = player.Status.Defense;
 
@@ -203,7 +201,6 @@ public class ActorTests : BattleTest
 	public void ARangedBulletFliesHitsTheEnemyAndEndsOrEndsAtItsLifeTime()
 	{
 		StartBattle(1);
-		AddActorPrefab(ActorName.BULLET_ARROW, Player.RangedBulletParts);
 		HitData arrow = MeleeHit(10f, 0.5f);
 		SetField(arrow, "_TypeOfBullet", BulletType.RANGED);
 		SetField(arrow, "_ActorName", ActorName.BULLET_ARROW);

@@ -144,7 +144,6 @@ public abstract class BattleTest : PlayerTest
 
 	protected void BeginQuest(int questID, bool online = false)
 	{
-		AddActorPrefab(ActorName.LILY, PlayerParts);
 		log = Run("open GameMain");
 		GameManager.Initialize(questID, ActorName.LILY, online, "");
 		for (int i = 0; i < 3000 && (GameManager.GameStatus != GameManager.EnumGameStatus.GAME || Player.Resolve(GameMainPath) == null); i++) { log += Run("wait"); System.Threading.Thread.Sleep(1); }

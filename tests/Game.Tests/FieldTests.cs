@@ -7,7 +7,6 @@ public class FieldTests : BattleTest
 	// the hammer's first step (its skill asset): one melee hit of the power, 2 m round
 	static void Hammer(float power)
 	{
-		AddActorPrefab(ActorName.BULLET_MELEE, Player.BulletParts);
 		AddAttackData("HammerAttackA", 0.5f, 0.2f, MeleeHit(power, 2f)).Weapon = WEAPON_TYPE.HAMMER;
 	}
 
