@@ -126,7 +126,7 @@ public static class Player
 	}
 
 	// ---- what some prefabs hold and their placeholder cannot guess ----
-	// the class on each factory machine model (the loader asks for their base class first)
+	// the class on each factory machine model (the loader asks for their base class first) and genie screen
 	static readonly Dictionary<string, string> modelClasses = new Dictionary<string, string>
 	{
 		{ "Factory_Fty_Wheel_LVAnchor", "EtherMachineObject" },
@@ -134,6 +134,9 @@ public static class Player
 		{ "Factory_Fty_Bobbin_LVAnchor", "EtherTankObject" },
 		{ "Factory_Fty_Bobbin_Dark_LVAnchor", "DarkEtherTankObject" },
 		{ "Factory_Fty_MachineAnchor", "AvatarMachineObject" },
+		{ "GenieLevelUpMenu", "GenieLevelUpOverlay" },
+		{ "GenieLimitBreakMenu", "GenieLimitBreakOverlay" },
+		{ "GenieAnimationMenu", "GeniePowerUpAnimationMenu" },
 	};
 
 	static void PrefabContent(GameObject prefab)

@@ -108,6 +108,17 @@ public class GeniePowerUpExecuteMenu : UIBase
 		{
 			return;
 		}
+		// 上限Lvでは限界突破（魔神ポイントは要らない: GenieDetailsMenu）、それ以外は次のLvの魔神ポイントが要る
+		MstMajinLimitLevel limit = ModelManager.MasterDataModel.GetMstMajinLimitLevel(nowGenie.rarity);
+		MstMajinGrowth growth = ModelManager.MasterDataModel.GetMstMajinGrowth(nowGenie.level + 1);
+		int limitLevel = new int[] { limit.limit_level1, limit.limit_level2, limit.limit_level3, limit.limit_level4, limit.limit_level5, limit.limit_level6 }[nowGenie.limitBreak];
+		if (nowGenie.level < limitLevel && (growth == null || growth.need_majin_point > ModelManager.UserDataModel.uParam.majin_point))
+		{
+			UIManager.LoadOverlay("PopUpMenu", "Overlay", delegate(GameObject obj) {
+				obj.GetComponent<PopUpMenu>().setPopMenu("[1e0a00]魔神ポイントが足りません。", "閉じる");
+			});
+			return;
+		}
 		SoundManager.PlaySEWithSeNo(SeNo.Decide);
 		StartCoroutine(ModelManager.MenuDataModel.UpgradeMajin(nowGenie.id.ToString(), UpgradeCallback));
 	}
@@ -146,7 +157,7 @@ public class GeniePowerUpExecuteMenu : UIBase
 	{
 		SoundManager.PlaySEWithSeNo(SeNo.Cancel);
 		prevGenie = null;
-		UIManager.PrevScene(1, true, delegate(UIBase uiBase) {
+		UIManager.PrevScene("GeniePowerUpMenu", true, delegate(UIBase uiBase) {
 			GeniePowerUpMenu menu = uiBase.GetComponent<GeniePowerUpMenu>();
 			if (menu != null)
 			{
