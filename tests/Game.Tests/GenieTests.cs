@@ -170,6 +170,27 @@ public class GenieTests : PlayerTest
 		Assert.Equal(new int[] { 205, 204, 203 }, ids);	// attack 47, 37, 34
 	}
 
+	// the equip menu's sort button opens GenieSortMenu; "attack high" re-sorts the list and is kept in Config
+	[Fact]
+	public void TheSortMenuReordersTheListAndTheOrderStandsOnReturn()
+	{
+		Open("GenieEquipmentMenu");
+		Run("call " + Overlay + "PopUpSelectMenu OnClickedNegativeButton");
+		Run("call " + Menu + "GenieEquipmentMenu OnClickSortButton");
+		Run("wait 30");
+		Run("call " + Overlay + "GenieSortMenu AttackOrderHigh");
+		Run("wait 2");
+		Assert.StartsWith("no object", Player.Dump(Overlay + "GenieSortMenu"));
+		Assert.NotNull(Icon("GenieEquipmentMenu", "_GenieIconCenter0", 205));	// attack 47 first
+
+		Run("open ReinforcementMenu");
+		Run("wait 120");
+		Run("open GenieEquipmentMenu");
+		Run("wait 120");
+		Assert.NotNull(Icon("GenieEquipmentMenu", "_GenieIconCenter0", 205));
+		Assert.Equal(3, PlayerPrefs.GetInt("genieSortID"));
+	}
+
 	// genie 201 (Lv3, 26 attack); the server raises it to Lv4 (28); Lv4 costs 40 of the user's 300 genie points
 	string PowerUp201()
 	{
@@ -192,7 +213,7 @@ public class GenieTests : PlayerTest
 		string output = Run("call " + Menu + "GeniePowerUpExecuteMenu OnClickPowerUpButton");
 		output += Run("wait 60");
 		Assert.Contains("POST majin/upgrade_majin -> 0", output);
-		Assert.Contains("GeniePowerUpAnimationMenu", Player.Dump(Menu + "GenieAnimationMenu"));
+		Assert.Contains("animationObjPre1(Clone) [Animator]", Player.Dump(Menu + "GenieAnimationMenu"));	// its own code plays
 
 		Run("touch 640 360");	// past the animation
 		Run("wait 120");
@@ -200,23 +221,72 @@ public class GenieTests : PlayerTest
 		Assert.Contains("afterLevelLabel [UILabel] \"4\"", after);
 		Assert.Contains("afterAttackLabel [UILabel] \"28\"", after);
 		Assert.Contains("nowPointLabel [UILabel] \"260\"", after);
-		Assert.StartsWith("GenieLevelUpMenu [", Player.Dump(Overlay + "GenieLevelUpMenu"));
+		Assert.Contains("levelUpObject [", Player.Dump(Overlay + "GenieLevelUpMenu"));
 		Assert.StartsWith("no object", Player.Dump(Overlay + "GenieLimitBreakMenu"));
 	}
 
+	string PowerUpPastTheAnimation()
+	{
+		string output = Run("call " + Menu + "GeniePowerUpExecuteMenu OnClickPowerUpButton");
+		output += Run("wait 60");
+		Run("touch 640 360");
+		return output + Run("wait 120");
+	}
+
+	// the level-up overlay, closed, lets the next power-up of the same visit show it again
+	[Fact]
+	public void TheLevelUpShowsAgainOnASecondPowerUp()
+	{
+		PowerUp201();
+		PowerUpPastTheAnimation();
+		Run("call HUDRoot CloseOverlay Overlay");
+		Run("wait 2");
+		PowerUpPastTheAnimation();
+		Assert.Contains("levelUpObject [", Player.Dump(Overlay + "GenieLevelUpMenu"));
+	}
+
+	[Fact]
+	public void BackFromThePowerUpResultReturnsToTheListWithItsFooter()
+	{
+		PowerUp201();
+		PowerUpPastTheAnimation();
+		Run("call " + Menu + "GeniePowerUpExecuteMenu OnClickBackButton");
+		Run("wait 120");
+		Assert.StartsWith("GeniePowerUpMenu [", Player.Dump(Menu + "GeniePowerUpMenu"));
+		Assert.StartsWith("DefaultFooter [", Player.Dump(Menu + "DefaultFooter"));
+	}
+
+	// Lv4 costs 40 genie points: with 30 the power-up is refused and nothing is sent
+	[Fact]
+	public void APowerUpWithTooFewGeniePointsIsRefused()
+	{
+		string data = CopyServerData();
+		foreach (string f in new string[] { "login", "get_user" })
+		{
+			string user = Path.Combine(data, "user", f + ".json");
+			File.WriteAllText(user, File.ReadAllText(user).Replace("\"majin_point\": 300", "\"majin_point\": 30"));
+		}
+		PowerUp201();
+		string output = Run("call " + Menu + "GeniePowerUpExecuteMenu OnClickPowerUpButton");
+		output += Run("wait 60");
+		Assert.DoesNotContain("upgrade_majin", output);
+		Assert.Contains("\"[1e0a00]魔神ポイントが足りません。\"", Player.Dump(Overlay + "PopUpMenu"));
+		Assert.Contains("nowPointLabel [UILabel] \"30\"", Player.Dump(Menu + "GeniePowerUpExecuteMenu"));
+	}
+
+	// 201 at its level cap (rarity 1, no limit break yet: Lv10): the power-up breaks the limit
 	[Fact]
 	public void APowerUpThatBreaksTheLimitPlaysTheLimitBreakInstead()
 	{
 		string data = CopyServerData();
+		string majins = Path.Combine(data, "majin", "get_majins.json");
+		File.WriteAllText(majins, new Regex("\"level\": 3").Replace(File.ReadAllText(majins), "\"level\": 10", 1));
 		string answer = Path.Combine(data, "majin", "upgrade_majin.json");
-		File.WriteAllText(answer, File.ReadAllText(answer).Replace("\"level\": 4", "\"level\": 3").Replace("\"limit_break\": 0", "\"limit_break\": 1"));
+		File.WriteAllText(answer, File.ReadAllText(answer).Replace("\"level\": 4", "\"level\": 10").Replace("\"limit_break\": 0", "\"limit_break\": 1"));
 		PowerUp201();
 
-		Run("call " + Menu + "GeniePowerUpExecuteMenu OnClickPowerUpButton");
-		Run("wait 60");
-		Run("touch 640 360");
-		Run("wait 120");
-		Assert.StartsWith("GenieLimitBreakMenu [", Player.Dump(Overlay + "GenieLimitBreakMenu"));
+		PowerUpPastTheAnimation();
+		Assert.Contains("limitBreakObject [", Player.Dump(Overlay + "GenieLimitBreakMenu"));
 		Assert.StartsWith("no object", Player.Dump(Overlay + "GenieLevelUpMenu"));
 		Assert.Contains("nowPointLabel [UILabel] \"300\"", Player.Dump(Menu + "GeniePowerUpExecuteMenu"));
 	}
