@@ -193,8 +193,36 @@ public static class Player
 				// the three majin buttons, one a slot
 				for (int i = 1; i <= 3 && part == "IngameMajinButtonPositionController"; i++) SetField(Add(hud.transform.Find("Button" + i).gameObject, "IngameMajinButton"), "SlotIndex", i - 1);
 			}
+		// the tab sliders' tabs, named as the code tells them apart: a tap centres one and lists it (the event list's through EventListTab)
+		else if (prefab.name == "EventListMenu")
+		{
+			Transform[] tabs = (Transform[])Get(prefab.GetComponent<EventListMenu>(), "tabSliderObject");
+			string[] names = { "InSession", "Friend", "LimitedEvent" }, buttons = { "OnClickInSessionButton", "OnClickFriendListButton", "OnClickLimitedEventButton" };
+			EventListTab lists = prefab.AddComponent<EventListTab>();
+			for (int i = 0; i < names.Length; i++)
+			{
+				tabs[i].name = names[i];
+				tabs[i].gameObject.AddComponent<EventListTabContent>();	// before the button: it centres the tab the button lists
+				OnClick(tabs[i].gameObject, lists, buttons[i]);
+			}
+		}
+		else if (prefab.name == "TreasuremapMenu")	// the middle one, centred first, lists my maps
+			for (int i = 0; i < 3; i++)
+			{
+				Transform tab = ((Transform[])Get(prefab.GetComponent<TreasuremapMenu>(), "tabSliderObject"))[i];
+				tab.name = new string[] { "Open", "MyMap", "Friend" }[i];
+				tab.gameObject.AddComponent<TreasuremapTabContent>();
+			}
+		else if (prefab.name == "SubStoryListMenu")
+			foreach (string name in new string[] { "Costume", "Expedition", "ImperialArmy" })
+			{
+				GameObject tab = (GameObject)Get(prefab.GetComponent<SubStoryListMenu>(), char.ToLower(name[0]) + name.Substring(1) + "Object");
+				tab.name = name;
+				tab.AddComponent<SubStoryTab>();
+			}
 		else if (prefab.name == "MENU_PLAYER") SetField(Add(prefab, "ActorMenuPlayer"), "_partsChange", Add(prefab, "ZALNETOR_PartsChange"));	// the menu actor dresses by its parts changer
 		else if (prefab.name == "CloakMenu")	// its part buttons' template taps the menu's OnClickAvatarPartsButton
+		{
 			foreach (Component page in prefab.GetComponentsInChildren(game.GetType("ActorCloakEquipPage"), true))
 			{
 				UIButton button = ((GameObject)page.GetType().GetField("_EquipIconBase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).AddComponent<UIButton>();
@@ -203,6 +231,14 @@ public static class Player
 				d.methodName = "OnClickAvatarPartsButton";
 				button.onClick.Add(d);
 			}
+			// a category tab a category (its name's last two digits) taps OnClickCategoryTabButton
+			GameObject[] tabs = (GameObject[])Get(Get(prefab.GetComponent<CloakMenu>(), "_CloakTab"), "_tabButtonArray");
+			for (int i = 0; i < 7; i++)
+			{
+				tabs[i].name = "CategoryTab0" + i;
+				OnClick(tabs[i], prefab.GetComponent<CloakMenu>(), "OnClickCategoryTabButton");
+			}
+		}
 		else if (prefab.name == "FactoryMenu")
 		{
 			// its icon templates (a child no field names) and one place where the mascot stands
@@ -296,6 +332,20 @@ public static class Player
 	{
 		FieldInfo f = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		if (f != null) f.SetValue(target, value);
+	}
+
+	static object Get(object target, string name)
+	{
+		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	// a button on go whose tap calls target's method (UIButton.onClick as the prefab wires it)
+	static void OnClick(GameObject go, MonoBehaviour target, string method)
+	{
+		EventDelegate d = new EventDelegate();
+		d.target = target;
+		d.methodName = method;
+		go.AddComponent<UIButton>().onClick.Add(d);
 	}
 
 	// The dialog's buttons call its OnClickButtonXXX (UIButton.onClick as the scene wires it).

@@ -5,8 +5,8 @@
 //    whose class has that name, if one exists in the loaded assemblies; its serialized fields are
 //    filled as Unity's deserializer leaves them (strings "", [Serializable] classes new, lists and
 //    arrays empty, each GameObject/Component field a blank child object named after the field
-//    carrying that component, to a depth of 4; near the prefab's root an array of GameObjects or
-//    Components holds 16 such blank elements, the slots the screens index);
+//    carrying that component, to a depth of 4; near the prefab's root an array of GameObjects,
+//    Components or [Serializable] items holds 16 such blank elements, the slots the screens index);
 //  - a ScriptableObject when a ScriptableObject class has the asset's name (or the project's
 //    naming: "..._SO_X" holds an SO_X, "Name12" and "Name" an SO_Name, "...List" the bundle's name
 //    list SOStringList): a blank one of that class, filled the same way (asked for as another
@@ -215,16 +215,17 @@ namespace UnityEngine
 			}
 		}
 
-		// The prefab's arrays of objects (slots the screens index by their own counts) are unknown: on a
-		// placeholder near the prefab's root such an array holds ArrayLength blank elements, named after
-		// the field and the index; other arrays are empty.
+		// The prefab's arrays of objects or [Serializable] items (slots the screens index by their own counts)
+		// are unknown: on a placeholder near the prefab's root such an array holds ArrayLength blank elements,
+		// named after the field and the index (an item's objects on a child so named); other arrays are empty.
 		const int ArrayLength = 16;
 		static Array BlankArray(Type e, string fieldName, GameObject owner)
 		{
 			bool objects = e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e) && !e.IsAbstract;
-			if (!objects || owner == null || owner.placeholderDepth > 1) return Array.CreateInstance(e, 0);
+			bool items = e.IsClass && e.IsSerializable && e != typeof(string);	// [Serializable] items: each one's objects on a child
+			if (!objects && !items || owner == null || owner.placeholderDepth > 1) return Array.CreateInstance(e, 0);
 			Array a = Array.CreateInstance(e, ArrayLength);
-			for (int i = 0; i < ArrayLength; i++) a.SetValue(Blank(e, fieldName + i, owner, 0), i);
+			for (int i = 0; i < ArrayLength; i++) a.SetValue(objects ? Blank(e, fieldName + i, owner, 0) : Blank(e, "", Child(owner, fieldName + i), 0), i);
 			return a;
 		}
 
