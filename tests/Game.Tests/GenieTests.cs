@@ -221,29 +221,6 @@ public class GenieTests : PlayerTest
 		Assert.Contains("nowPointLabel [UILabel] \"300\"", Player.Dump(Menu + "GeniePowerUpExecuteMenu"));
 	}
 
-	// a tap on a button of the cloak screen named so, wired to CloakMenu's method as the prefab wires it
-	// (the methods read the index from the button's name)
-	string CloakTap(string path, string name, string method)
-	{
-		GameObject parent = Player.Resolve(path);
-		GameObject button = null;
-		foreach (Transform t in parent.GetComponentsInChildren<Transform>())
-			if (t.name == name) button = t.gameObject;
-		if (button == null)
-		{
-			button = new GameObject(name);
-			button.transform.SetParent(parent.transform, false);
-		}
-		UIButton b = button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>();
-		b.onClick.Clear();
-		EventDelegate d = new EventDelegate();
-		d.target = Screen<CloakMenu>(Menu + "CloakMenu");
-		d.methodName = method;
-		b.onClick.Add(d);
-		Assert.True(UICamera.SimulateClick(button), "the tap reaches " + name);	// as the click command taps
-		return Run("wait 1");
-	}
-
 	void OpenCloak()
 	{
 		FirstLaunchToHome();
@@ -268,10 +245,10 @@ public class GenieTests : PlayerTest
 	{
 		OpenCloak();
 		Assert.Equal(1, PartButtons());	// 頭: the hat
-		CloakTap(Cloak + "_CloakTab", "CategoryTab02", "OnClickCategoryTabButton");	// 上着: the worn default first, then the user's
+		Run("click " + Cloak + "_CloakTab/CategoryTab02");	// 上着: the worn default first, then the user's
 		Run("wait 10");
 		Assert.Equal(2, PartButtons());
-		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton01", "OnClickAvatarPartsButton");
+		Run("click " + Cloak + "_EquipItemPage/Line00/AvatarPartsButton01");
 		Run("wait 60");
 		Assert.Contains("BodyLabel1 [UILabel] \"見習いの上着\"", Player.Dump(Cloak + "_EquipDispPanel"));
 	}
@@ -291,7 +268,7 @@ public class GenieTests : PlayerTest
 	{
 		OpenCloak();
 		Assert.Null(Worn(ActorName.LILY, "Head_Ac_0000"));
-		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton");	// the hat
+		Run("click " + Cloak + "_EquipItemPage/Line00/AvatarPartsButton00");	// the hat
 		Run("wait 60");
 		Assert.Contains("HeadLabel1 [UILabel] \"見習いの帽子\"", Player.Dump(Cloak + "_EquipDispPanel"));
 		// its model and texture loaded (bundles AvatarParts_Prefabs_avatar_1, _Textures_avatar_tex_1), the hat's mesh on Lily's model
@@ -309,7 +286,7 @@ public class GenieTests : PlayerTest
 	public void ChangingCharacterLeftAndRightShowsTheirOutfits()
 	{
 		OpenCloak();
-		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton");	// Lily tries the hat on
+		Run("click " + Cloak + "_EquipItemPage/Line00/AvatarPartsButton00");	// Lily tries the hat on
 		Run("wait 60");
 
 		Run("call " + Menu + "CloakMenu OnClickCharaChangeR");
@@ -326,7 +303,7 @@ public class GenieTests : PlayerTest
 		OpenCloak();
 		Run("call " + Menu + "CloakMenu OnClickSellModeButton");
 		Run("wait 60");
-		CloakTap(Cloak + "_EquipItemPage", "AvatarPartsButton00", "OnClickAvatarPartsButton");	// the hat, 100
+		Run("click " + Cloak + "_EquipItemPage/Line00/AvatarPartsButton00");	// the hat, 100
 		Assert.Contains("_SellValueLabel [UILabel] \"100\"", Player.Dump(Menu + "CloakMenu"));
 
 		Run("call " + Menu + "CloakMenu OnClickClothDecideButton");

@@ -120,6 +120,22 @@ public class QuestTests : PlayerTest
 		Assert.StartsWith("no object", Player.Dump("HUDRoot/HUDCamera/Game/GameMain"));
 	}
 
+	// the challenge menu's tabs: the quest's first-clear reward (magic stones, as many as its id), its rare drop (map 1) and its two material drops
+	[Fact]
+	public void TheChallengeMenuShowsTheQuestsRewardsAndDrops()
+	{
+		OpenChapters();
+		ClickItem(Sections, "第2話 古い坑道");
+		Run("wait 90");
+		ClickItem(Dungeons, "坑道へ");
+		Assert.DoesNotContain("Exception", Run("wait 120"));
+		Assert.Contains("nameLabel [UILabel] \"魔光石0個\"", Player.Dump(Challenge + "/tabManager/firstPresentIcons0"));
+		Assert.Contains("nameLabel [UILabel] \"なし\"", Player.Dump(Challenge + "/tabManager/firstPresentIcons1"));
+		Assert.Contains("nameLabel [UILabel] \"森の地図\"", Player.Dump(Challenge + "/tabManager/rareDropItems0"));
+		Assert.DoesNotContain("(inactive)", Player.Dump(Challenge + "/tabManager/dropMaterials1"));
+		Assert.Contains("(inactive)", Player.Dump(Challenge + "/tabManager/dropMaterials2"));
+	}
+
 	// the quest top menu, then one of its buttons
 	void OpenFromQuestTop(string button)
 	{
@@ -130,19 +146,6 @@ public class QuestTests : PlayerTest
 		Run("wait 30");
 		Run("call " + Menu + "QuestTopMenu " + button);
 		Run("wait 90");
-	}
-
-	// The tab slider's objects bear the prefab's names (the code tells the tabs by them); a tap on a tab
-	// centres it (MoveCenter) and the menu's Update lists the centred tab.
-	static Transform[] NameTabs(string menu, params string[] names)
-	{
-		Transform[] tabs = new Transform[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			tabs[i] = Player.Resolve(menu + "/tabSliderObject" + i).transform;
-			tabs[i].name = names[i];
-		}
-		return tabs;
 	}
 
 	static string Labels(string path)
@@ -160,17 +163,17 @@ public class QuestTests : PlayerTest
 		// the costume tab (2) first: its quest
 		Assert.Contains("仕立て屋の依頼|-5|", Labels(Sub + "/subStoryScrollView/Container"));
 		// the expedition tab (3): its story
-		Run("call " + Sub + " CreateSubStoryList 3");
+		Run("click " + Sub + "/Expedition");
 		Run("wait 30");
 		string expedition = Labels(Sub + "/subStoryScrollView/Container");
 		Assert.Contains("遠征のはじまり", expedition);
 		Assert.DoesNotContain("仕立て屋の依頼", expedition);
 		// the imperial army tab (4) has none
-		Run("call " + Sub + " CreateSubStoryList 4");
+		Run("click " + Sub + "/ImperialArmy");
 		Run("wait 30");
 		Assert.Equal("", Labels(Sub + "/subStoryScrollView/Container"));
 
-		Run("call " + Sub + " CreateSubStoryList 2");
+		Run("click " + Sub + "/Costume");
 		Run("wait 30");
 		Run("call " + Sub + "/subStoryScrollView/Container/subStoryBaseObject(Clone) OnClickQuestButton");
 		Run("wait 120");
@@ -191,20 +194,14 @@ public class QuestTests : PlayerTest
 		OpenFromQuestTop("OnClickEventListMenu");
 		const string Events = Menu + "EventListMenu";
 		const string List = Events + "/eventScrollView/Container";
-		EventListMenu menu = Player.Resolve(Events).GetComponent<EventListMenu>();
-		Transform[] tabs = NameTabs(Events, "InSession", "Friend", "LimitedEvent");
-		// a limited event runs: its tab is the one centred first
-		Run("call " + Events + " CreateLimitedEventList");
-		Run("wait 30");
+		// a limited event runs: its tab is the one centred and listed first
 		Assert.Contains("limitedTimeLabel [UILabel] \"13日", Player.Dump(List));
 		// the friends' tab (a tap: the tab centred, then its list): the friend on an event quest
-		menu.MoveCenter(tabs[1]);
-		Run("call " + Events + " CreateFriendList");
+		Run("click " + Events + "/Friend");
 		Run("wait 30");
 		Assert.Contains("フレンドA", Labels(List));
 		// in session
-		menu.MoveCenter(tabs[0]);
-		Run("call " + Events + " CreateInsessionList");
+		Run("click " + Events + "/InSession");
 		Run("wait 30");
 		Assert.Contains("冬の魔神まつり|", Labels(List));
 
@@ -226,16 +223,12 @@ public class QuestTests : PlayerTest
 		OpenFromQuestTop("OnClickTreasuremapMenu");
 		const string Maps = Menu + "TreasuremapMenu";
 		const string List = Maps + "/mapScrollView/Container";
-		TreasuremapMenu menu = Player.Resolve(Maps).GetComponent<TreasuremapMenu>();
-		Transform[] tabs = NameTabs(Maps, "MyMap", "Open", "Friend");
 		// friends' maps: フレンドB's room on 坑道の地図
-		menu.MoveCenter(tabs[2]);
-		Run("call " + Maps + " CreateFriendMapList");
+		Run("click " + Maps + "/Friend");
 		Run("wait 30");
 		Assert.Contains("坑道の地図|3|-8|フレンドB|", Labels(List));
 		// my maps by genre, and a genre's maps with their counts
-		menu.MoveCenter(tabs[0]);
-		Run("call " + Maps + " CreateMyMapList");
+		Run("click " + Maps + "/MyMap");
 		Run("wait 30");
 		string mine = Labels(List);
 		Assert.Contains("森の宝の地図|", mine);
