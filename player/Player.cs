@@ -206,7 +206,7 @@ public static class Player
 				OnClick(tabs[i].gameObject, lists, buttons[i]);
 			}
 		}
-		else if (prefab.name == "TreasuremapMenu")	// the middle one, centred first, lists my maps
+		else if (prefab.name == "TreasuremapMenu")	// the middle one, which opening centres and then lists as my maps
 			for (int i = 0; i < 3; i++)
 			{
 				Transform tab = ((Transform[])Get(prefab.GetComponent<TreasuremapMenu>(), "tabSliderObject"))[i];
@@ -231,7 +231,7 @@ public static class Player
 				d.methodName = "OnClickAvatarPartsButton";
 				button.onClick.Add(d);
 			}
-			// a category tab a category (its name's last two digits) taps OnClickCategoryTabButton
+			// its category tabs, one a category (the last two digits of its name, as OnClickCategoryTabButton reads it)
 			GameObject[] tabs = (GameObject[])Get(Get(prefab.GetComponent<CloakMenu>(), "_CloakTab"), "_tabButtonArray");
 			for (int i = 0; i < 7; i++)
 			{
