@@ -108,7 +108,7 @@ public class FactoryUseItemMenu : UIBase {
 	public void OnClickedUseButton(){
 		SoundManager.PlaySEWithSeNo(SeNo.Decide);
 		int myStone = ModelManager.UserDataModel.uParam.magic_stone;
-		if (myStone < iParam.price) {	//魔光石が足りない場合
+		if (itemNum <= 0 && myStone < iParam.price) {	//魔光石が足りない場合
 			UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", (pop) => {
 				pop.GetComponent<PopUpSelectMenu>().setPopMenu_NotEnoughStone();
 			});

@@ -4,6 +4,7 @@
 // where a rate or an end time is shown; the server's data keep those times at a second or two.
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -296,6 +297,29 @@ public class FactoryTests : PlayerTest
 
 		Run("open FactoryMaterialListMenu");
 		Shows(Overlay + "FactoryMaterialListMenu", "numLabel [UILabel] \"8\"", "numLabel [UILabel] \"5\"", "numLabel [UILabel] \"2\"");
+	}
+
+	// with 3 stones (a turbo costs 10) the held turbo is used; with none held, buying one is refused
+	[Fact]
+	public void WithTooFewStonesTheHeldTurboIsUsedAndOnlyBuyingIsRefused()
+	{
+		string data = CopyServerData();
+		foreach (string f in new string[] { "user/login.json", "user/get_user.json", "factory/get_atelier.json" })
+			File.WriteAllText(Path.Combine(data, f), File.ReadAllText(Path.Combine(data, f)).Replace("\"magic_stone\": 50", "\"magic_stone\": 3"));
+		OpenFactory();
+		Assert.Equal(3, ModelManager.UserDataModel.uParam.magic_stone);
+		string use = Overlay + "FactoryUseItemMenu";
+		Run("call " + Menu + "FactoryMenu OnCliekedUseItemButton");
+		Shows(use, "buttonLabel [UILabel] \"使用する\"");
+		Run("call " + use + " OnClickedUseButton");
+		Shows(Overlay + "PopUpMenu", "工房生産量ＵＰを使用しました。");
+		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
+		Until(() => UIManager.overLayCnt == 0);
+
+		Run("call " + Menu + "FactoryMenu OnCliekedUseItemButton");
+		Shows(use, "buttonLabel [UILabel] \"購入する\"");
+		Run("call " + use + " OnClickedUseButton");
+		Shows(Overlay + "PopUpSelectMenu", "魔光石が足りません");
 	}
 
 	// ---- rules the jobs rest on ----

@@ -92,6 +92,19 @@ public class FieldTests : BattleTest
 	}
 
 	[Fact]
+	public void ThePlayersSpBarFollowsItsSp()
+	{
+		StartBattle(1);
+		UISprite sp = Player.Resolve(GameMainPath + "/PlayerSpBar/BarSprite").GetComponent<UISprite>();
+		Run("call World/LILY(Clone) SubSP 50");
+		Run("wait 2");
+		Assert.Equal(0.5f, sp.fillAmount);
+		Run("call World/LILY(Clone) AddSP 50");
+		Run("wait 2");
+		Assert.Equal(1f, sp.fillAmount);
+	}
+
+	[Fact]
 	public void AHitOpensTheTreasureChestWhichCountsAndDropsAndTheWarpTriggerMovesThePlayer()
 	{
 		StartBattle(1);

@@ -376,6 +376,27 @@ public class HomeTests : PlayerTest
 		Assert.StartsWith("no object", Player.Dump(Overlay + "MissionRewardAllMenu"));
 	}
 
+	// home's mission button: the mission screen with the header and footer; receive opens the reward,
+	// whose item box opens the presents, and receive-all the rewards
+	[Fact]
+	public void TheMissionScreensReceiveButtonsOpenTheRewardMenus()
+	{
+		FirstLaunchToHome();
+		Call(Menu + "HomeMenu", "OnClickedMissionButton");
+		Settle(200);
+		Assert.StartsWith("MissionMenu [MissionMenu", Player.Dump(Menu + "MissionMenu"));
+		Assert.True(Player.Resolve(Menu + "DefaultHeader") != null && Player.Resolve(Menu + "DefaultFooter") != null);
+
+		Call(Menu + "MissionMenu", "OnClickedReceiveButton");
+		Assert.StartsWith("MissionRewardMenu [", Player.Dump(Overlay + "MissionRewardMenu"));
+		Call(Overlay + "MissionRewardMenu", "OnClickedItemBoxButton");
+		Assert.StartsWith("PresentMenu [", Player.Dump(Presents));
+		Run("call HUDRoot DestroyOverlay Overlay");
+		Settle(30);
+		Call(Menu + "MissionMenu", "OnClickedReceiveAllButton");
+		Assert.StartsWith("MissionRewardAllMenu [", Player.Dump(Overlay + "MissionRewardAllMenu"));
+	}
+
 	[Fact]
 	public void TheMissionPopUpShowsADungeonsMissionsAndWhichAreCleared()
 	{

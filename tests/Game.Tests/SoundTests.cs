@@ -64,6 +64,23 @@ public class SoundTests : PlayerTest
 		Assert.Null(Playing("SEChannel", "se_"));
 	}
 
+	// the settings' BGM slider sets the playing BGM's volume at once, and only the BGM's
+	[Fact]
+	public void TheBgmSliderSetsThePlayingBgmsVolumeAtOnce()
+	{
+		FirstLaunchToHome();
+		Run("call HUDRoot/HUDCamera/Menu/HomeMenu OnClickedMenuButton");
+		Run("wait 60");
+		Run("call HUDRoot/HUDCamera/Overlay/HomeRootMenu OnClickedSettingButton");
+		Run("wait 60");
+		Run("call " + Setting + "/bgmVolume set_value 0.3");
+		Run("call " + Setting + " OnValueChangeBGM");
+		Assert.True(Source("BGMChannelPrimary").isPlaying);
+		Assert.Equal(0.3f, Source("BGMChannelPrimary").volume);
+		Assert.Equal(1f, Source("SEChannel").volume);
+		Assert.Equal(1f, Source("VOICEChannel").volume);
+	}
+
 	[Fact]
 	public void TheHomeVoicePicksFromTheCostumesTableAtTheCharactersVolume()
 	{

@@ -117,5 +117,17 @@ public static class Config
 	public static void SetSoundVolume()
 	{
 		SaveConfig();
+		foreach (BGMChannel channel in SoundManager.Instance.GetComponentsInChildren<BGMChannel>())
+		{
+			channel.Source.volume = bgmVolume;
+		}
+		foreach (AudioSource source in SoundManager.Instance.GetComponentInChildren<SEChannel>().GetComponents<AudioSource>())
+		{
+			source.volume = seVolume;
+		}
+		foreach (AudioSource source in SoundManager.Instance.VoiceChannel.sources)
+		{
+			source.volume = voiceVolume;
+		}
 	}
 }

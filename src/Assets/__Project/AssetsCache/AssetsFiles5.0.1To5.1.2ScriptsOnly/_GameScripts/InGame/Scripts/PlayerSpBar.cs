@@ -25,6 +25,7 @@ public class PlayerSpBar : MonoBehaviour
         }
         else
         {
+            BarSprite.fillAmount = GameManager.PlayerActor.Status.SP / 100.0f;
         }
     }
 
