@@ -1,8 +1,9 @@
 // The Unity player's part (DESIGN.md "The player"): builds what the Boot scene holds, as the game's
 // code finds it, and runs the player loop on typed commands.
-//   Player.Boot()            the Boot scene: HUDRoot (UIRoot, UIManager) / HUDCamera / {System, Menu,
-//                            Overlay, Game}, the system panels UIManager.Start looks up under System,
-//                            and the managers the code reaches through Instance.
+//   Player.Boot()            the Boot scene: Common / HUDRoot (UIRoot, UIManager) / HUDCamera / {System,
+//                            Menu, Overlay, Game}, the system panels UIManager.Start looks up under System,
+//                            UIAnimationManager, the debug console, and the managers the code reaches
+//                            through Instance.
 //   Player.Execute(line)     runs one command; its output (and the exceptions the frames print) goes
 //                            to standard output and is returned.
 //   Player.Dump(path)        the active hierarchy under path (all roots when null) as text.
@@ -70,11 +71,16 @@ public static class Player
 		Quitted = false;
 		Object.PrefabMade = PrefabContent;
 
-		GameObject hudRoot = new GameObject("HUDRoot");
-		bootRoots.Add(hudRoot);
-		hudRoot.AddComponent<UIRoot>();
+		// the Common root (UIManager.ResetAndNextScene clears Common/HUDRoot/HUDCamera/Menu and Game)
+		GameObject common = new GameObject("Common");
+		bootRoots.Add(common);
+		GameObject hudRoot = Child(common, "HUDRoot");
+		UIRoot uiRoot = hudRoot.AddComponent<UIRoot>();
 		GameObject hudCamera = Child(hudRoot, "HUDCamera");
 		Camera cam = hudCamera.AddComponent<Camera>();
+		// NGUI's UI camera is orthographic; the UIRoot keeps a unit a pixel, so half the UI's height
+		cam.orthographic = true;
+		cam.orthographicSize = uiRoot.activeHeight / 2f;
 		hudCamera.AddComponent<UICamera>();
 		GameObject center = Child(hudCamera, "Center");
 		GameObject system = Child(hudCamera, "System");
@@ -95,6 +101,8 @@ public static class Player
 			if (game.GetType(name) != null) Add(panel, name);
 		}
 		WireDialogButtons(system.transform.Find("UISystemDialog"));
+		AnimationSamples(Child(common, "UIAnimationManager"));
+		DebugConsole(Child(hudCamera, "GX4DebugConsole"));
 
 		foreach (string[] m in managers)
 		{
@@ -122,7 +130,47 @@ public static class Player
 		GameObject gameCamera = new GameObject("GameCamera");
 		bootRoots.Add(gameCamera);
 		gameCamera.AddComponent<Camera>();
+		gameCamera.tag = "MainCamera";	// the scene's main camera (Camera.main)
 		Add(gameCamera, "CameraManager");
+	}
+
+	// UIAnimationManager with a TweenScale sample for each UIAnimationType the screens play (a pop from
+	// smaller to full size); UIButtonAnimationType has no value, so it holds no button animation
+	static void AnimationSamples(GameObject go)
+	{
+		go.SetActive(false);	// its Awake reads the samples
+		UIAnimationManager manager = go.AddComponent<UIAnimationManager>();
+		Type dataType = typeof(UIAnimationManager).GetNestedType("AnimationData", BindingFlags.NonPublic);
+		Array types = Enum.GetValues(typeof(UIAnimationType));
+		Array samples = Array.CreateInstance(dataType, types.Length);
+		for (int i = 0; i < types.Length; i++)
+		{
+			TweenScale tween = Child(go, types.GetValue(i).ToString()).AddComponent<TweenScale>();
+			tween.from = new Vector3(0.5f, 0.5f, 1f);
+			tween.duration = 0.2f + 0.1f * i;
+			object data = Activator.CreateInstance(dataType, true);
+			SetField(data, "tween", tween);
+			SetField(data, "type", types.GetValue(i));
+			samples.SetValue(data, i);
+		}
+		SetField(manager, "aniDataArray", samples);
+		SetField(manager, "aniButtonDataArray", Array.CreateInstance(typeof(UIAnimationManager).GetNestedType("ButtonAnimationData", BindingFlags.NonPublic), 0));
+		go.SetActive(true);
+	}
+
+	// the debug console (its own Start hides it in a release build): the list and the input it finds
+	// under TopRight, the input's return key submitting to it, and its frame rate label
+	static void DebugConsole(GameObject go)
+	{
+		GameObject list = Child(Child(go, "TopRight"), "List");
+		list.AddComponent<UITextList>().textLabel = Child(list, "Label").AddComponent<UILabel>();
+		UIInput input = Child(list.transform.parent.gameObject, "Input").AddComponent<UIInput>();
+		GX4DebugConsole console = go.AddComponent<GX4DebugConsole>();
+		EventDelegate submit = new EventDelegate();
+		submit.target = console;
+		submit.methodName = "OnTypeSubmit";
+		input.onSubmit.Add(submit);
+		SetField(console, "FrameRateView", Child(go, "FrameRateView").AddComponent<UILabel>());
 	}
 
 	// ---- what some prefabs hold and their placeholder cannot guess ----
@@ -561,17 +609,30 @@ public static class Player
 		return roots;
 	}
 
+	// a path from a root or, as GameObject.Find takes it, from an object under one (HUDRoot/... under Common)
 	public static GameObject Resolve(string path)
 	{
 		string[] parts = path.Trim('/').Split('/');
-		foreach (GameObject root in Roots())
+		List<GameObject> roots = Roots();
+		foreach (GameObject root in roots)
 		{
-			if (root.name != parts[0]) continue;
-			Transform t = root.transform;
-			for (int i = 1; i < parts.Length && t != null; i++) t = ChildNamed(t, parts[i]);
+			Transform t = Follow(root.transform, parts);
 			if (t != null) return t.gameObject;
 		}
+		foreach (GameObject root in roots)
+			foreach (Transform start in root.GetComponentsInChildren<Transform>(true))
+			{
+				Transform t = Follow(start, parts);
+				if (t != null) return t.gameObject;
+			}
 		return null;
+	}
+
+	static Transform Follow(Transform t, string[] parts)
+	{
+		if (t.name != parts[0]) return null;
+		for (int i = 1; i < parts.Length && t != null; i++) t = ChildNamed(t, parts[i]);
+		return t;
 	}
 
 	// a child that is there (Transform.Find would invent one on a placeholder)

@@ -114,24 +114,24 @@ public class DebugTests : PlayerTest
 		Assert.True(string.IsNullOrEmpty(MenuDataModel.Instance.Guid));
 	}
 
+	// the Boot scene's console; its toggle button shows the list and the input, whose return key submits
+	const string DebugConsole = "HUDRoot/HUDCamera/GX4DebugConsole";
+
 	[Fact]
 	public void TheDebugConsoleRunsATypedCommandAndAnswersAnUnknownOne()
 	{
 		Environment.SetEnvironmentVariable("DEVELOPMENT_BUILD", "1");
 		try
 		{
-			GX4DebugConsole console = Place<GX4DebugConsole>("GX4DebugConsole");
 			Run("wait 2");
-			UIInput input = console.transform.Find("TopRight/Input").GetComponent<UIInput>();
-			List<string> lines = (List<string>)Field(console.transform.Find("TopRight/List").GetComponent<UITextList>(), "mLines");
+			Run("call " + DebugConsole + " OnPressToggleButton");
+			Run("call " + DebugConsole + "/TopRight/Input set_value help");
+			Run("call " + DebugConsole + "/TopRight/Input Submit");
+			Assert.EndsWith("\\nhelp\\nhelp\\nclose\"\n", Player.Dump(DebugConsole + "/TopRight/List"));
 
-			input.value = "help";
-			console.OnTypeSubmit();
-			Assert.Equal(new string[] { "help", "help", "close" }, lines.GetRange(lines.Count - 3, 3).ToArray());
-
-			input.value = "warp 3";
-			console.OnTypeSubmit();
-			Assert.Equal("コマンドは存在しません。", lines[lines.Count - 1]);
+			Run("call " + DebugConsole + "/TopRight/Input set_value \"warp 3\"");
+			Run("call " + DebugConsole + "/TopRight/Input Submit");
+			Assert.EndsWith("\\nwarp 3\\nコマンドは存在しません。\"\n", Player.Dump(DebugConsole + "/TopRight/List"));
 		}
 		finally { Environment.SetEnvironmentVariable("DEVELOPMENT_BUILD", null); }
 	}
@@ -139,9 +139,8 @@ public class DebugTests : PlayerTest
 	[Fact]
 	public void InAReleaseBuildTheDebugConsoleHidesItself()
 	{
-		GX4DebugConsole console = Place<GX4DebugConsole>("GX4DebugConsole");
 		Run("wait 2");
-		Assert.False(console.gameObject.activeSelf);
+		Assert.Equal("GX4DebugConsole [GX4DebugConsole] (inactive)\n", Player.Dump(DebugConsole));
 	}
 
 	[Fact]

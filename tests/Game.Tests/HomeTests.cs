@@ -545,10 +545,17 @@ public class HomeTests : PlayerTest
 		Assert.StartsWith("TipsTestMenu [", Player.Dump(Menu + "TipsTestMenu"));
 	}
 
+	[Fact]
+	public void ATouchOnTheHomeScreenCastsItsRayFromTheMainCamera()
+	{
+		FirstLaunchToHome();
+		Assert.DoesNotContain("Exception", Run("touch 640 360"));
+	}
+
 	// ---- credits and the match-3 puzzle ----
 
 	[Fact]
-	public void TheCreditsHideAMatch3PuzzleWhoseRowOfThreeIsRemovedAndTheRestFall()
+	public void TheCreditsHideAMatch3PuzzleWhereADragSwapsTwoBlocksAndTheirLineGoesAndTheRestFall()
 	{
 		Run("wait 900");
 		Open("CreditMenu");
@@ -572,14 +579,18 @@ public class HomeTests : PlayerTest
 			for (int y = 0; y < 6; y++)
 				Assert.False(field[x, y].isFall);
 
-		// the bottom row's first three take one colour: they go, and the blocks above fall into place
-		Block3Match above = field[1, 1];
+		// the bottom row reads c c . c: a drag of the fourth block onto the third swaps them, the line of
+		// three goes, and the blocks above fall into place
 		int c = 0;
-		while (c == field[0, 1].color || c == field[1, 1].color || c == field[2, 1].color || c == field[3, 0].color) c++;
-		for (int x = 0; x < 3; x++) field[x, 0].color = c;
-		Block3Match gone = field[1, 0];
+		while (c == field[0, 1].color || c == field[1, 1].color || c == field[3, 1].color || c == field[2, 0].color) c++;
+		field[0, 0].color = field[1, 0].color = field[3, 0].color = c;
+		Block3Match moved = field[3, 0], other = field[2, 0], above = field[1, 1];
+		Camera cam = UICamera.mainCamera;
+		Vector3 from = cam.WorldToScreenPoint(moved.transform.position), to = cam.WorldToScreenPoint(other.transform.position);
+		Run("drag " + from.x + " " + from.y + " " + to.x + " " + to.y + " 10");
 		Settle(180);
-		Assert.True(gone == null || gone.isDead);
+		Assert.Equal(3, other.x);
+		Assert.True(moved.isDead);
 		Assert.Same(above, field[1, 0]);
 		Assert.Equal(0, above.y);
 		Assert.False(above.isFall);

@@ -290,6 +290,16 @@ public class QuestTests : PlayerTest
 		Run("wait 90");
 		Assert.StartsWith("SelectAdvMenu [", Player.Dump(Menu + "SelectAdvMenu"));
 		Assert.Contains("遠征のはじまり", Labels(Overlay + "StoryClearPopUp"));
+
+		// its opening tween's end (UIAnimationManager) lets its close button take the tap; the next story takes taps
+		Run("call " + Overlay + "StoryClearPopUp CloseSideStoryButton");
+		Run("wait 60");
+		Assert.StartsWith("no object", Player.Dump(Overlay + "StoryClearPopUp"));
+		Run("call " + Menu + "SelectAdvMenu OnClickedStory122DataButton");
+		Run("wait 60");
+		string first = Player.Dump(Adv + "/textLabel");
+		Run("click " + Adv);
+		Assert.NotEqual(first, Player.Dump(Adv + "/textLabel"));
 	}
 
 	[Fact]

@@ -52,6 +52,22 @@ public class StartTests : PlayerTest
 	const string NextScreen = "DebugMenu";
 
 	[Fact]
+	public void NoToTheCommunicationErrorPutsTheTitleBackInPlaceOfTheFirst()
+	{
+		StopServer();
+		Run("wait 900");
+		Run("call " + Menu + "BootMenu OnClickedHomeButton");
+		for (int i = 0; i < 600 && Player.Dump(Dialog).Contains("(inactive)"); i++) { Run("wait 1"); System.Threading.Thread.Sleep(1); }
+		Assert.Contains("通信をリトライしますか？", Player.Dump(Dialog));
+
+		Run("click " + Dialog + "/ButtonNo");
+		Run("wait 300");
+		// UIManager.ResetAndNextScene cleared Common/HUDRoot/HUDCamera/Menu before the new title
+		Assert.Equal(1, Player.Resolve(Menu).transform.childCount);
+		Assert.StartsWith("BootMenu [", Player.Dump(Menu + "BootMenu"));
+	}
+
+	[Fact]
 	public void OpeningAScreenNotInTheListPrintsTheExceptionAndTheNextCommandRuns()
 	{
 		Run("wait 900");
