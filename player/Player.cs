@@ -147,14 +147,13 @@ public static class Player
 		{
 			TweenScale tween = Child(go, types.GetValue(i).ToString()).AddComponent<TweenScale>();
 			tween.from = new Vector3(0.5f, 0.5f, 1f);
-			tween.duration = 0.2f + 0.1f * i;
+			tween.duration = 0.2f;
 			object data = Activator.CreateInstance(dataType, true);
 			SetField(data, "tween", tween);
 			SetField(data, "type", types.GetValue(i));
 			samples.SetValue(data, i);
 		}
 		SetField(manager, "aniDataArray", samples);
-		SetField(manager, "aniButtonDataArray", Array.CreateInstance(typeof(UIAnimationManager).GetNestedType("ButtonAnimationData", BindingFlags.NonPublic), 0));
 		go.SetActive(true);
 	}
 
@@ -162,9 +161,10 @@ public static class Player
 	// under TopRight, the input's return key submitting to it, and its frame rate label
 	static void DebugConsole(GameObject go)
 	{
-		GameObject list = Child(Child(go, "TopRight"), "List");
+		GameObject topRight = Child(go, "TopRight");
+		GameObject list = Child(topRight, "List");
 		list.AddComponent<UITextList>().textLabel = Child(list, "Label").AddComponent<UILabel>();
-		UIInput input = Child(list.transform.parent.gameObject, "Input").AddComponent<UIInput>();
+		UIInput input = Child(topRight, "Input").AddComponent<UIInput>();
 		GX4DebugConsole console = go.AddComponent<GX4DebugConsole>();
 		EventDelegate submit = new EventDelegate();
 		submit.target = console;
