@@ -223,7 +223,7 @@ public static class Player
 			prefab.GetComponent<Animation>().clip.name = "LifeBar";
 		}
 		else if (prefab.name == "GameMain")	// the battle HUD: its parts (children no field names), hung on GameMain's corners
-			foreach (string part in new string[] { "PlayerHpBar", "PlayerSpBar", "IngameCoinViewController", "IngameCommonDropNumViewController", "IngameRareDropNumViewController", "IngameGeniePointViewController", "ActorCombo", "IngameMajinButtonPositionController", "IngameCutIn" })
+			foreach (string part in new string[] { "PlayerHpBar", "PlayerSpBar", "IngameCoinViewController", "IngameCommonDropNumViewController", "IngameRareDropNumViewController", "IngameGeniePointViewController", "ActorCombo", "IngameMajinButtonPositionController", "IngameCutIn", "IngameRadioChat", "IngameRadioChatButton", "IngameMultiPlayerNumViewController" })
 			{
 				GameObject hud = Child(prefab, part);
 				Object.MarkPlaceholder(hud);
@@ -243,7 +243,16 @@ public static class Player
 				}
 				// the three majin buttons, one a slot
 				for (int i = 1; i <= 3 && part == "IngameMajinButtonPositionController"; i++) SetField(Add(hud.transform.Find("Button" + i).gameObject, "IngameMajinButton"), "SlotIndex", i - 1);
+				// the co-op parts: the radio chat's button opens the chat beside it; the player count's join marks, one for each of 4 players
+				if (part == "IngameRadioChatButton")
+				{
+					Object.DestroyImmediate(hud.transform.Find("RadioChat").gameObject);
+					SetField(c, "RadioChat", prefab.transform.Find("IngameRadioChat").GetComponent("IngameRadioChat"));
+				}
+				for (int i = 1; i <= 4 && part == "IngameMultiPlayerNumViewController"; i++) SetField(Add(hud.transform.Find("IngameCoopState" + i).gameObject, "IngameCoopState"), "TurnOnNum", i);
 			}
+		else if (prefab.name == "BootMenu") Add((GameObject)prefab.GetComponent("BootMenu").GetType().GetField("rePayment", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prefab.GetComponent("BootMenu")), "RePayment");	// the refund panel
+		else if (prefab.name == "LoginBonusMenu") SetField(prefab.GetComponent("LoginBonusMenu"), "delTime", 3f);	// the calendar's effects (popup, title, stamp) run for 3 s before the detail opens
 		// the tab sliders' tabs, named as the code tells them apart: a tap centres one and lists it (the event list's through EventListTab)
 		else if (prefab.name == "EventListMenu")
 		{
@@ -310,7 +319,7 @@ public static class Player
 	// actor for, its bones, and each part's references to the others (and to the AI setting) pointing at
 	// the root's (the prefab's wiring). The stage's ground holds the actor up; the physics stand-in has no
 	// contact solver.
-	public static readonly Type[] PlayerParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_ChargeSkill), typeof(ZALNETOR_SpecialSkill), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_PhotonPlayer), typeof(ZALNETOR_PartsChange) };
+	public static readonly Type[] PlayerParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_ChargeSkill), typeof(ZALNETOR_SpecialSkill), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_PhotonPlayer), typeof(ZALNETOR_PartsChange), typeof(PlayerEmotionActor) };
 	public static readonly Type[] EnemyParts = { typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PhotonView), typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_Move), typeof(ZALNETOR_Rolling), typeof(ZALNETOR_Attack), typeof(ZALNETOR_SpecialSkillBase), typeof(ZALNETOR_LockOn), typeof(ZALNETOR_NavMove), typeof(ZALNETOR_Navigation), typeof(ZALNETOR_ActorMotion), typeof(ZALNETOR_Damager), typeof(ZALNETOR_AI), typeof(ZALNETOR_ComboAI), typeof(ZALNETOR_PhotonEnemy) };
 
 	public static readonly Type[] BulletParts = { typeof(ZALNETOR_Actor), typeof(ZALNETOR_Status), typeof(ZALNETOR_BulletHit) };

@@ -305,12 +305,12 @@ namespace UnityEngine
 		Object main;
 		public Object mainAsset { get { if (main == null) main = MainAsset(name); return main; } }
 		// the project names a bundle after its asset's path, "/" as "_" ("AvatarParts_Prefabs_" + name): the main
-		// asset is the asset itself, named after what follows its kind folder; in Textures, Icon and the
-		// genie textures ("GenieTexture_" + kind + name) a texture
+		// asset is the asset itself, named after what follows its kind folder; in Textures, Icon, the
+		// genie textures ("GenieTexture_" + kind + name) and the gacha banners ("GachaBanner_" + name) a texture
 		static Object MainAsset(string bundle)
 		{
 			if (Listed(bundle) != null) return Placeholders.Asset(bundle, Placeholders.FindType("SOStringList"));
-			string[] kinds = { "_Prefabs_", "_Textures_", "_Icon_", "GenieTexture_" };
+			string[] kinds = { "_Prefabs_", "_Textures_", "_Icon_", "GenieTexture_", "GachaBanner_" };
 			for (int i = 0; i < kinds.Length; i++)
 				if (bundle.Contains(kinds[i]))
 					return Placeholders.Asset(bundle.Substring(bundle.IndexOf(kinds[i]) + kinds[i].Length), i == 0 ? typeof(Object) : typeof(Texture2D));
