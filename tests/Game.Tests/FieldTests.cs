@@ -173,11 +173,10 @@ public class FieldTests : BattleTest
 	}
 
 	[Fact]
-	public void TheMajinButtonIsChargedByTheGeniesSpAndStartsTheSkillWithItsCutIn()
+	public void TheMajinButtonIsChargedByTheGeniesSpAndStartsTheSkillWhoseShippedHitFollowsItsCutIn()
 	{
 		StartBattle(1);
 		ZALNETOR_Actor player = GameManager.PlayerActor;
-		AddAttackData(player.Status.GetSkill(), 1f, 0.5f);
 		player.Status.ResetCombo();
 		string path = GameMainPath + "/TopRightAnchorTransform/IngameMajinButtonPositionController/Button1";
 		GameObject button = Player.Resolve(path);
@@ -196,14 +195,21 @@ public class FieldTests : BattleTest
 		player.Status.AddSP(50f);
 		Run("wait 10");
 		Assert.True(charged.enabled);
+		Run("call ActorManager LoadActor PYOKOPYOKO");
+		Run("call HUDRoot LoadOverlay DebugMenu");
+		Run("wait 60");
+		Run("call " + Overlay + "DebugMenu CreateEnemy PYOKOPYOKO");
+		ZALNETOR_Actor enemy = ActorManager.GetActorList(ActorType.ENEMY)[0];
 		log = Run("call " + path + " OnClickButton");
 		Run("wait 1");
 		Assert.True(player.SpecialSkill.NowPlaying, log);
 		Assert.True(IngameCutIn.Instance.IsPlaying);
 		Assert.Equal(0f, player.Status.SP);
+		Assert.Equal(enemy.Status.MaxHP, enemy.Status.HP);
 		log += Run("wait 300");
 		Assert.False(IngameCutIn.Instance.IsPlaying);
 		Assert.False(player.SpecialSkill.NowPlaying, log);
+		Assert.True(enemy.Status.HP < enemy.Status.MaxHP, log);	// the genie's skill (skill_hammer) hit it
 	}
 
 	[Fact]

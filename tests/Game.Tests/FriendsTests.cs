@@ -1,5 +1,4 @@
 // Issue "friends and online co-op": the friend screens and the co-op room, after the first launch.
-using System;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -138,36 +137,14 @@ public class FriendsTests : PlayerTest
 	}
 }
 
-// Co-op with the player in the quest: the quest starts as BattleTest's does (the player's actor prefab as the
-// test knows it, with the emotion actor the radio chat plays on), online.
+// Co-op with the player in the quest: the quest starts online as BattleTest's does, on the player's content
+// (the player character with its emotion actor, GameMain's co-op parts).
 public class CoopFriendsTests : BattleTest
 {
 	void StartOnlineQuest()
 	{
 		LogIn();
-		Type[] parts = new Type[PlayerParts.Length + 1];
-		PlayerParts.CopyTo(parts, 0);
-		parts[PlayerParts.Length] = typeof(PlayerEmotionActor);
-		AddActorPrefab(ActorName.LILY, parts);
-		Run("open GameMain");
-		GameManager.Initialize(1, ActorName.LILY, true, "");
-		for (int i = 0; i < 3000 && GameManager.GameStatus != GameManager.EnumGameStatus.GAME; i++) Run("wait");
-		Run("wait 2");
-	}
-
-	// the radio chat on the game HUD (a prefab of its own name); the HUD's bottom anchors hold it
-	GameObject PlaceRadioChat()
-	{
-		Transform game = Player.Resolve("HUDRoot/HUDCamera/Game").transform;
-		GameObject chat = (GameObject)Object.Instantiate(Object.MakePlaceholder("IngameRadioChat"));
-		foreach (string anchor in new string[] { "BottomLeftAnchorTransform", "BottomRightAnchorTransform" })
-		{
-			GameObject a = new GameObject(anchor);
-			a.transform.SetParent(game, false);
-			typeof(IngameRadioChat).GetField(anchor, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(chat.GetComponent<IngameRadioChat>(), a.transform);
-		}
-		Run("wait 3");
-		return chat;
+		BeginQuest(1, true);
 	}
 
 	[Fact]
@@ -184,28 +161,18 @@ public class CoopFriendsTests : BattleTest
 		Assert.Equal(ModelManager.UserDataModel.uParam.id, GameManager.CoopPlayerList[0].UserID);
 	}
 
-	string CoopState(int turnOnNum)
-	{
-		GameObject state = (GameObject)Object.Instantiate(Object.MakePlaceholder("IngameCoopState"));
-		typeof(IngameCoopState).GetField("TurnOnNum", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(state.GetComponent<IngameCoopState>(), turnOnNum);
-		Run("wait 3");
-		return state.GetComponentInChildren<UISprite>().spriteName;
-	}
-
 	[Fact]
 	public void ThePlayerCountViewShowsTheRoomOpenAndClosedAfterTheClearRpc()
 	{
 		StartOnlineQuest();
-		GameObject view = (GameObject)Object.Instantiate(Object.MakePlaceholder("IngameMultiPlayerNumViewController"));
-		view.transform.SetParent(Player.Resolve("HUDRoot/HUDCamera/Game").transform, false);
-		Run("wait 2");
-		string path = "HUDRoot/HUDCamera/Game/" + view.name;
+		string path = GameMainPath + "/IngameMultiPlayerNumViewController";
 		Assert.Contains("JoinLabel [UILabel] \"参加者受付中\"", Player.Dump(path));
 		Assert.True(Player.Resolve(path + "/JoinerSprite1").activeSelf);	// one of four
 		Assert.False(Player.Resolve(path + "/JoinerSprite4").activeSelf);
-		// the join state marks of the HUD, each turned on from its number of players (the prefab's TurnOnNum)
-		Assert.Equal("action_join_entry01", CoopState(1));
-		Assert.Equal("action_join_entry02", CoopState(2));
+		// the join state marks, each turned on from its number of players (the prefab's TurnOnNum) a frame after it starts
+		Run("wait 2");
+		Assert.Equal("action_join_entry01", Player.Resolve(path + "/IngameCoopState1/StateSprite").GetComponent<UISprite>().spriteName);
+		Assert.Equal("action_join_entry02", Player.Resolve(path + "/IngameCoopState2/StateSprite").GetComponent<UISprite>().spriteName);
 
 		// the stage clear (the GameClear RPC on the local view) makes GameManager close the room
 		NetWorkManager.Instance.photonView.RPC("GameClear", PhotonTargets.All);
@@ -218,8 +185,10 @@ public class CoopFriendsTests : BattleTest
 	public void TheRadioChatSendsItsMessageToThePlayerAndWaitsBeforeTheNext()
 	{
 		StartOnlineQuest();
-		GameObject chat = PlaceRadioChat();
-		string path = "HUDRoot/HUDCamera/Game/BottomLeftAnchorTransform/" + chat.name;
+		// the HUD's bottom corner holds the chat and its button; the button opens the chat's buttons
+		string path = GameMainPath + "/BottomLeftAnchorTransform/IngameRadioChat";
+		Run("call " + GameMainPath + "/BottomLeftAnchorTransform/IngameRadioChatButton OnClickRadioChatButton");
+		Assert.Contains("ChildObjects0 [", Player.Dump(path));
 		Run("call " + path + " OnClickRadioChatButton_1");	// 感謝
 		Run("wait 2");
 		Assert.True(IngameRadioChat.IsPlaying);

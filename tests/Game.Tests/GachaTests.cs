@@ -77,6 +77,7 @@ public class GachaTests : PlayerTest
 		string top = Player.Dump(Menu + "GachaTopMenu");
 		Assert.Contains("multipleCostLabel [UILabel] \"x500\"", top);
 		Assert.Contains("bannerPre(Clone) [UITexture]", top);	// the new banner and the banner of get_gacha_rate
+		Assert.Equal("gacha_banner_001", Player.Resolve(Menu + "GachaTopMenu/bannerPre(Clone)").GetComponent<UITexture>().mainTexture.name);	// its bundle's texture
 		Run("call " + Menu + "GachaTopMenu pushGachaButton_multiple");
 		Run("wait 60");
 		Assert.Contains("\"魔光石を使って魔神を10回召喚します\"", Player.Dump(Overlay + "PopUpSelectMenu"));
@@ -338,11 +339,9 @@ public class GachaTests : PlayerTest
 		LogIn();
 		Run("open BootMenu");
 		Run("wait 120");
-		// BootMenu's rePayment object carries RePayment (the scene's content); the title shows it for
-		// status 5 of get_version_info, which the end-of-service date no longer asks for
-		GameObject panel = Player.Resolve(Menu + "BootMenu/rePayment");
-		panel.AddComponent<RePayment>();
-		panel.SetActive(true);
+		// BootMenu's rePayment object (with the player's RePayment); the title shows it for status 5 of
+		// get_version_info, which the end-of-service date no longer asks for
+		Player.Resolve(Menu + "BootMenu/rePayment").SetActive(true);
 		Run("wait 60");
 		string shown = Player.Dump(Menu + "BootMenu/rePayment");
 		Assert.Contains("\"返金予定金額：0円\"", shown);

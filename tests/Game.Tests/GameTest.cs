@@ -83,8 +83,8 @@ public abstract class PlayerTest : GameTest
 	// master/get_master), then, while the managers load, BootMenu's GaugeCheck each frame (the title's Update
 	// would call it, but the end-of-service date stops Update) until BootMenu.LoadingData places HomeMenu and
 	// its header under HUDRoot/HUDCamera/Menu. About 1500 frames. Then (unless told not to) home's opening as
-	// the user answers it: the home tutorial's offer "no", the login bonus and the notices closed, after which
-	// home places its characters. Asserts nothing; returns the commands' output.
+	// the user answers it: the home tutorial's offer "no", the login bonus (its detail, after the calendar's 3 s)
+	// and the notices closed, after which home places its characters. Asserts nothing; returns the commands' output.
 	protected string FirstLaunchToHome(string name = "テスト", bool throughOpening = true)
 	{
 		string output = Run("wait 900");
@@ -105,7 +105,7 @@ public abstract class PlayerTest : GameTest
 		for (int i = 0; throughOpening && i < opening.Length; i++)
 		{
 			string path = "HUDRoot/HUDCamera/Overlay/" + opening[i][0];
-			for (int f = 0; f < 180 && Player.Resolve(path) == null; f++) { output += Run("wait 1"); System.Threading.Thread.Sleep(1); }
+			for (int f = 0; f < 300 && Player.Resolve(path) == null; f++) { output += Run("wait 1"); System.Threading.Thread.Sleep(1); }
 			output += Run("wait 30");	// shown and set up
 			if (Player.Resolve(path) != null) output += Run("call " + path + " " + opening[i][1]);
 		}

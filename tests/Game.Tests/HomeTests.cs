@@ -68,9 +68,13 @@ public class HomeTests : PlayerTest
 		output = Call(Overlay + "PopUpSelectMenu", "OnClickedNegativeButton");
 		Assert.False(TutorialManager.IsFirst(TutorialKind.Home));
 
-		// today's login bonus, then the notices
-		output += Settle(120);
+		// today's login bonus: the week's calendar with day 3's reward (a stone) while its effects run, then the detail
+		output += Settle(60);
 		Assert.Contains("POST user/receive_login_bonus -> 0", output);
+		Assert.Contains("Argument [UILabel] \"×1\"", Player.Dump(Overlay + "LoginBonusMenu/days2"));
+		Assert.Equal("makoseki001", Player.Resolve(Overlay + "LoginBonusMenu/days2/Item").GetComponent<UISprite>().spriteName);
+		Settle(180);
+		Assert.StartsWith("no object", Player.Dump(Overlay + "LoginBonusMenu"));
 		Assert.Contains("\"魔光石1個×1をGETしました！\"", Player.Dump(Overlay + "LoginBonusDetailMenu"));
 		Call(Overlay + "LoginBonusDetailMenu", "OnClickedCloseButton");
 		Assert.StartsWith("NoticeMenu [", Player.Dump(Overlay + "NoticeMenu"));
@@ -327,7 +331,7 @@ public class HomeTests : PlayerTest
 	{
 		LogIn();
 		Assert.Equal(1, NoticeMenu.getNewNewsNum());
-		string output = Open("LoginBonusMenu") + Settle(60);
+		string output = Open("LoginBonusMenu") + Settle(180);
 		Assert.Contains("POST user/receive_login_bonus -> 0", output);
 		string detail = Player.Dump(Overlay + "LoginBonusDetailMenu");
 		Assert.Contains("roundLabel [UILabel] \"1周目\"", detail);
@@ -544,12 +548,6 @@ public class HomeTests : PlayerTest
 		LogIn();
 		TipsManager.Instance.StartLoading();
 		Settle(10);
-		// the tips asset's content (SO_TipsData), which a placeholder cannot know
-		TipsData tip = new TipsData();
-		tip.label = "魔神は3体まで装備できます。";
-		tip.sprite = "tips_01";
-		typeof(SO_TipsData).GetField("systemTipsData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(TipsManager.Instance.GetData(), new TipsData[] { tip });
-
 		Run("open MissionMenu");
 		bool shown = false;
 		for (int i = 0; i < 120 && !shown; i++)
@@ -561,9 +559,10 @@ public class HomeTests : PlayerTest
 		Settle(200);
 		Assert.StartsWith("MissionMenu [", Player.Dump(Menu + "MissionMenu"));
 
-		// the debug menu's tips screen
+		// the debug menu's tips screen shows a tip of the kind asked for
 		Open("TipsTestMenu");
-		Assert.StartsWith("TipsTestMenu [", Player.Dump(Menu + "TipsTestMenu"));
+		Call(Menu + "TipsTestMenu", "DispTips", "BATTLE");
+		Assert.Contains("tipsLabel [UILabel] \"SPがたまったら魔神ボタンで必殺技を出そう。\"", Player.Dump("HUDRoot/HUDCamera/System/UISystemNowLoading"));
 	}
 
 	[Fact]
