@@ -251,7 +251,7 @@ public static class Player
 				}
 				for (int i = 1; i <= 4 && part == "IngameMultiPlayerNumViewController"; i++) SetField(Add(hud.transform.Find("IngameCoopState" + i).gameObject, "IngameCoopState"), "TurnOnNum", i);
 			}
-		else if (prefab.name == "BootMenu") Add((GameObject)prefab.GetComponent("BootMenu").GetType().GetField("rePayment", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prefab.GetComponent("BootMenu")), "RePayment");	// the refund panel
+		else if (prefab.name == "BootMenu") Add(prefab.transform.Find("rePayment").gameObject, "RePayment");	// the refund panel (its field rePayment)
 		else if (prefab.name == "LoginBonusMenu") SetField(prefab.GetComponent("LoginBonusMenu"), "delTime", 3f);	// the calendar's effects (popup, title, stamp) run for 3 s before the detail opens
 		// the tab sliders' tabs, named as the code tells them apart: a tap centres one and lists it (the event list's through EventListTab)
 		else if (prefab.name == "EventListMenu")
