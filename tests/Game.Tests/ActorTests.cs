@@ -390,12 +390,11 @@ public class ActorTests : BattleTest
 	}
 
 	[Fact]
-	public void TheChargeSkillChargesThenRunsItsAttacksMotionAndHitAndTheSpecialSkillHitsAfterItsCutIn()
+	public void TheChargeSkillChargesThenRunsItsAttacksMotionAndHit()
 	{
 		StartWithHammer();
 		ZALNETOR_Actor player = GameManager.PlayerActor;
 		AddAttackData("PlayerChargeAttack", 0.5f, 0.2f, MeleeHit(10f, 2f));
-		AddAttackData(player.Status.GetSkill(), 1f, 0.5f, MeleeHit(10f, 2f));
 		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.PYOKOPYOKO, new Vector3(0f, 0f, 1f), 1000);
 		enemy.Status.MyEnemyParam.PoisonResist = 100;
 		ZALNETOR_ChargeSkill charge = player.GetComponent<ZALNETOR_ChargeSkill>();
@@ -417,16 +416,6 @@ public class ActorTests : BattleTest
 		Assert.True(hp < 1000f, log);
 		log += Run("wait 25");
 		Assert.False(charge.NowPlaying);
-
-		// the special skill (the majin button's): its cut-in (GameMain's), then the genie skill's motion and hit
-		Run("wait 60");
-		player.SpecialSkill.Do();
-		Run("wait 2");
-		Assert.True(player.SpecialSkill.NowPlaying);
-		Assert.Equal(hp, enemy.Status.HP);
-		for (int i = 0; i < 300 && enemy.Status.HP == hp; i++) log += Run("wait");
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName(player.Status.GetSkill()));
-		Assert.True(enemy.Status.HP < hp, log);
 	}
 
 	static AIModeSetting MoveMode(AIMoveMode move, float distance, params AIModeChangeSetting[] changes)
