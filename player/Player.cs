@@ -82,6 +82,7 @@ public static class Player
 		cam.orthographic = true;
 		cam.orthographicSize = uiRoot.activeHeight / 2f;
 		hudCamera.AddComponent<UICamera>();
+		hudCamera.tag = "MainCamera";	// the scene's main camera (Camera.main): the UI's, whose ray hits HomeMenu's tap targets in the UI
 		GameObject center = Child(hudCamera, "Center");
 		GameObject system = Child(hudCamera, "System");
 		Child(hudCamera, "Menu");
@@ -130,7 +131,6 @@ public static class Player
 		GameObject gameCamera = new GameObject("GameCamera");
 		bootRoots.Add(gameCamera);
 		gameCamera.AddComponent<Camera>();
-		gameCamera.tag = "MainCamera";	// the scene's main camera (Camera.main)
 		Add(gameCamera, "CameraManager");
 	}
 
@@ -271,6 +271,19 @@ public static class Player
 				tab.name = name;
 				tab.AddComponent<SubStoryTab>();
 			}
+		else if (prefab.name == "HomeMenu")	// the home's scene
+		{
+			// each character's board (HomeMenu moves it onto its character) holds first its tap target: a sprite with NGUI's collider of its size
+			for (int i = 0; i < 10; i++)
+			{
+				UISprite button = ((GameObject)Get(prefab.GetComponent<HomeMenu>(), "_Folder")).transform.GetChild(i).GetChild(0).GetComponent<UISprite>();
+				button.name = "folder" + i + "Button";
+				button.gameObject.AddComponent<BoxCollider>().size = new Vector3(button.width, button.height, 0f);
+			}
+			// the home camera's zoom: a field of view of 60 (Unity's) at first and at most (HomeMenu sizes the boards by it)
+			PinchSystem pinch = (PinchSystem)Get(prefab.GetComponent<HomeMenu>(), "_PinchSys");
+			pinch.firstSize = pinch.max = 60f;
+		}
 		else if (prefab.name == "MENU_PLAYER") SetField(Add(prefab, "ActorMenuPlayer"), "_partsChange", Add(prefab, "ZALNETOR_PartsChange"));	// the menu actor dresses by its parts changer
 		else if (prefab.name == "CloakMenu")	// its part buttons' template taps the menu's OnClickAvatarPartsButton
 		{

@@ -92,6 +92,7 @@ namespace UnityEngine
 				go.placeholder = true;
 				Type t = FindType(go.name);
 				if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t)) go.AddComponent(t);
+				if (Object.PrefabMade != null) Object.PrefabMade(go);
 				return go;
 			}
 			finally { PlayerLoop.ReleaseAwake(); }

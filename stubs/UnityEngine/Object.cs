@@ -10,7 +10,7 @@
 //   Object.MarkPlaceholder(go)        makes an object a placeholder: from then on AddComponent fills
 //                                     the new component's serialized fields, GetComponent/Find invent.
 //   Object.FillSerializedFields(obj)  fills a component's serialized fields as a placed prefab has them.
-//   Object.PrefabMade                 called with each placeholder prefab asset the stand-in makes, so
+//   Object.PrefabMade                 called with each placeholder prefab asset or scene the stand-in makes, so
 //                                     that a test can add the content it knows the prefab holds.
 using System;
 using System.Collections;

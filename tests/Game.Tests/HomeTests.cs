@@ -567,10 +567,13 @@ public class HomeTests : PlayerTest
 	}
 
 	[Fact]
-	public void ATouchOnTheHomeScreenCastsItsRayFromTheMainCamera()
+	public void ATouchOnAHomeCharacterCastsTheMainCamerasRayAtItsTapTarget()
 	{
 		FirstLaunchToHome();
-		Assert.DoesNotContain("Exception", Run("touch 640 360"));
+		// the first is a friend of user/login's: a touch where the screen shows it hits the tap target home keeps on it, and opens the friend's status
+		Vector3 at = UICamera.mainCamera.WorldToScreenPoint(Player.Resolve("folder0Button").transform.position);
+		Assert.DoesNotContain("Exception", Run("touch " + at.x + " " + at.y) + Run("wait 60"));
+		Assert.Equal("_FriendName [UILabel] \"フレンドB\"\n", Player.Dump(Overlay + "FriendStatusMenu/_FriendName"));
 	}
 
 	// ---- credits and the match-3 puzzle ----
