@@ -297,13 +297,7 @@ public static class Player
 		else if (prefab.name == "CloakMenu")	// its part buttons' template taps the menu's OnClickAvatarPartsButton
 		{
 			foreach (Component page in prefab.GetComponentsInChildren(game.GetType("ActorCloakEquipPage"), true))
-			{
-				UIButton button = ((GameObject)page.GetType().GetField("_EquipIconBase", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).AddComponent<UIButton>();
-				EventDelegate d = new EventDelegate();
-				d.target = (MonoBehaviour)prefab.GetComponent("CloakMenu");
-				d.methodName = "OnClickAvatarPartsButton";
-				button.onClick.Add(d);
-			}
+				OnClick((GameObject)Get(page, "_EquipIconBase"), prefab.GetComponent<CloakMenu>(), "OnClickAvatarPartsButton");
 			// its category tabs, one a category (the last two digits of its name, as OnClickCategoryTabButton reads it)
 			GameObject[] tabs = (GameObject[])Get(Get(prefab.GetComponent<CloakMenu>(), "_CloakTab"), "_tabButtonArray");
 			for (int i = 0; i < 7; i++)
@@ -428,13 +422,7 @@ public static class Player
 		MonoBehaviour target = dialog.gameObject.GetComponent("UISystemDialog") as MonoBehaviour;
 		if (target == null) return;
 		foreach (string b in new string[] { "ButtonOK", "ButtonYes", "ButtonNo", "ButtonLink" })
-		{
-			UIButton button = dialog.Find(b).gameObject.AddComponent<UIButton>();
-			EventDelegate d = new EventDelegate();
-			d.target = target;
-			d.methodName = "OnClick" + b;
-			button.onClick.Add(d);
-		}
+			OnClick(dialog.Find(b).gameObject, target, "OnClick" + b);
 	}
 
 	// ---- reset (tests) ----
