@@ -320,6 +320,9 @@ public static class Player
 			places.SetValue(place, 0);
 			f.SetValue(popota, places);
 		}
+		// the genie level-up's and limit break's parts start hidden: their opening shows them one by one
+		if (cls == "GenieLevelUpOverlay" || cls == "GenieLimitBreakOverlay")
+			foreach (Transform part in prefab.transform) part.gameObject.SetActive(false);
 	}
 
 	// The battle's actors (their prefabs are blank in the bundles): the parts the battle code asks the

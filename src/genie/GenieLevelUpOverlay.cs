@@ -28,6 +28,13 @@ public class GenieLevelUpOverlay : UIBase {
 		yield break;
 	}
 	
+	// 文字が出て、開き終えたら（下を覆うマスクが上がる）タップで閉じる
+	protected override void Update() {
+		if(levelUpObject.activeSelf && UIManager.GetGameObject("UISystemOverlayMask").activeSelf && Input.GetMouseButtonDown(0)) {
+			UIManager.CloseOverlay("Overlay");
+		}
+	}
+
 	// クローズ時に呼ばれる
 	public override IEnumerator OnCloseUI() {
 		

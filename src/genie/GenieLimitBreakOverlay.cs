@@ -34,6 +34,13 @@ public class GenieLimitBreakOverlay : UIBase {
 		yield break;
 	}
 	
+	// 文字が出て、開き終えたら（下を覆うマスクが上がる）タップで閉じる
+	protected override void Update() {
+		if(limitBreakObject.activeSelf && UIManager.GetGameObject("UISystemOverlayMask").activeSelf && Input.GetMouseButtonDown(0)) {
+			UIManager.CloseOverlay("Overlay");
+		}
+	}
+
 	// クローズ時に呼ばれる
 	public override IEnumerator OnCloseUI() {
 		

@@ -233,14 +233,16 @@ public class GenieTests : PlayerTest
 		return output + Run("wait 120");
 	}
 
-	// the level-up overlay, closed, lets the next power-up of the same visit show it again
+	// once its text shows, a tap closes the level-up overlay and its mask, and the next power-up of the same visit shows it again
 	[Fact]
 	public void TheLevelUpShowsAgainOnASecondPowerUp()
 	{
 		PowerUp201();
 		PowerUpPastTheAnimation();
-		Run("call HUDRoot CloseOverlay Overlay");
+		Run("touch 640 360");
 		Run("wait 2");
+		Assert.StartsWith("no object", Player.Dump(Overlay + "GenieLevelUpMenu"));
+		Assert.Contains("(inactive)", Player.Dump("HUDRoot/HUDCamera/System/UISystemOverlayMask").Split('\n')[0]);
 		PowerUpPastTheAnimation();
 		Assert.Contains("levelUpObject [", Player.Dump(Overlay + "GenieLevelUpMenu"));
 	}
@@ -286,6 +288,7 @@ public class GenieTests : PlayerTest
 		PowerUp201();
 
 		PowerUpPastTheAnimation();
+		Run("wait 60");	// its text shows after its effect's 2 s
 		Assert.Contains("limitBreakObject [", Player.Dump(Overlay + "GenieLimitBreakMenu"));
 		Assert.StartsWith("no object", Player.Dump(Overlay + "GenieLevelUpMenu"));
 		Assert.Contains("nowPointLabel [UILabel] \"300\"", Player.Dump(Menu + "GeniePowerUpExecuteMenu"));
