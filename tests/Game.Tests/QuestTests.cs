@@ -191,6 +191,9 @@ public class QuestTests : PlayerTest
 		string text = System.IO.File.ReadAllText(friends);
 		int a = text.IndexOf("\"room\": \"\",");
 		System.IO.File.WriteAllText(friends, text.Substring(0, a) + "\"room\": \"room-10002\",\n\t\t\t\t\"quest_id\": 70010001," + text.Substring(text.IndexOf("\"quest_id\": 0,", a) + "\"quest_id\": 0,".Length));
+		// the events were fetched now: the limited one's 1200000 s are all left
+		string events = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(friends)), "quest", "get_event_quests.json");
+		System.IO.File.WriteAllText(events, System.IO.File.ReadAllText(events).Replace("2026-12-10 09:00:00", System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
 		OpenFromQuestTop("OnClickEventListMenu");
 		const string Events = Menu + "EventListMenu";
 		const string List = Events + "/eventScrollView/Container";
