@@ -154,7 +154,7 @@ public class CharaFaceController : SingletonBehaviourBase<CharaFaceController>
 			{
                 if (Config.handedness == HandednessType.RIGHT)
                 {
-				    MyTransform.localPosition = DefualtPos;
+				    MyTransform.localPosition = POSITION_RIGHT_HAND;
                 }
                 else
                 {
@@ -165,11 +165,11 @@ public class CharaFaceController : SingletonBehaviourBase<CharaFaceController>
 			{
                 if (Config.handedness == HandednessType.RIGHT)
                 {
-				    MyTransform.localPosition = new Vector3(Random.Range(75f, 95f), Random.Range(-10f, 10f), 0f);
+				    MyTransform.localPosition = POSITION_RIGHT_HAND + new Vector3(Random.Range(-10f, 10f), Random.Range(-10f, 10f), 0f);
                 }
                 else
                 {
-                    MyTransform.localPosition = new Vector3(Random.Range(-75f, -95f), Random.Range(10f, -10f), 0f);
+                    MyTransform.localPosition = POSITION_LEFT_HAND + new Vector3(Random.Range(-10f, 10f), Random.Range(-10f, 10f), 0f);
                 }
 			}
 		}
