@@ -21,10 +21,10 @@ public class AssetBundleManager : MonoBehaviour {
 	public static  string BaseEXT;
 
 	private AssetBundleManager() {
-		DictAssetBundleRefs = new Dictionary<string, AssetBundleRef>();
-		DictAssetObjectRefs = new Dictionary<string, AssetObjectRef>();
-		DictAssetObjectsRefs = new Dictionary<string, AssetObjectsRef>();
-		DictAssetBundleObjectRefs = new Dictionary<string, AssetBundleObjectRef>();
+		DictAssetBundleRefs = DictAssetBundleRefs ?? new Dictionary<string, AssetBundleRef>();
+		DictAssetObjectRefs = DictAssetObjectRefs ?? new Dictionary<string, AssetObjectRef>();
+		DictAssetObjectsRefs = DictAssetObjectsRefs ?? new Dictionary<string, AssetObjectsRef>();
+		DictAssetBundleObjectRefs = DictAssetBundleObjectRefs ?? new Dictionary<string, AssetBundleObjectRef>();
 	}
 
 	private static AssetBundleManager _instance = null;
@@ -475,8 +475,12 @@ public class AssetBundleManager : MonoBehaviour {
 				
 				aosRef2.assetObjects[iLoop] = req.asset;
 			}
+			if ( DictAssetObjectsRefs.ContainsKey( load_path ) ) {
+				aosRef2 = DictAssetObjectsRefs[ load_path ];
+			} else {
+				DictAssetObjectsRefs.Add( load_path, aosRef2 );
+			}
 			aosRef2.count += 1;
-			DictAssetObjectsRefs.Add( load_path, aosRef2 );
 		}
 	
 		if ( callback != null ) {
