@@ -226,7 +226,10 @@ public class GeniePowerUpMenu : UIBase
     SetScrollObject();
 
     //ページ数を更新
-    this.geniePageLabel.text = ModelManager.UserDataModel.GenieList.Count + "/" + ModelManager.UserDataModel.uParam.max_majin_slot;
+    if (ModelManager.UserDataModel.uParam != null)
+    {
+      this.geniePageLabel.text = ModelManager.UserDataModel.GenieList.Count + "/" + ModelManager.UserDataModel.uParam.max_majin_slot;
+    }
   }
 
   private void SetScrollObject()
