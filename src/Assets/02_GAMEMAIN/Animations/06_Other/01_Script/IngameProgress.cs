@@ -215,7 +215,7 @@ public class IngameProgress {
 
 			// 敵をX体同時に倒して、ゲームクリアする
 		case MISSION_TYPE.KILL_ON_ONE_TIME:
-			if ( MaxKilledNum >= _param )
+			if ( MaxKilledNum >= _param || KilledNum >= _param )
 				return true;
 			return false;
 
