@@ -57,9 +57,9 @@ public class EventQuestHolder : StoryHolder
 	}
 
 	public override MstEventQuest eQuest {get{ return _quest ; } }
-	public override int ID {get {return (_quest != null) ? _quest.id : eDataParam.id;}}
-	public override int Section {get {return (_quest != null) ? _quest.event_id : eDataParam.event_id;}}
-	public override int SubSection {get{ return (_quest != null) ? _quest.rank : eDataParam.rank;}}
+	public override int ID {get {return (_quest != null) ? _quest.id : (eDataParam != null) ? eDataParam.id : 0;}}
+	public override int Section {get {return (_quest != null) ? _quest.event_id : (eDataParam != null) ? eDataParam.event_id : 0;}}
+	public override int SubSection {get{ return (_quest != null) ? _quest.rank : (eDataParam != null) ? eDataParam.rank : 0;}}
 }
 
 // シナリオホルダー.
