@@ -1386,6 +1386,7 @@ public class UIManager : MonoBehaviour
 			return;
 		}
 		
+		ButtonOverlayMask(false);
 		foreach(Transform child in parent.transform)
 		{
 			GameObject obj = child.gameObject;
@@ -1398,7 +1399,7 @@ public class UIManager : MonoBehaviour
 			else
 			{
 				Destroy(obj);
-				ButtonOverlayMask(false);
+				g_lObjectList.Remove(obj);
 			}
 		}
 	}
