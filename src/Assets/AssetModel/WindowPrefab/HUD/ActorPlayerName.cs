@@ -26,7 +26,7 @@ public class ActorPlayerName : MonoBehaviour
 	{
 		for (int i = 0; i < ActorPlayerNameList.Count; i++)
 		{
-			if (ActorPlayerNameList[i].TargetTransform == null)
+			if (ActorPlayerNameList[i].TargetTransform == null && ActorPlayerNameList[i].NameLabel != null)
 			{
 				ActorPlayerNameList[i].TargetTransform = _transform;
 				ActorPlayerNameList[i].NameLabel.text = _name;
