@@ -42,7 +42,7 @@ public class OtherUserName : MonoBehaviour {
 			Dictionary<string, OtherUserParam>.Enumerator it = GameManager.CoopPlayerParamDic.GetEnumerator();
 			int i = 0;
 			
-			while (it.MoveNext())
+			while (i < num && it.MoveNext())
 			{
 				for (int j = 0; j < GameManager.CoopPlayerList.Count; j++)
 				{
@@ -55,7 +55,10 @@ public class OtherUserName : MonoBehaviour {
 							label =  transform.GetChild(i).GetComponent<UILabel>();
 							label.text = otherUserArray[i].name;
 
-							IdList.Add(otherUserArray[i].user_id);
+							if (IdList.Count <= i)
+								IdList.Add(otherUserArray[i].user_id);
+							else
+								IdList[i] = otherUserArray[i].user_id;
 
 							if (otherUserArray[i].user_id == GameManager.CoopPlayerList[j].UserID)
 							{
@@ -84,7 +87,7 @@ public class OtherUserName : MonoBehaviour {
 				{
 					for(int j = 0 ; j<transform.childCount ; j++)
 					{
-						if (GameManager.DelPlayerId == IdList[idIndex])
+						if (j == idIndex && idIndex >= i)
 						{
 							label =  transform.GetChild(j).GetComponent<UILabel>();
 							label.enabled = false;
