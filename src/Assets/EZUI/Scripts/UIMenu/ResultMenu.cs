@@ -406,6 +406,10 @@ public class ResultMenu : UIBase {
 
     private void EndQuestCallback(EndGameResponseParam param) {
         
+        if (param == null) {
+            isConnecting = false;
+            return;
+        }
         if (param != null) {
             Debug.Log("やったぜ。 **** " + param.quest_id);
             LastResult = param;
