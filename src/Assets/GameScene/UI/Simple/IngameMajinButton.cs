@@ -64,6 +64,7 @@ public class IngameMajinButton : MonoBehaviourBase
 
     private int PrevSlotIndex = -1;
     private static bool NowLoading = false;
+    private bool OwnsLoading = false;
 
     private bool _Initialized;
     public bool Initialized
@@ -273,6 +274,7 @@ public class IngameMajinButton : MonoBehaviourBase
         }
 
         NowLoading = true;
+        OwnsLoading = true;
         // ロード終わり
         yield return AssetBundleManager.LoadAssetStart(Majin.GetGenieIconTexturePath(_genieID), (UnityEngine.Object obj) => {
             GenieIconTexture.mainTexture = obj as Texture;
@@ -282,6 +284,16 @@ public class IngameMajinButton : MonoBehaviourBase
         });
 
         NowLoading = false;
+        OwnsLoading = false;
+    }
+
+    private void OnDestroy()
+    {
+        if (OwnsLoading)
+        {
+            NowLoading = false;
+            OwnsLoading = false;
+        }
     }
 
     IEnumerator Start()
