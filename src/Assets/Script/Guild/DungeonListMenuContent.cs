@@ -668,8 +668,9 @@ public class DungeonListMenuContent : MonoBehaviour
 
         if (dungeonListData.type == 1)
         {
-            questBooster.GetComponent<TweenPosition>().PlayForward();
-            questBooster.GetComponent<TweenPosition>().SetOnFinished(HideBooster);
+            GameObject booster = mstDungeonData.is_boss ? bossBooster : questBooster;
+            booster.GetComponent<TweenPosition>().PlayForward();
+            booster.GetComponent<TweenPosition>().SetOnFinished(HideBooster);
         }
         else if (dungeonListData.type == 2)
         {
@@ -682,9 +683,10 @@ public class DungeonListMenuContent : MonoBehaviour
     {
         if (dungeonListData.type == 1)
         {
-            questBooster.GetComponent<TweenPosition>().ResetToBeginning();
+            GameObject booster = mstDungeonData.is_boss ? bossBooster : questBooster;
+            booster.GetComponent<TweenPosition>().ResetToBeginning();
             dungeonListMenu.BarrierRelease();
-            questBooster.SetActive(false);
+            booster.SetActive(false);
         }
         else if (dungeonListData.type == 2)
         {          
