@@ -908,6 +908,7 @@ public class NetWorkManager:Photon.MonoBehaviour
 
     void OnDisable()
     {
+        if (_instance != this) return;
 
         if (IsConnected)
         {
@@ -917,6 +918,7 @@ public class NetWorkManager:Photon.MonoBehaviour
 
     void OnDestroy()
     {
+        if (_instance != this) return;
         //切断処理を行う
         if (IsConnected)
         {
