@@ -155,19 +155,23 @@ public class SwipeObject : MonoBehaviour {
 
 			switch(disNum){
 			case 1:
-				movePos.x = Xmin - (targetPos.x + movePos.x);
+				movePos.x = Xmin - targetPos.x;
+				movePos.y = Mathf.Clamp(targetPos.y + movePos.y, Zmin, Zmax) - targetPos.y;
 				targetObj.transform.position += movePos;
 				break;
 			case 2:
-				movePos.x = Xmax - (targetPos.x + movePos.x);
+				movePos.x = Xmax - targetPos.x;
+				movePos.y = Mathf.Clamp(targetPos.y + movePos.y, Zmin, Zmax) - targetPos.y;
 				targetObj.transform.position += movePos;
 				break;
 			case 3:
-				movePos.y = Zmin - (targetPos.y + movePos.y);
+				movePos.y = Zmin - targetPos.y;
+				movePos.x = Mathf.Clamp(targetPos.x + movePos.x, Xmin, Xmax) - targetPos.x;
 				targetObj.transform.position += movePos;
 				break;
 			case 4:
-				movePos.y = Zmax - (targetPos.y + movePos.y);
+				movePos.y = Zmax - targetPos.y;
+				movePos.x = Mathf.Clamp(targetPos.x + movePos.x, Xmin, Xmax) - targetPos.x;
 				targetObj.transform.position += movePos;
 				break;
 			}
@@ -277,20 +281,20 @@ public class SwipeObject : MonoBehaviour {
 				if(Input.GetAxis("Mouse ScrollWheel") < 0){
 
 				if(targetPos.x + movePos.x < Xmin){
-						movePos.x = Xmin - (targetPos.x + movePos.x);
+						movePos.x = Xmin - targetPos.x;
 				}
 				if(targetPos.x + movePos.x > Xmax){
 
-						movePos.x = Xmax - (targetPos.x + movePos.x);
+						movePos.x = Xmax - targetPos.x;
 				}
 
 				if(targetPos.y + movePos.y < Zmin){
 
-						movePos.y = Zmin - (targetPos.y + movePos.y);
+						movePos.y = Zmin - targetPos.y;
 				}
 				if(targetPos.y + movePos.y > Zmax){
 
-						movePos.y = Zmax - (targetPos.y + movePos.y);
+						movePos.y = Zmax - targetPos.y;
 				}
 					targetObj.transform.position += movePos;
 				}
