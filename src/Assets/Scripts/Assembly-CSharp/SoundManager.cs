@@ -752,9 +752,9 @@ public partial class SoundManager : MonoBehaviour
 				{
 					if (!(dataNames[i] == string.Empty))
 					{
-						Debug.LogWarning("stArrayData2=" + voiceKeys[i] + ":" + dataNames[i] + ":" + i);
 						try
 						{
+							Debug.LogWarning("stArrayData2=" + voiceKeys[i] + ":" + dataNames[i] + ":" + i);
 							Instance.PathDic.Add(voiceKeys[i], dataNames[i]);
 						}
 						catch
