@@ -141,7 +141,11 @@ public class ZALNETOR_BulletHit : ZALNETOR_HitBase
             // SEの再生
             SeNo seNo;
             int seIndex = -1;
-            if (int.TryParse(CurrentHitData.SE, out seIndex))
+            if (string.IsNullOrEmpty(CurrentHitData.SE))
+            {
+                seNo = SeNo.NONE;
+            }
+            else if (int.TryParse(CurrentHitData.SE, out seIndex))
             {
                 seNo = (SeNo)seIndex;
             }
