@@ -197,6 +197,10 @@ public class Generator : MonoBehaviourBase
         }
 
         // 名前無記入アクターに到達したらGenerate関数を抜ける
+        while (this.trigger < this.GenData.Length && this.GenData[this.trigger].name == ActorName.NONE)
+        {
+            this.trigger++;
+        }
         this.nextTrigger = this.trigger;
         while (true)
         {
@@ -366,6 +370,15 @@ public class Generator : MonoBehaviourBase
         return result;
     }
 
+    private bool HasNextWave()
+    {
+        for (int i = this.nextTrigger; i < this.GenData.Length; i++)
+        {
+            if (this.GenData[i].name != ActorName.NONE) return true;
+        }
+        return false;
+    }
+
     private void DestroyActor()
     {
         for ( int i = 0; i < this.GenData.Length; i++ )
@@ -430,7 +443,7 @@ public class Generator : MonoBehaviourBase
             case GeneratorMode.CHECK:
                 if (IsDeathAll())
                 {
-                    if (this.nextTrigger >= this.GenData.Length)
+                    if (!this.HasNextWave())
                     {
                         if (this.IsLastGenerator)
                         {
