@@ -451,6 +451,7 @@ public class GenieEquipmentMenu : UIBase
         {
             if (i < nowEquipNum)
             {
+                genieImage[i].SetActive(true);
                 Transform genie;
                 TryGetChild(status.transform, "Genie" + (i + 1), out genie);
 
@@ -1148,7 +1149,7 @@ public class GenieEquipmentMenu : UIBase
             }
             else
             {
-                if (genieImage[2].activeSelf == true)
+                if (EquipIconCenter[2].activeSelf == true)
                 {
                     tex = EquipIconCenter[2].transform.FindChild("Chara").GetComponent<UITexture>().mainTexture;
                     EquipIconCenter[1].transform.FindChild("Chara").GetComponent<UITexture>().mainTexture = tex;
@@ -1277,7 +1278,6 @@ public class GenieEquipmentMenu : UIBase
     public void OnClickDecisionButton()
     {
         SoundManager.PlaySEWithSeNo(SeNo.Decide);
-        isDecision = true;
         UpDateCharacterAPI();
 
         return;
@@ -1708,7 +1708,14 @@ public class GenieEquipmentMenu : UIBase
                 }
             }
 
-            if (characterParam[nowPage].majin3 != null)
+            if (characterParam[nowPage].majin3 != null && characterParam[nowPage].majin1 == null)
+            {
+                characterParam[nowPage].majin1 = characterParam[nowPage].majin3;
+                genieParamList.Add(characterParam[nowPage].majin1);
+                nowEquipNum++;
+                characterParam[nowPage].majin3 = null;
+            }
+            else if (characterParam[nowPage].majin3 != null)
             {
                 characterParam[nowPage].majin2 = characterParam[nowPage].majin3;
                 genieParamList.Add(characterParam[nowPage].majin2);
@@ -2316,6 +2323,8 @@ public class GenieEquipmentMenu : UIBase
 
             if (CheckCharaEquip() == true)
             {
+                isDecision = true;
+
                 nowMode = Mode.Decision;
 
                 isConnecting = true;
