@@ -86,29 +86,34 @@ public class FactoryManager
 		get {
 			if (_turboRemainTime < 0)
 				return -1;
+			if (turboExpiring)
+				return 0;
 			System.DateTime nowTime = System.DateTime.Now;
 			TimeSpan progressSpan = nowTime.Subtract (lastUpdateTime_turbo);
 			int resultTime = _turboRemainTime - (int)progressSpan.TotalSeconds;
 			if (resultTime <= 0) {
-				_turboRemainTime = -1;
+				turboExpiring = true;
 				List<EtherMachineData> eLIst = getSingleton ().eMachineList;
 				int cnt2 = eLIst.Count;
 				for (int i = 0; i < cnt2; i++) {
-					eLIst [i].produciton = eLIst [i].lookEtherNum () - eLIst [i].produciton;
+					eLIst [i].produciton = eLIst [i].lookEtherNum ();
 					eLIst [i].setActionTime (0);
 				}
 				List<DarkEtherMachineData> dELIst = getSingleton ().dMachineList;
 				cnt2 = dELIst.Count;
 				for (int i = 0; i < cnt2; i++) {
-					dELIst [i].produciton = dELIst [i].lookEtherNum () - dELIst [i].produciton;
+					dELIst [i].produciton = dELIst [i].lookEtherNum ();
 					dELIst [i].setActionTime (0);
 				}
+				turboExpiring = false;
+				_turboRemainTime = -1;
 				return -1;
 			}
 			return resultTime;
 		}
 	}
 	private int _turboRemainTime = -1;
+	private bool turboExpiring = false;
 
 	public static FactoryManager getSingleton ()
 	{
