@@ -444,7 +444,7 @@ public class EffectManager : SingletonBehaviourBase<EffectManager>
         List<string> dataList = new List<string>();
         dataList.Add("Effect");
 
-        Load(dataList);
+        yield return StartCoroutine(LoadData(dataList));
 
         while (AssetBundleManager.NowLoading)
         {
@@ -501,7 +501,7 @@ public class EffectManager : SingletonBehaviourBase<EffectManager>
 		
 		while( AssetBundleManager.NowLoading ) { yield return null; }
 
-		StartCoroutine(AssetBundleManager.Instance.ObjectLoad(_nameList, PathDic, loadDataList));
+		yield return StartCoroutine(AssetBundleManager.Instance.ObjectLoad(_nameList, PathDic, loadDataList));
 	}
 
     /// <summary>
