@@ -242,6 +242,7 @@ public class GenieSellMenu : UIBase
 
 		totalAmoumt = 0;
 		totalPiece= 0;
+		totalMP = 0;
 
 		this.BadgeNum = this.Badge.transform.FindChild("Num").GetComponent<UILabel>();
 
@@ -1006,7 +1007,7 @@ public class GenieSellMenu : UIBase
 
 	void GetGenieCallback(GetMajinsResponseParam param)
 	{
-		Debug.Log("Param List ******** " + param.majins.Length);
+		Debug.Log("Param List ******** " + (param != null ? param.majins.Length.ToString() : "null"));
 		ModelManager.UserDataModel.GenieList.Clear();
 
 		if (param != null)
