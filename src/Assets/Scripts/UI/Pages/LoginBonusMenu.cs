@@ -118,11 +118,14 @@ public class LoginBonusMenu : UIBase
 	//　UIが開かれていたら毎フレーム呼ばれる
 	protected override void Update()
 	{
+		//　データ取得前は待つ
+		if (!target.activeSelf) return;
 		//　時間を進める
 		nowTime += Time.deltaTime;
 		//　エフェクト終了までの時間になったらログインボーナス詳細画面を呼ぶ
 		if (delTime < nowTime)
 		{
+			enabled = false;
 			FinishStamp();
 		}
 	}
