@@ -386,8 +386,8 @@ public class SO_GenieMasterData : ScriptableObject
 				inst.sellingPrice = priceList[i];
 				inst.texName = texNameList[i];
 				inst.skillName = skillNameList[i];
-				inst.skill_name = skillActionNameList[i];
-				inst.skill_description = skillDescriptionList[i];
+				if (i < skillActionNameList.Count) inst.skill_name = skillActionNameList[i];
+				if (i < skillDescriptionList.Count) inst.skill_description = skillDescriptionList[i];
 				
 				MenuDataModel.Instance.genieMasterDataList.Add(keyList[i], inst);
 			}			
