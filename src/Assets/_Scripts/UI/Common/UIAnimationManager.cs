@@ -38,7 +38,7 @@ public class UIAnimationManager : MonoBehaviour {
 		{
 			foreach(AnimationData data in aniDataArray)
 			{
-				if(!tweenDic.ContainsKey(data.type))
+				if(!tweenDic.ContainsKey(data.type) || tweenDic[data.type] == null)
 				{
 					tweenDic[data.type] = data.tween;
 					data.tween.enabled = false;
@@ -53,7 +53,7 @@ public class UIAnimationManager : MonoBehaviour {
 		{
 			foreach(ButtonAnimationData data in aniButtonDataArray)
 			{
-				if(!buttonAnimeDic.ContainsKey(data.type))
+				if(!buttonAnimeDic.ContainsKey(data.type) || buttonAnimeDic[data.type].pressAnimation == null)
 				{
 					buttonAnimeDic[data.type] = data;
 					data.pressAnimation.enabled = false;
@@ -108,8 +108,8 @@ public class UIAnimationManager : MonoBehaviour {
 		//callBackがnullでなければコールバックを登録
 		if(_callback != null)
 		{
-			callBack = _callback;
-			tween.SetOnFinished(tweenEnd);
+			Action cb = _callback;
+			tween.SetOnFinished(() => { if(cb != null){ Action c = cb; cb = null; c(); } });
 		}
 
 	}
