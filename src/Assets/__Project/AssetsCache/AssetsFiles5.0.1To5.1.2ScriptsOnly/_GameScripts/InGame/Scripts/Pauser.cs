@@ -135,6 +135,11 @@ public class Pauser : MonoBehaviourBase
         Time.timeScale = 0;
 
 		IsPause = true;
+
+		foreach (var target in targets)
+		{
+			target.OnPause();
+		}
 	}
 
 	/// <summary>
@@ -150,5 +155,10 @@ public class Pauser : MonoBehaviourBase
 		Time.timeScale = 1;
 		
 		IsPause = false;
+
+		foreach (var target in targets)
+		{
+			target.OnResume();
+		}
 	}
 }
