@@ -143,6 +143,12 @@ public class PresentMenu : UIBase {
 
         gameObject.SetActive(true);
 
+        if (pParamArray == null)
+        {
+            UIManager.ConnectingMask(false);
+            yield break;
+        }
+
         int len = pParamArray.Length;
         ModelManager.UserDataModel.uParam.presents = len;
         for (int i = 0; i < len; i++)
