@@ -390,6 +390,10 @@ public class GenieDetailsMenu : UIBase
 	}
 
 	protected override void OnDestroy() {
+		if(effectCameraCash != null)
+		{
+			effectCameraCash.SetActive(true);
+		}
 		if(dungeonCharaObject != null)
 		{
 			dungeonCharaObject.SetActive(true);
