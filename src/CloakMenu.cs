@@ -2093,7 +2093,7 @@ public partial class CloakMenu : UIBase
         for (int i = 0; i < PartyActor.Length; i++)
         {
             ActorName name = PartyActor[i];
-            for (int j = (int)EquipCategory.HeadAcc; j <= (int)EquipCategory.BodyAcc; j++)
+            for (int j = (int)EquipCategory.HeadAcc; j <= (int)EquipCategory.WaistAcc; j++)
             {
                 if (j == (int)EquipCategory.BodyAndLeg && bodyleg)
                 {
@@ -2113,7 +2113,7 @@ public partial class CloakMenu : UIBase
 
 
         bodyleg = false;
-        for (int i = (int)EquipCategory.HeadAcc; i <= (int)EquipCategory.BodyAcc; i++)
+        for (int i = (int)EquipCategory.HeadAcc; i <= (int)EquipCategory.WaistAcc; i++)
         {
             if (selectAvatarParts[nowActorName][i].parts != equipAvatarParts[nowActorName][i].parts)
             {
