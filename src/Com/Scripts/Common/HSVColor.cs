@@ -22,7 +22,9 @@ public class HSVColor : MonoBehaviour {
 			return Vector3.zero;
 		}
 		
-		if( r == cmax ) {
+		if( delta <= 0.0f ) {
+			hsv.x = 0.0f;
+		} else if( r == cmax ) {
 			hsv.x = (g - b) / delta;
 		} else if( g == cmax ) {
 			hsv.x = 2.0f + (b - r) / delta;
