@@ -32,22 +32,34 @@ public class IKCtrl : MonoBehaviour {
                 }
 
                 if (LeftHandObj != null) {
+                    animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, 1);
+                    animator.SetIKRotationWeight(AvatarIKGoal.LeftHand, 1);
                     animator.SetIKPosition(AvatarIKGoal.LeftHand, LeftHandObj.position);
                     animator.SetIKRotation(AvatarIKGoal.LeftHand, LeftHandObj.rotation);
                 }
 
                 if (RightFoot != null) {
+                    animator.SetIKPositionWeight(AvatarIKGoal.RightFoot, 1);
+                    animator.SetIKRotationWeight(AvatarIKGoal.RightFoot, 1);
                     animator.SetIKPosition(AvatarIKGoal.RightFoot, RightFoot.position);
                     animator.SetIKRotation(AvatarIKGoal.RightFoot, RightFoot.rotation);
                 }
 
                 if (LeftFoot != null) {
+                    animator.SetIKPositionWeight(AvatarIKGoal.LeftFoot, 1);
+                    animator.SetIKRotationWeight(AvatarIKGoal.LeftFoot, 1);
                     animator.SetIKPosition(AvatarIKGoal.LeftFoot, LeftFoot.position);
                     animator.SetIKRotation(AvatarIKGoal.LeftFoot, LeftFoot.rotation);
                 }
             } else {
                 animator.SetIKPositionWeight(AvatarIKGoal.RightHand, 0);
                 animator.SetIKRotationWeight(AvatarIKGoal.RightHand, 0);
+                animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, 0);
+                animator.SetIKRotationWeight(AvatarIKGoal.LeftHand, 0);
+                animator.SetIKPositionWeight(AvatarIKGoal.RightFoot, 0);
+                animator.SetIKRotationWeight(AvatarIKGoal.RightFoot, 0);
+                animator.SetIKPositionWeight(AvatarIKGoal.LeftFoot, 0);
+                animator.SetIKRotationWeight(AvatarIKGoal.LeftFoot, 0);
             }
         }
     }
