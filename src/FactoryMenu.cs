@@ -319,6 +319,7 @@ public class FactoryMenu: UIBase
 				{
 					if(myStoneNum < useStoneNum)
 					{
+						isConnect = false;
 						notHaveStone();
 					}
 					else
