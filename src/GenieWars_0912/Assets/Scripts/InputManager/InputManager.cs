@@ -728,6 +728,7 @@ public class InputManager : SingletonBehaviourBase<InputManager>
     if ( Input.touchCount > PrevMaxTouchCnt )
     {
       PrevMaxTouchCnt = Input.touchCount;
+      bool touched = false;
 
       for (int i = 0; i < Input.touchCount; ++i)
       {
@@ -744,7 +745,7 @@ public class InputManager : SingletonBehaviourBase<InputManager>
 							LastTouchPos2D = Input.touches[i].position;
             }
             TouchDic.Add(Input.touches[i].fingerId, TOUCH_TYPE.UI);
-			      return false;
+			      continue;
           }
           
           TouchDic.Add(Input.touches[i].fingerId, TOUCH_TYPE.GAME);
@@ -752,12 +753,12 @@ public class InputManager : SingletonBehaviourBase<InputManager>
           {
             GameFingerID = Input.touches[i].fingerId;
 						LastTouchPos3D = Input.touches[i].position;
-            return true;
+            touched = true;
           }
-          return false;
+          continue;
         }
       }
-      return false;
+      return touched;
     }
     return false;
   }
@@ -768,6 +769,7 @@ public class InputManager : SingletonBehaviourBase<InputManager>
     {
       PrevMaxTouchCnt = Input.touchCount;
       List<int> keys = new List<int>(TouchDic.Keys);
+      bool released = false;
       
 				foreach (int key in keys)
 				{
@@ -787,15 +789,16 @@ public class InputManager : SingletonBehaviourBase<InputManager>
 						if ( GameFingerID == key )
 						{
 							GameFingerID = -1;
-							return true;
+							released = true;
 						}
 						else if ( UIFingerID == key )
 						{
 							UIFingerID = -1;
 						}
-						return false;
+						continue;
 					}
 				}
+				return released;
     }
 
     return false;
