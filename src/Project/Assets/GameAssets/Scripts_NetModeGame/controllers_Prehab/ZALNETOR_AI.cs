@@ -165,7 +165,8 @@ public class ZALNETOR_AI : ZALNETOR_AIBase
             aiMode = AIMode.Sleep;
             aiModeIndex = -1;
         }
-        InitializeMode();
+        if (aiModeIndex >= 0)
+            InitializeMode();
         // タイマーリセット
         modeTimer = 0.0f;
         // 生成直後は出現スリープ
@@ -272,10 +273,10 @@ public class ZALNETOR_AI : ZALNETOR_AIBase
             || aiState == AiState.Action)
             return;
 
-        if (stiffTimer > 0.0f && aiState == AiState.Stay && NowAIMode.Mode != AIMode.Sleep)
+        if (aiModeIndex < 0)
             return;
 
-        if (aiModeIndex < 0)
+        if (stiffTimer > 0.0f && aiState == AiState.Stay && NowAIMode.Mode != AIMode.Sleep)
             return;
 
         // 登録されているモード変更条件の中で条件を満たしたものに変更する
@@ -1222,7 +1223,8 @@ public class ZALNETOR_AI : ZALNETOR_AIBase
                 {
                     break;
                 }
-                TurnTargetForCombo(comboAI.NowCombo, targetEnemy.MyTransform.position);
+                if (targetEnemy != null)
+                    TurnTargetForCombo(comboAI.NowCombo, targetEnemy.MyTransform.position);
             }
 			break;
 
@@ -1514,7 +1516,7 @@ public class ZALNETOR_AI : ZALNETOR_AIBase
         comboAI.TargetEnemy = _target;
         comboAI.StartCombo(_combo, true);
 
-        if (CheckDangerIcon())
+        if (!CheckDangerIcon())
         {
             ChangeAiState(AiState.Action);
         }
