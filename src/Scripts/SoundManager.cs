@@ -26,7 +26,7 @@ public partial class SoundManager : MonoBehaviour {
 			{
 				if(userID != -1 && index == -1 && actorID == -1 )
 				{
-					for(int i=0;i<6;i++)
+					for(int i=0;i<6 && i<GameManager.CoopPlayerList.Count;i++)
 					{
 						if(userID == int.Parse(string.Empty + GameManager.CoopPlayerList[i].UserID))
 						{
@@ -53,7 +53,7 @@ public partial class SoundManager : MonoBehaviour {
 				}
 				else if(userID == -1 && index == -1 && actorID != -1 )
 				{
-					for(int i=0;i<6;i++)
+					for(int i=0;i<6 && i<GameManager.CoopPlayerList.Count;i++)
 					{
 						if(actorID == (int)GameManager.CoopPlayerList[i].ActName)
 						{
