@@ -924,7 +924,7 @@ public class SortRecipe
 		switch (sortID) {
 		case RECIPE_SORT.GET_TIME:
 			
-			backList = baseData.getList ();
+			backList = baseData != null ? baseData.getList () : new List<RecipeIndexData> ();
 			if (negativeList != null) {
 				backList.AddRange (negativeList);
 			}
