@@ -484,20 +484,23 @@ public class DungeonChallengeMenu : UIBase {
                 charaParam[i] = ModelManager.UserDataModel.uParam.characters[i];
             }
         } else {//引継ぎキャラ設定あり
-            charaParam = new UserCharacterParam[useCharacter.Length];
-            charaStatusContents = new DungeonCharaStatusContent[useCharacter.Length];
-            actorArray = new ActorMenuPlayer[useCharacter.Length];
-            PartyActor = new ActorName[actorArray.Length];
+            List<UserCharacterParam> ownedChara = new List<UserCharacterParam>();
 
             Debug.Log("UseCharacterLength ******** " + ModelManager.UserDataModel.uParam.characters.Length);
 
             for (int i = 0; i < useCharacter.Length; ++i) {
                 for (int j = 0; j < ModelManager.UserDataModel.uParam.characters.Length; ++j) {
                     if (useCharacter[i] == ModelManager.UserDataModel.uParam.characters[j].character_id) {
-                        charaParam[i] = UserDataModel.Instance.uParam.characters[j];
+                        ownedChara.Add(UserDataModel.Instance.uParam.characters[j]);
+                        break;
                     }
                 }
             }
+
+            charaParam = ownedChara.ToArray();
+            charaStatusContents = new DungeonCharaStatusContent[charaParam.Length];
+            actorArray = new ActorMenuPlayer[charaParam.Length];
+            PartyActor = new ActorName[actorArray.Length];
         }
 
         for (int i = 0; i < charaParam.Length; ++i)
