@@ -395,9 +395,8 @@ public class FirstResult : MonoBehaviour
 
 				if(!isUseful) continue;
 
-				foreach (MstDungeonDropItem item in questRareItems)
 				{
-					if (_result.materials[i].id != item.id)
+					if (isUseful)
 					{
 						MstMaterial param_material = ModelManager.MasterDataModel.GetMstMaterial(_result.materials[i].id);
 						if(material_list.Count == 0)
@@ -595,7 +594,7 @@ public class FirstResult : MonoBehaviour
 		// ループのチェッカー
 		float lerp = 0.0f;
 
-		if (afterLevelExp < 1)
+		if (afterNextLevelExp < 1)
 		{
 			afterExpFillAmount = 0;
 		}
