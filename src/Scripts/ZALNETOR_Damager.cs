@@ -95,6 +95,7 @@ public class ZALNETOR_Damager : ZALNETOR_DamagerBase
 						StartCoroutine("BlowOff");
 					} else {
 						StopCoroutine("Stagger");
+						CancelStagger = false;
 					}
 				}
 			} else if (damaged == true) {
