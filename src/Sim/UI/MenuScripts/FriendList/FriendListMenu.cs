@@ -188,7 +188,7 @@ public class FriendListMenu : UIBase
 		bool isAccepted = false;
 		// サーバーへの問い合わせでクリア済みだったか
 		bool isCleared = false;
-		for( int i = 0 ; i < questsParam.quests.Length ; i++ )
+		for( int i = 0 ; questsParam != null && questsParam.quests != null && i < questsParam.quests.Length ; i++ )
 		{
 			if( questsParam.quests[i].quest_id == friendList[indx].quest_id )
 			{
