@@ -152,7 +152,7 @@ public class IngameCutIn : UnityEngine.MonoBehaviour
             yield return null;
         }
         FaceProgress = 0.45f;
-        FaceTexture.drawCall.dynamicMaterial.SetFloat("_HOfs", (Config.handedness == HandednessType.RIGHT ? -1 : 1) + ((Config.handedness == HandednessType.RIGHT ? 2 : -2) * FaceProgress));
+        SwitchPosition();
         _callBack();
     }
 
@@ -233,7 +233,7 @@ public class IngameCutIn : UnityEngine.MonoBehaviour
             yield return null;
         }
         FaceProgress = 1f;
-        FaceTexture.drawCall.dynamicMaterial.SetFloat("_HOfs", (Config.handedness == HandednessType.RIGHT ? -1 : 1) + ((Config.handedness == HandednessType.RIGHT ? 2 : -2) * FaceProgress));
+        SwitchPosition();
         _callBack();
     }
 
@@ -343,7 +343,10 @@ public class IngameCutIn : UnityEngine.MonoBehaviour
 
     void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
         FaceTextureArray = null;
         SkillTextureArray = null;
     }
