@@ -64,6 +64,9 @@ public class ActorCloakEquipButton : MonoBehaviour {
 
 	public void SetAvatarIconTexture(AvatarParts _parts)
 	{
+		if (_parts == AvatarParts.NONE) {
+			this.texChangeReq = false;
+		}
 		if( nowTex != _parts)
 		{
 			if (_parts != AvatarParts.NONE) {
