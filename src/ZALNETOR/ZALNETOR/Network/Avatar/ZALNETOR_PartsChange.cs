@@ -340,7 +340,13 @@ public class ZALNETOR_PartsChange : ZALNETOR_PartsChangeBase
 		if (_size != DefaultBustSize)
 		{
 			DefaultBustSize = _size;
-			ChangeParts(NowBodyParts);
+			AvatarParts bodyParts = NowBodyParts;
+			AvatarData bodyData = AvatarPartsManager.GetData(bodyParts);
+			if (bodyData != null)
+			{
+				ClearParts(bodyData.AvatarEquipPart);
+			}
+			ChangeParts(bodyParts);
 		}
 	}
 
