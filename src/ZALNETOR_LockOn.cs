@@ -132,7 +132,7 @@ public class ZALNETOR_LockOn : ZALNETOR_LockOnBase
 					ZALNETOR_Actor target =  ActorManager.SearchTarget(Actor, AutoLockOnDistance, ActorType.ENEMY, ActorType.TREASURE);
 					if (Target != target)
 					{
-						if(Target.Status.IsAlive || Target.Damager.IsOverKill)
+						if(target == null || target.Status.IsAlive || target.Damager.IsOverKill)
 						{
 							SetTarget(target);
 						}
