@@ -77,11 +77,16 @@ public class SubSectionListContent : MonoBehaviour {
 			if (dungeonMenu.GetStoryOpenList().Count != 0) {
 				storyOpenData.new_flag = false;
 				storyOpenData.effect_flag = false;
+				bool found = false;
 				for (int i = 0; i < dungeonMenu.GetStoryOpenList().Count; i++) {
 					if (dungeonMenu.GetStoryOpenList () [i].section_title == storyOpenData.section_title) {
 						Debug.Log ("書き換え ********* ");
 						dungeonMenu.GetStoryOpenList () [i] = storyOpenData;
+						found = true;
 					}
+				}
+				if (!found) {
+					dungeonMenu.GetStoryOpenList ().Add (storyOpenData);
 				}
 				List<StoryOpenData> param = dungeonMenu.GetStoryOpenList ();
 				ModelManager.MenuDataModel.SaveData ("StoryOpenData", ref param);
