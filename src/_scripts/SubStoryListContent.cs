@@ -178,7 +178,7 @@ public class SubStoryListContent : MonoBehaviour {
 	/// </summary>
 	/// <param name="_useChara">Use chara.</param>
 	private void SetUseCharacterQuest(int[] _useChara) {
-		bool displayAll = userQuestParam.clear_flag || _useChara == null || _useChara.Length == 0;
+		bool displayAll = (userQuestParam != null && userQuestParam.clear_flag) || _useChara == null || _useChara.Length == 0;
         int pos = 0;
         if (ModelManager.UserDataModel.uParam.characters != null) {
             foreach (UserCharacterParam c in ModelManager.UserDataModel.uParam.characters) {
@@ -195,7 +195,7 @@ public class SubStoryListContent : MonoBehaviour {
      }
 
 	private void SetUseCharacterQuestForBoss(int[] _useChara) {
-		bool displayAll = userQuestParam.clear_flag || _useChara == null || _useChara.Length == 0;
+		bool displayAll = (userQuestParam != null && userQuestParam.clear_flag) || _useChara == null || _useChara.Length == 0;
         int pos = 0;
         if (ModelManager.UserDataModel.uParam.characters != null) {
             foreach (UserCharacterParam c in ModelManager.UserDataModel.uParam.characters) {
@@ -251,7 +251,7 @@ public class SubStoryListContent : MonoBehaviour {
 	/// mission sprite 制の 設定
 	/// </summary>
 	public void SetQuestMissionSprite() {
-		if (userQuestParam.mission1) {
+		if (userQuestParam != null && userQuestParam.mission1) {
 			questMissionSprits[0].spriteName = missionClearSpriteName;
 			missionStars [0].SetActive (true);
 			missionStars [0].GetComponent<TweenAlpha> ().PlayForward ();
@@ -260,7 +260,7 @@ public class SubStoryListContent : MonoBehaviour {
 			questMissionSprits [0].spriteName = missionNotClearSpriteName;
 		}
 
-		if (userQuestParam.mission2) {
+		if (userQuestParam != null && userQuestParam.mission2) {
 			questMissionSprits[1].spriteName = missionClearSpriteName;
 			missionStars [1].SetActive (true);
 			missionStars [1].GetComponent<TweenAlpha> ().PlayForward ();
@@ -268,7 +268,7 @@ public class SubStoryListContent : MonoBehaviour {
 		} else {
 			questMissionSprits [1].spriteName = missionNotClearSpriteName;
 		}
-		if (userQuestParam.mission3) {
+		if (userQuestParam != null && userQuestParam.mission3) {
 			questMissionSprits[2].spriteName = missionClearSpriteName;
 			missionStars [2].SetActive (true);
 			missionStars [2].GetComponent<TweenAlpha> ().PlayForward ();
@@ -282,9 +282,9 @@ public class SubStoryListContent : MonoBehaviour {
 	/// Boss用
 	/// </summary>
 	public void SetQuestMissionSpriteForBoss() {
-		Debug.Log("Mission ****** " + userQuestParam.mission1);
+		Debug.Log("Mission ****** " + (userQuestParam != null && userQuestParam.mission1));
 
-		if (userQuestParam.mission1) {
+		if (userQuestParam != null && userQuestParam.mission1) {
 			bossMissionSprits[0].spriteName = missionClearSpriteName;
 			bossMissionStars [0].SetActive (true);
 			bossMissionStars [0].GetComponent<TweenAlpha> ().PlayForward ();
@@ -293,7 +293,7 @@ public class SubStoryListContent : MonoBehaviour {
 			bossMissionSprits [0].spriteName = missionNotClearSpriteName;
 		}
 
-		if (userQuestParam.mission2) {
+		if (userQuestParam != null && userQuestParam.mission2) {
 			bossMissionSprits[1].spriteName = missionClearSpriteName;
 			bossMissionStars [1].SetActive (true);
 			bossMissionStars [1].GetComponent<TweenAlpha> ().PlayForward ();
@@ -301,7 +301,7 @@ public class SubStoryListContent : MonoBehaviour {
 		} else {
 			bossMissionSprits [1].spriteName = missionNotClearSpriteName;
 		}
-		if (userQuestParam.mission3) {
+		if (userQuestParam != null && userQuestParam.mission3) {
 			bossMissionSprits[2].spriteName = missionClearSpriteName;
 			bossMissionStars [2].SetActive (true);
 			bossMissionStars [2].GetComponent<TweenAlpha> ().PlayForward ();
@@ -350,7 +350,7 @@ public class SubStoryListContent : MonoBehaviour {
 	/// </summary>
 	public void OnClickQuestButton() {
 		SoundManager.PlaySEWithSeNo (SeNo.Decide, 0, 1, false);
-		subStoryListMenu.OnClickQuestButton (mst_DungeonData, userQuestParam.clear_flag);
+		subStoryListMenu.OnClickQuestButton (mst_DungeonData, userQuestParam != null && userQuestParam.clear_flag);
 		//ここでNew を外す
 
 		if (subStoryListMenu.GetSubStoryOpenDataList().Contains(subStoryOpenData)) {
