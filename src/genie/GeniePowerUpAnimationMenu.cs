@@ -21,6 +21,7 @@ public class GeniePowerUpAnimationMenu : UIBase
 	private GameObject finLabel;		//!< 終了表示ラベル
 	
 	private bool isEnableTouch;		//!< 「タッチを有効にするかどうか」
+	private bool isNextScene;		//!< 遷移済みフラグ
 	private UserMajinParam afterGenieData;	//!< 魔人データ
     private GenieListContent beforeGenieData;	//!< 精霊リストアイテムデータ
     
@@ -64,15 +65,7 @@ public class GeniePowerUpAnimationMenu : UIBase
 	/// 更新
 	protected override void Update() {
 		
-		if(!isEnableTouch) {
-			if(Input.GetMouseButtonDown(0)) {
-				UIManager.NextScene ("GeniePowerUpExecuteMenu", true, false, delegate (UIBase uiBase) {
-					uiBase.GetComponent<GeniePowerUpExecuteMenu> ().SetGenieData(beforeGenieData, afterGenieData, prevPage, isPowerUp);
-				});
-			}
-		}
-		
-		if(!isEnableTouch) {
+		if(isNextScene) {
 			return;
 		}
 		
@@ -81,7 +74,7 @@ public class GeniePowerUpAnimationMenu : UIBase
 			UIManager.NextScene ("GeniePowerUpExecuteMenu", true, false, delegate (UIBase uiBase) {
 				uiBase.GetComponent<GeniePowerUpExecuteMenu> ().SetGenieData(beforeGenieData, afterGenieData, prevPage, isPowerUp);
 			});
-			isEnableTouch = false;
+			isNextScene = true;
 		}
 	}
 	
