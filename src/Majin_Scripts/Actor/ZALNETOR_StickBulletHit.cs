@@ -105,7 +105,9 @@ public class ZALNETOR_StickBulletHit : ZALNETOR_HitBase {
 
 			SeNo seNo;
 			int tempSeNo = -1;
-			if(int.TryParse(CurrentHitData.SE, out tempSeNo)) {
+			if(string.IsNullOrEmpty(CurrentHitData.SE)) {
+				seNo = SeNo.NONE;
+			} else if(int.TryParse(CurrentHitData.SE, out tempSeNo)) {
 				seNo = (SeNo)tempSeNo;
 			} else {
 				seNo = (SeNo)System.Enum.Parse(typeof(SeNo), CurrentHitData.SE);
