@@ -46,7 +46,10 @@ public class SingletonBehaviourBase<T> : MonoBehaviourBase where T : MonoBehavio
 	/// <summary>終了時に型を空にする</summary>
 	protected virtual void OnDestroy()
 	{
-		instance = null;
+		if (instance == this as T)
+		{
+			instance = null;
+		}
 	}
 
 	/// <summary>アプリ終了時に型を空にする</summary>
