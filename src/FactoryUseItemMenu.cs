@@ -181,14 +181,14 @@ public class FactoryUseItemMenu : UIBase {
 				int sizeEML = eml.Count;
 				for (int i = 0; i < sizeEML; i++) {
 					 eml[i].produciton
-						= eml[i].lookEtherNum() - eml[i].produciton;
+						= eml[i].lookEtherNum();
 					eml[i].setActionTime(0);
 				}
 				List<DarkEtherMachineData> dml = FactoryManager.getSingleton().dMachineList;
 				sizeEML = dml.Count;
 				for (int i = 0; i < sizeEML; i++) {
 					dml[i].produciton
-						= dml[i].lookEtherNum() - dml[i].produciton;
+						= dml[i].lookEtherNum();
 					dml[i].setActionTime(0);
 				}
 				//itemセット
