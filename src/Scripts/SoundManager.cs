@@ -1335,7 +1335,7 @@ public partial class SoundManager : MonoBehaviour {
 		{
 			List<string> bgmDataList = new List<string>();
 			bgmDataList.Add("BGM");
-			Load(bgmDataList, "BGM");
+			yield return StartCoroutine(LoadData(bgmDataList, "BGM"));
 		}
 		if (!SELoaded)
 		{
@@ -1344,7 +1344,7 @@ public partial class SoundManager : MonoBehaviour {
 			seDataList.Add("all");
 			seDataList.Add("battle");
 			seDataList.Add("jingle");
-			Load(seDataList, "SE");
+			yield return StartCoroutine(LoadData(seDataList, "SE"));
 		}
 
 		if(voiceDataSet != null && voiceDataSet.Length > 0 && voiceDataSet != string.Empty)
@@ -1367,7 +1367,7 @@ public partial class SoundManager : MonoBehaviour {
 				}
 			}
 		}
-		Load(voiceDataList, "VOICE");
+		yield return StartCoroutine(LoadData(voiceDataList, "VOICE"));
 		
 		while (AssetBundleManager.NowLoading)
 		{
