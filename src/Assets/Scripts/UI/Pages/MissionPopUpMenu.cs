@@ -38,7 +38,7 @@ public class MissionPopUpMenu:UIBase
 	
 	public void GetMissionData(MstDungeon dungeonData,UserQuestParam questParam)
 	{
-		if(questParam.mission1)
+		if(questParam != null && questParam.mission1)
 		{
 			missionClearIcons[0].SetActive(true);
 			missionSprits[0].spriteName = missionClearSpriteName;
@@ -50,7 +50,7 @@ public class MissionPopUpMenu:UIBase
 			missionClearIcons[0].SetActive(false);
 			missionSprits[0].spriteName = missionNotClearSpriteName;
 		}
-		if(questParam.mission2)
+		if(questParam != null && questParam.mission2)
 		{
 			missionClearIcons[1].SetActive(true);
 			missionSprits[1].spriteName = missionClearSpriteName;
@@ -62,7 +62,7 @@ public class MissionPopUpMenu:UIBase
 			missionClearIcons[1].SetActive(false);
 			missionSprits[1].spriteName = missionNotClearSpriteName;
 		}
-		if(questParam.mission3)
+		if(questParam != null && questParam.mission3)
 		{
 			missionClearIcons[2].SetActive(true);
 			missionSprits[2].spriteName = missionClearSpriteName;
