@@ -246,7 +246,10 @@ public class GenieSellMenu : UIBase
 
 		this.BadgeNum = this.Badge.transform.FindChild("Num").GetComponent<UILabel>();
 
-		this.geniePageLabel.text = ModelManager.UserDataModel.GenieList.Count + "/" + ModelManager.UserDataModel.uParam.max_majin_slot;
+		if (ModelManager.UserDataModel.uParam != null)
+		{
+			this.geniePageLabel.text = ModelManager.UserDataModel.GenieList.Count + "/" + ModelManager.UserDataModel.uParam.max_majin_slot;
+		}
 	}
 
 	void InitMenuFirst()
