@@ -279,12 +279,14 @@ public class FactoryTests : PlayerTest
 	{
 		OpenFactory();
 		FactoryManager fm = FactoryManager.getSingleton();
+		int held = fm.eMachineList[0].lookEtherNum();
 		Run("call " + Menu + "FactoryMenu OnCliekedUseItemButton");
 		string use = Overlay + "FactoryUseItemMenu";
 		Shows(use, "\"[1e0a00]エーテルターボ[-][0050aa]×1[-]\"", "buttonLabel [UILabel] \"使用する\"");
 		Run("call " + use + " OnClickedUseButton");
 		Shows(Overlay + "PopUpMenu", "工房生産量ＵＰを使用しました。");
 		Assert.InRange(fm.turboRemainTime, 3590, 3600);
+		Assert.Equal(held, fm.eMachineList[0].lookEtherNum());	// what the generator held stays
 		Assert.Equal(0, ModelManager.UserDataModel.itemDic[UserItemType.ETHER_TURBO].number);
 		Run("call " + Overlay + "PopUpMenu OnClickedCloseButton");
 		Until(() => UIManager.overLayCnt == 0);

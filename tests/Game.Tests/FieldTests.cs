@@ -151,6 +151,18 @@ public class FieldTests : BattleTest
 		Assert.True(Vector3.Distance(player.MyTransform.position, pop.transform.position) < 1f, player.MyTransform.position.ToString());
 	}
 
+	// the stage's data may end with a wave's empty-name separator: the generator still finishes
+	[Fact]
+	public void AGeneratorWhoseDataEndsWithASeparatorFinishes()
+	{
+		StartBattle(1);
+		Generator gen = PlaceStage(Vector3.zero, new Vector3(0f, 0f, 3f), false, ActorName.PYOKOPYOKO, ActorName.NONE);
+		Run("wait 5");
+		ActorManager.GetActorList(ActorType.ENEMY)[0].Status.HP = 0f;
+		Run("wait 900");
+		Assert.Equal(Generator.GeneratorMode.FINISH, gen.Mode);
+	}
+
 	[Fact]
 	public void AnEnemysLifeBarFollowsItAndItsHpAndGoesWhenItDies()
 	{

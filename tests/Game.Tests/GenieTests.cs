@@ -36,6 +36,7 @@ public class GenieTests : PlayerTest
 		Open("GenieEquipmentMenu");
 		Run("call " + Overlay + "PopUpSelectMenu OnClickedNegativeButton");	// the tutorial's question
 		GenieEquipmentMenu menu = Screen<GenieEquipmentMenu>(Menu + "GenieEquipmentMenu");
+		Assert.True(Player.Resolve(Menu + "GenieEquipmentMenu/genieImage0").activeSelf);	// Lily's genie shows in her status
 
 		menu.OnClickGenie(Icon("GenieEquipmentMenu", "_GenieIconCenter", 202));
 		menu.OnClickGenie(Icon("GenieEquipmentMenu", "_GenieIconCenter", 201));
@@ -216,7 +217,10 @@ public class GenieTests : PlayerTest
 		Assert.Contains("animationObjPre1(Clone) [Animator]", Player.Dump(Menu + "GenieAnimationMenu"));	// its own code plays
 
 		Run("touch 640 360");	// past the animation
+		Run("wait 1");
+		Run("touch 640 360");	// a second tap opens no second result
 		Run("wait 120");
+		Assert.Single(Regex.Matches(Player.Dump("HUDRoot/HUDCamera/Menu"), "GeniePowerUpExecuteMenu \\["));
 		string after = Player.Dump(Menu + "GeniePowerUpExecuteMenu");
 		Assert.Contains("afterLevelLabel [UILabel] \"4\"", after);
 		Assert.Contains("afterAttackLabel [UILabel] \"28\"", after);
