@@ -1,4 +1,4 @@
-// The Unity player's part (DESIGN.md "The player"): builds what the Boot scene holds, as the game's
+// The Unity player's part: builds what the Boot scene holds, as the game's
 // code finds it, and runs the player loop on typed commands.
 //   Player.Boot()            the Boot scene: Common / HUDRoot (UIRoot, UIManager) / HUDCamera / {System,
 //                            Menu, Overlay, Game}, the system panels UIManager.Start looks up under System,

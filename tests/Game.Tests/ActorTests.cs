@@ -1,4 +1,4 @@
-// Issue "actors": the battle's actors (combo, melee hits and damage, death), through ActorManager as the
+// The battle's actors (combo, melee hits and damage, death), through ActorManager as the
 // battle creates them.
 using System;
 using UnityEngine;

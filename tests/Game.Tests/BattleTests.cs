@@ -1,4 +1,4 @@
-// Issue "battle": GameMain, GameManager, the stage, input, camera, pause and results, from the player's start.
+// GameMain, GameManager, the stage, input, camera, pause and results, from the player's start.
 using System;
 using UnityEngine;
 using Xunit;

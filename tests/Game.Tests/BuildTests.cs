@@ -1,4 +1,4 @@
-// Issue "build": small parts of the game's own libraries, built and run.
+// Small parts of the game's own libraries, built and run.
 using System;
 using System.Collections;
 using System.Collections.Generic;

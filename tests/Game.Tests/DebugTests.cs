@@ -1,4 +1,4 @@
-// Issue "debug tools": the debug menus, the debug console and the sample tools, from the player's start.
+// The debug menus, the debug console and the sample tools, from the player's start.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Issue "factory": the factory screen (machines, ether), machine and atelier level-ups, crafting
+// The factory screen (machines, ether), machine and atelier level-ups, crafting
 // from recipes, the turbo item and the material list, behind the title, on the server stand-in's data.
 // The game times its machines with the wall clock (DateTime.Now), so the tests wait real seconds
 // where a rate or an end time is shown; the server's data keep those times at a second or two.
@@ -83,7 +83,7 @@ public class FactoryTests : PlayerTest
 		return null;
 	}
 
-	// ---- jobs ----
+	// ---- the screens ----
 
 	[Fact]
 	public void TheFactoryPlacesTheAteliersMachinesTheirEtherGrowsAndTappingTheIconCollectsIt()
@@ -324,7 +324,7 @@ public class FactoryTests : PlayerTest
 		Shows(Overlay + "PopUpSelectMenu", "魔光石が足りません");
 	}
 
-	// ---- rules the jobs rest on ----
+	// ---- the rules behind them ----
 
 	[Fact]
 	public void ALevelUpIsRefusedAtTheAteliersLimitAndShownUnpayableWithTooLittleGold()

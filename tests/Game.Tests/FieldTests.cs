@@ -1,4 +1,4 @@
-// Issue "field": spawners, drops and the HUD counters, in a battle started as the battle tests do.
+// Spawners, drops and the HUD counters, in a battle started as the battle tests do.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Issue "friends and online co-op": the friend screens and the co-op room, after the first launch.
+// The friend screens and the co-op room, after the first launch.
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;

@@ -1,4 +1,4 @@
-// Issue "gacha, shop and in-app purchase": the jobs behind the title, after a login through the game's calls.
+// Gacha, the shop and in-app purchase, behind the title, after a login through the game's calls.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Issue "genie": genies (majin) equip, power-up, sell, details, the reinforcement hub, and the cloak.
+// Genies (majin) equip, power-up, sell, details, the reinforcement hub, and the cloak.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Issue "home": the home screen and the menus reached from it, through the player on the server stand-in's data.
+// The home screen and the menus reached from it, through the player on the server stand-in's data.
 using System.IO;
 using System.Text;
 using UnityEngine;

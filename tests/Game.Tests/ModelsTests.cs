@@ -1,4 +1,4 @@
-// Issue "models": the models, the API, the game server stand-in and the first launch to the home screen.
+// The models, the API, the game server stand-in and the first launch to the home screen.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue "quests": the main quest chain, the sub story / event / treasure map lists and the story player.
+// The main quest chain, the sub story / event / treasure map lists and the story player.
 using System;
 using UnityEngine;
 using Xunit;

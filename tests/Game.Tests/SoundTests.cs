@@ -1,4 +1,4 @@
-// Issue "sound": SoundManager's BGM, SE and character voices on the Unity stand-in's AudioSources.
+// SoundManager's BGM, SE and character voices on the Unity stand-in's AudioSources.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue "start": the program's start as the player runs it, from the Boot scene.
+// The program's start as the player runs it, from the Boot scene.
 using Xunit;
 
 public class StartTests : PlayerTest
