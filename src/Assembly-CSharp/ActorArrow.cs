@@ -52,25 +52,25 @@ public class ActorArrow : MonoBehaviourBase
 			ActorArrow.actorEnemy[i] = null;
 		}
 		int actorCount = ActorManager.GetActorCount(ActorType.ENEMY);
-		int num = 0;
-		int num2 = 0;
-		while (num < actorCount)
+		int enemyIndex = 0;
+		int arrowCount = 0;
+		while (enemyIndex < actorCount)
 		{
-			ZALNETOR_Actor zalneTor_Actor = ActorManager.GetActorList(ActorType.ENEMY)[num];
-			if (zalneTor_Actor != null)
+			ZALNETOR_Actor enemy = ActorManager.GetActorList(ActorType.ENEMY)[enemyIndex];
+			if (enemy != null)
 			{
-				Vector3 localPosition = ActorArrow.actorPlayer.MyTransform.localPosition;
-				Vector3 localPosition2 = zalneTor_Actor.MyTransform.localPosition;
-				if (Vector3.Distance(localPosition, localPosition2) < 30f)
+				Vector3 playerPosition = ActorArrow.actorPlayer.MyTransform.localPosition;
+				Vector3 enemyPosition = enemy.MyTransform.localPosition;
+				if (Vector3.Distance(playerPosition, enemyPosition) < 30f)
 				{
-					if (num2 < ActorArrow.MaxArrows)
+					if (arrowCount < ActorArrow.MaxArrows)
 					{
-						ActorArrow.actorEnemy[num2] = zalneTor_Actor;
+						ActorArrow.actorEnemy[arrowCount] = enemy;
 					}
-					num2++;
+					arrowCount++;
 				}
 			}
-			num++;
+			enemyIndex++;
 		}
 	}
 
@@ -101,15 +101,15 @@ public class ActorArrow : MonoBehaviourBase
 		{
 			ActorArrow.CreateEnemyList();
 		}
-		float num = 0f;
-		ZALNETOR_Actor zalneTor_Actor = ActorArrow.actorEnemy[this.index];
-		if (zalneTor_Actor != null)
+		float scale = 0f;
+		ZALNETOR_Actor enemy = ActorArrow.actorEnemy[this.index];
+		if (enemy != null)
 		{
-			num = 1f;
-			Vector3 localPosition = ActorArrow.actorPlayer.MyTransform.localPosition;
-			Vector3 localPosition2 = zalneTor_Actor.MyTransform.localPosition;
-			Vector3 vector = localPosition2 - localPosition;
-			if (Vector3.Distance(localPosition, localPosition2) > 5f)
+			scale = 1f;
+			Vector3 playerPosition = ActorArrow.actorPlayer.MyTransform.localPosition;
+			Vector3 enemyPosition = enemy.MyTransform.localPosition;
+			Vector3 toEnemy = enemyPosition - playerPosition;
+			if (Vector3.Distance(playerPosition, enemyPosition) > 5f)
 			{
 				for (int i = 0; i < this.ren.Length; i++)
 				{
@@ -123,18 +123,18 @@ public class ActorArrow : MonoBehaviourBase
 					this.ren[j].enabled = false;
 				}
 			}
-			float num2 = Mathf.Atan2(vector.z, vector.x);
-			float num3 = Vector3.Distance(localPosition, localPosition2) / 2f;
-			if (num3 > 3f)
+			float angle = Mathf.Atan2(toEnemy.z, toEnemy.x);
+			float radius = Vector3.Distance(playerPosition, enemyPosition) / 2f;
+			if (radius > 3f)
 			{
-				num3 = 3f;
+				radius = 3f;
 			}
-			float x = Mathf.Cos(num2) * num3;
-			float z = Mathf.Sin(num2) * num3;
-			this.MyTransform.localPosition = localPosition + new Vector3(x, 1f, z);
-			this.MyTransform.localRotation = Quaternion.Euler(new Vector3(0f, -num2 * 57.29578f - 90f, 0f));
+			float x = Mathf.Cos(angle) * radius;
+			float z = Mathf.Sin(angle) * radius;
+			this.MyTransform.localPosition = playerPosition + new Vector3(x, 1f, z);
+			this.MyTransform.localRotation = Quaternion.Euler(new Vector3(0f, -angle * Mathf.Rad2Deg - 90f, 0f));
 		}
-		this.MyTransform.localScale = new Vector3(num, num, num);
+		this.MyTransform.localScale = new Vector3(scale, scale, scale);
 		this.UpdateAlpha();
 	}
 }
