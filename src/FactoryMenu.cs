@@ -315,7 +315,7 @@ public class FactoryMenu: UIBase
 		UIManager.LoadOverlay("PopUpSelectMenu", "Overlay", (GameObject obj)=>{
 
 			obj.GetComponent<PopUpSelectMenu>().setPopMenu_useStone((PopUpSelectMenu.EPopUpEnum num)=>{
-				if((int)num == 0)
+				if(num == PopUpSelectMenu.EPopUpEnum.POSITIVE)
 				{
 					if(myStoneNum < useStoneNum)
 					{

@@ -461,7 +461,7 @@ public partial class SoundManager : MonoBehaviour {
 				VoiceStopLocal(nowChara);
 				VOICEChannel.setCategory(nowChara, category);
 				
-				if ((int)category != 0 && category != VOICEChannel.VoiceCategory.ATTACK_NORMAL_COMBO)
+				if (category != VOICEChannel.VoiceCategory.COMMUNICATION && category != VOICEChannel.VoiceCategory.ATTACK_NORMAL_COMBO)
 				{
 					if (category == VOICEChannel.VoiceCategory.ATTACK_NORMAL)
 					{
@@ -661,7 +661,7 @@ public partial class SoundManager : MonoBehaviour {
 						PlayVoiceRand( directoryName, actorID, parSetNum, category, volume );
 					}
 				}
-				else if( (int)category == 0)
+				else if( category == VOICEChannel.VoiceCategory.COMMUNICATION)
 				{
 					if(GetPlayVoiceCommunication() == VoiceCommunicationName.AISATU)
 					{
