@@ -19,7 +19,7 @@ public class GX4DebugConsole : MonoBehaviour {
 	private float DeltaTCountForFrameRate = 0f;
 	
 	private static Dictionary<string, MethodInfo>	DebugCommandsList;
-	private static readonly System.Type TYPE_OF_EebDebugCommands = typeof(GX4DebugCommands);
+	private static readonly System.Type TYPE_OF_GX4DebugCommands = typeof(GX4DebugCommands);
 #endregion Members
 
 #region Static Members
@@ -143,7 +143,7 @@ public class GX4DebugConsole : MonoBehaviour {
 	// analyze public static method
 	private static void MakeDebugCommandsList()
 	{
-		MethodInfo[] _methods = TYPE_OF_EebDebugCommands.GetMethods( BindingFlags.Public | BindingFlags.Static );
+		MethodInfo[] _methods = TYPE_OF_GX4DebugCommands.GetMethods( BindingFlags.Public | BindingFlags.Static );
 		
 		DebugCommandsList = new Dictionary<string, MethodInfo>();
 		
