@@ -1,13 +1,7 @@
 // Stand-in: namespaces of outside libraries (SRDebugger, M4u, uPromise, Photon's ExitGames libs, ...)
 // that some files import with a using directive and take nothing from. Empty on purpose.
 namespace Master {}
-namespace if_root {}
-namespace if_root.user_data {}
-namespace GenieRestarter {}
-namespace Galvitia {}
-namespace sybelix.net {}
 namespace SRDebugger.UI.Controls {}
-namespace Certify.Runtime {}
 namespace uPromise {}
 namespace XmlSetting {}
 namespace UI {}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Master;
-using Galvitia;
 using UI;
 
 public class TreasureMapObject : MonoBehaviour

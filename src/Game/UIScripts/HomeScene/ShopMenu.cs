@@ -1,9 +1,6 @@
 using System.Collections;
 using Master;
-using Galvitia;
 using UnityEngine;
-using Certify.Runtime;
-using sybelix.net;
 
 public class ShopMenu : UIBase
 {

@@ -1,10 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Master;
-using Galvitia;
 using UnityEngine;
-using Certify.Runtime;
-using sybelix.net;
 using System;
 
 public class StoneShopMenu : UIBase {

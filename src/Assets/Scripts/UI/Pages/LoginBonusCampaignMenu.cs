@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using if_root;
-using if_root.user_data;
 using System.Collections.Generic;
 
 public class LoginBonusCampaignMenu : UIBase

@@ -1,6 +1,4 @@
 using UnityEngine;
-using if_root;
-using if_root.user_data;
 
 public class NoticeButton : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using if_root;
 using System;
 
 public class NoticeData

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GenieRestarter;
 
 public class GachaAnimationMenu : UIBase {
 	private enum Mode {

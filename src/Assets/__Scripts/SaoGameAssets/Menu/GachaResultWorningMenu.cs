@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GenieRestarter;
 
 public class GachaResultWorningMenu : UIBase {
 	[SerializeField] private UILabel textLabel = null;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GenieRestarter;
 
 public class GachaMultipleResultMenu : UIBase {
 	private enum Mode {
