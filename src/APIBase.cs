@@ -207,6 +207,15 @@ public abstract class APIBase
 			{
 				ReplyError(api,method,"404 ",ref errorReply);
 				ReplyErrorSub<REV_TYPE>(api,method,"404",ref errorReply,false,data,query_callback,failedCall);
+				lock(this){
+					connect_cnt++;
+					connect_num--;
+					if(connect_num<=0)
+					{
+						connect_num=0;
+						_is_connect = false;
+					}
+				}
 				yield break;
 			}
 			

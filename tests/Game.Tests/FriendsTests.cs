@@ -48,6 +48,29 @@ public class FriendsTests : PlayerTest
 		Assert.Contains("_jumpInButtonLabel [UILabel] \"フレンド申請中\"", Player.Dump(row));
 	}
 
+	// three taps on search while the server is down: the searches' errors stop the last one while it waits
+	// for its turn, and the retry, with the server back, still searches
+	[Fact]
+	public void TheRetryAfterSearchesWithTheServerDownSearchesAgain()
+	{
+		LogIn();
+		Run("open FriendTopMenu");
+		Run("wait 60");
+		Run("call " + Top + "/_nameLabel2 set_text けん");
+		Run("call " + Top + " OnChangeName");
+		StopServer();
+		Run("call " + Top + " OnClickSearchButton");
+		Run("call " + Top + " OnClickSearchButton");
+		Run("call " + Top + " OnClickSearchButton");
+		Run("wait 120");
+		const string dialog = "HUDRoot/HUDCamera/System/UISystemDialog";
+		Assert.Contains("通信に失敗しました。", Player.Dump(dialog));
+
+		StartServerAgain();
+		string output = Run("call " + dialog + " OnClickButtonYes") + Run("wait 120");
+		Assert.Contains("POST friend/search_user -> 0", output);
+	}
+
 	[Fact]
 	public void AnEmptyFieldIsRefusedAndTheInviteIdSearchesWhenTheVersionShowsIt()
 	{

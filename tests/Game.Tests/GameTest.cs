@@ -51,6 +51,11 @@ public abstract class GameTest : IDisposable
 		server.Stop();
 	}
 
+	protected static void StartServerAgain()
+	{
+		server.Start(server.Port);
+	}
+
 	public virtual void Dispose()
 	{
 		Player.Reset();
