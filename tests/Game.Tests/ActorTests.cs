@@ -524,8 +524,7 @@ public class ActorTests : BattleTest
 		Assert.True(weak[0].Status.HP < hp[0]);
 		Assert.True(weak[1].Status.HP < hp[1]);
 
-		// an enemy's attack gives its hit's ailment to the (moving) player, after its no-damage time (charm
-		// is left out: SetAilment gives it no time, so it ends at the next update)
+		// an enemy's attack gives its hit's ailment to the (moving) player, after its no-damage time
 		ZALNETOR_Actor enemy = SpawnEnemy(ActorName.SHEEP_L, new Vector3(100f, 0f, 0f), 1000);
 		enemy.Status.Attack = 0;
 		Action<StatusAilment, float> hitPlayer = (ailment, time) =>
@@ -551,6 +550,9 @@ public class ActorTests : BattleTest
 		player.Status.AddSP(5f);
 		Assert.Equal(50f, player.Status.SP);
 		hitPlayer(StatusAilment.SILENCE, 10f);
+		// charm: the player keeps the enemy that charmed it as its target
+		hitPlayer(StatusAilment.CHARM, 10f);
+		Assert.Same(enemy, player.LockOn.Target);
 
 		// each ends after its time; then the player avoids and recovers SP again
 		step(620);

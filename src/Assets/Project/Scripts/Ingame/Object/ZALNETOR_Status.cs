@@ -18,6 +18,7 @@ public class ZALNETOR_Status : MonoBehaviourBase
   const float AILMENT_TIME_DEFENSE_UP   = 10.0f;
   const float AILMENT_TIME_POISON       = 10.0f;
   const float AILMENT_TIME_SILENCE      = 10.0f;
+  const float AILMENT_TIME_CHARM        = 10.0f;
   const float AILMENT_TIME_RAGE         = 3.0f;
   const float AILMENT_TIME_TIRE         = 10.0f;
   const float AILMENT_TIME_CHIKUWA      = 5.0f;
@@ -627,6 +628,7 @@ public class ZALNETOR_Status : MonoBehaviourBase
           return;
         ClearStatusAilment();
         SetStatusAilment(StatusAilment.CHARM, true);
+        AilmentTimer[(int)_ailment] = AILMENT_TIME_CHARM;
         AilmentEffectObject[(int)_ailment] = EffectManager.Create(EffectNo.ef_charm, Actor.MyTransform, new Vector3(0f, 2f, 0f), "EFFECT2", false);
         break;
       case AILMENT_TYPE.RAGE:
