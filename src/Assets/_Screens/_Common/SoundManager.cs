@@ -50,14 +50,6 @@ class VoiceData
 
 void ClearVoicePlayed()
 {
-	voiceCharDataTables[0]	=voiceDataTablesNull;
-	voiceCharDataTables[1]	=voiceDataTablesNull;
-	voiceCharDataTables[2]	=voiceDataTablesNull;
-	voiceCharDataTables[3]	=voiceDataTablesNull;
-	voiceCharDataTables[4]	=voiceDataTablesNull;
-	voiceCharDataTables[5]	=voiceDataTablesNull;
-	voiceCharDataTables[6]	=voiceDataTablesNull;
-
 	if( voiceCharDataTables[0] != null && voiceCharDataTables[0].Count > 0 )
 		{
 			foreach( var id in voiceCharDataTables[0].Keys)
@@ -114,6 +106,14 @@ void ClearVoicePlayed()
 			}
 		}
 
+	voiceCharDataTables[0]	=voiceDataTablesNull;
+	voiceCharDataTables[1]	=voiceDataTablesNull;
+	voiceCharDataTables[2]	=voiceDataTablesNull;
+	voiceCharDataTables[3]	=voiceDataTablesNull;
+	voiceCharDataTables[4]	=voiceDataTablesNull;
+	voiceCharDataTables[5]	=voiceDataTablesNull;
+	voiceCharDataTables[6]	=voiceDataTablesNull;
+
 	if( voiceOtherDataTables.Count > 0 )
 		{
 			foreach( var id in voiceOtherDataTables.Keys)
@@ -123,14 +123,6 @@ void ClearVoicePlayed()
 		}
 
 	
-
-	voiceSetDataTables[0]	=voiceDataTablesNull;
-	voiceSetDataTables[1]	=voiceDataTablesNull;
-	voiceSetDataTables[2]	=voiceDataTablesNull;
-	voiceSetDataTables[3]	=voiceDataTablesNull;
-	voiceSetDataTables[4]	=voiceDataTablesNull;
-	voiceSetDataTables[5]	=voiceDataTablesNull;
-	voiceSetDataTables[6]	=voiceDataTablesNull;
 
 	if( voiceSetDataTables[0] != null && voiceSetDataTables[0].Count > 0 )
 		{
@@ -187,6 +179,14 @@ void ClearVoicePlayed()
 				voiceSetDataTables[6][id].isPlayed = false;
 			}
 		}
+
+	voiceSetDataTables[0]	=voiceDataTablesNull;
+	voiceSetDataTables[1]	=voiceDataTablesNull;
+	voiceSetDataTables[2]	=voiceDataTablesNull;
+	voiceSetDataTables[3]	=voiceDataTablesNull;
+	voiceSetDataTables[4]	=voiceDataTablesNull;
+	voiceSetDataTables[5]	=voiceDataTablesNull;
+	voiceSetDataTables[6]	=voiceDataTablesNull;
 }
 
 	#region data
