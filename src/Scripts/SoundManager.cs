@@ -1067,6 +1067,8 @@ public partial class SoundManager : MonoBehaviour {
 			Debug.LogWarning("テーブルが存在しません" + ActerID0 + "," + ActerID1);
 			break;
 		}
+
+		tableIndex = Array.IndexOf(voiceDataSet.Split(','), addData);
 		
 		if(tableIndex != -1)
 		{
@@ -1172,6 +1174,8 @@ public partial class SoundManager : MonoBehaviour {
 										//欲しいデータだけ取得
 									
 										stArrayData[count].Insert(tableIndex, voiceNPCDefaultDataTables[index].fileName);
+										
+										copyString = "npcDefault";
 									}
 									
 									break;
